@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class BlockCollect : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

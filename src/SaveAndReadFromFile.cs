@@ -1,0 +1,45 @@
+using UnityEngine;
+
+using UnityEngine.UI;
+
+public class SaveAndReadFromFile : MonoBehaviour
+{
+
+    public Text MessegeDisplayText;
+
+    public static SaveAndReadFromFile instance;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    /// <summary>
+    /// The path argument is not used. The level comes from Resources/Json/level&lt;N&gt;, and
+    /// "null" is returned when that asset is absent.
+    /// </summary>
+    public static string ReadFile(int wantedLevel, string path)
+    {
+        try
+        {
+            TextAsset textRe = Resources.Load("Json/level" + wantedLevel) as TextAsset;
+
+            if (textRe == null)
+            {
+                return "null";
+            }
+            return textRe.text;
+        }
+        catch
+        {
+            return "null";
+        }
+
+    }
+
+    public void WritingToFile(string level, string json, string path)
+    {
+        var fileNameLevel = "level" + level + ".txt";
+    }
+
+}
