@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 
 using UnityEngine.UI;
@@ -15,13 +16,15 @@ public class SaveAndReadFromFile : MonoBehaviour
     }
 
     /// <summary>
-    /// The path argument is not used. The level comes from Resources/Json/level&lt;N&gt;, and
-    /// "null" is returned when that asset is absent.
+    /// Reads path + "level&lt;N&gt;.txt" when that file exists; otherwise the level comes from
+    /// Resources/Json/level&lt;N&gt;, and "null" is returned when that asset is absent.
     /// </summary>
     public static string ReadFile(int wantedLevel, string path)
     {
         try
         {
+            if (File.Exists(path + "level" + wantedLevel + ".txt"))
+                return File.ReadAllText(path + "level" + wantedLevel + ".txt");
             TextAsset textRe = Resources.Load("Json/level" + wantedLevel) as TextAsset;
 
             if (textRe == null)
@@ -40,6 +43,8 @@ public class SaveAndReadFromFile : MonoBehaviour
     public void WritingToFile(string level, string json, string path)
     {
         var fileNameLevel = "level" + level + ".txt";
+        Directory.CreateDirectory(path);
+        File.WriteAllText(path + fileNameLevel, json);
     }
 
 }
