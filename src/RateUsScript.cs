@@ -35,10 +35,19 @@ public class RateUsScript : MonoBehaviour, IManageStart
     {
         Startt();
     }
+    /// <summary>
+    /// Shows the rate offer once, when the server rewards rating and the user has not rated yet.
+    /// </summary>
     void Startt()
     {
-
-
+        if (started)
+            return;
+        started = true;
+        offerIsShowen = AnalyticsHandler.instance.ShowRewardRate() && PlayerPrefs.GetInt("urgm") != 1;
+        if (Offer != null)
+        {
+            Offer.SetActive(offerIsShowen);
+        }
     }
 
     void OnEnable()

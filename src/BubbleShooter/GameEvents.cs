@@ -54,7 +54,7 @@ public class GameEvents : MonoBehaviour
     public void OnBallShooted(Ball ball)
     {
         // Boost balls are never tracked, so shooting one cannot delay a win.
-        if (!TotalBallsInGame.Contains(ball) && ball.boostType == BoostType.NONE)
+        if (!TotalBallsInGame.Contains(ball) && ball.boostType == BoostGui.BoostType.Non)
             TotalBallsInGame.Add(ball);
 
         // Every shot costs a move, including boost shots; the counter shown is MaxMoves minus

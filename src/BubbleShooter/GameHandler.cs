@@ -349,7 +349,7 @@ namespace BubbleShooter
         {
             // The Contains check at the start of each call is what stops the recursion from
             // revisiting balls.
-            if (searchBall.boostType == BoostGui.BoostType.None)
+            if (searchBall.boostType == BoostGui.BoostType.Non)
             {
                 if (matchingBalls.Contains(searchBall) || searchBall.GridCell == null)
                     return;

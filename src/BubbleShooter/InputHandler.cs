@@ -141,7 +141,7 @@ namespace BubbleShooter
 
             PlayerHandler.instance.ShowBallPath(data);
             if (GameHandler.ShowVisual()){
-                if (PlayerHandler.instance.ShootingBall.boostType == BoostGui.BoostType.None)
+                if (PlayerHandler.instance.ShootingBall.boostType == BoostGui.BoostType.Non)
                 {
                     PlayerHandler.instance.BallTrail.transform.SetParent(PlayerHandler.instance.ShootingBall.transform, false);
                     // Puts the trail one unit forward in z and half a radius below the ball's

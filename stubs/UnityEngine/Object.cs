@@ -44,6 +44,8 @@ namespace UnityEngine
             GameObject go = o as GameObject ?? (o as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;
         }
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
         public static T FindObjectOfType<T>() where T : Object =>
             Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
     }
