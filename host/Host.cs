@@ -51,6 +51,12 @@ quit                        save and quit";
         Application.dataPath = System.IO.Path.Combine(Root, "assets", game);
         Application.persistentDataPath = persistentPath ?? Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH")
             ?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PuzzleFactory", game);
+        var config = System.IO.Path.Combine(Application.dataPath, "Resources", "config.txt");
+        // The bundle id a build of this app gets: its package (config field 5).
+        Application.bundleIdentifier = File.Exists(config) ? File.ReadAllText(config).Split('^')[5] : "com.factory.game";
+        // The promotion server's address points at the stand-in's folder on this machine.
+        WWW.Servers["https://promo-server.example"] = Environment.GetEnvironmentVariable("PROMO_SERVER_DIR")
+            ?? System.IO.Path.Combine(Root, "stubs", "PromoServer");
         Scenes.Register();
         Engine.LoadScene(scene);
         Engine.Frame();
