@@ -57,7 +57,8 @@ public static partial class Scenes
     {
         var p = Ui(name, parent, 0, 0, 8, 8).AddComponent<T>();
         p.gameObject.AddComponent<Image>().sprite = Art.Blank(name);
-        p.gameObject.SetActive(false);
+        // Active, so that it wakes with the scene, and scaled to nothing until it is shown.
+        p.transform.localScale = Vector3.zero;
         return p;
     }
 

@@ -98,7 +98,7 @@ quit                        save and quit";
             case "tap": Mouse(a, true); Mouse(a, false); break;
             case "click":
                 var b = Find(a[1])?.GetComponent<Button>();
-                if (b == null || !b.gameObject.activeInHierarchy || !b.interactable) { Console.WriteLine("no active button " + a[1]); break; }
+                if (b == null || !b.gameObject.activeInHierarchy || !b.interactable || Hidden(b.gameObject)) { Console.WriteLine("no active button " + a[1]); break; }
                 b.onClick.Invoke();
                 Engine.Frame();
                 break;
@@ -181,6 +181,9 @@ quit                        save and quit";
         Engine.Frame();
     }
 
+    /// <summary>Scaled to nothing: it shows nothing and takes no click.</summary>
+    static bool Hidden(GameObject g) => g.transform.lossyScale.x == 0 || g.transform.lossyScale.y == 0;
+
     public static string Path(GameObject g) => g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
 
     static string Hex(Color c) => "#" + string.Concat(new[] { c.r, c.g, c.b, c.a }.Select(v => ((int)Math.Round(Mathf.Clamp01(v) * 255)).ToString("X2")));
@@ -190,7 +193,7 @@ quit                        save and quit";
     {
         var sb = new StringBuilder();
         sb.AppendLine("--- screen: " + Engine.ActiveScene + " at " + Time.time.ToString("F2", CultureInfo.InvariantCulture) + "s");
-        foreach (var g in Engine.Objects.Where(g => g.activeInHierarchy))
+        foreach (var g in Engine.Objects.Where(g => g.activeInHierarchy && !Hidden(g)))
         {
             if (under != null && !(Path(g) + "/").Contains(under + "/")) continue;
             var what = new List<string>();
