@@ -21,7 +21,9 @@ public static partial class Scenes
         MainCamera();
         var config = Config();
         var selector = Go("ProjectSelector").AddComponent<ProjectSelector>();
-        // Set in the inspector as the app's config says: Awake reads it before the config.
+        // Set in the inspector as the app's config says: Awake reads the game type before the
+        // config, and the config's first field, the project id, is never read back.
+        selector.ProjectId = config.Length > 0 ? int.Parse(config[0]) : 0;
         selector.CurrentGameType = config.Length > 12 ? (ProjectSelector.GameType)int.Parse(config[12]) : ProjectSelector.GameType.NON;
         var services = Services(selector.transform);
         services.AddComponent<AnalyticsHandler>();

@@ -405,6 +405,7 @@ public class ProjectSelector : MonoBehaviour
 
     public static void CreateDescription()
     {
+        Debug.Log(BubbleDescriptions.GetDiscription(instance.ProductName));
     }
     /// <summary>
     /// Numbering starts at 83. Each .DS_Store entry lowers the start, so the remaining files stay
