@@ -41,18 +41,8 @@ public class BuyBoostPanel : MenuPanel
         if (IsMoving)
             return;
         Audio.instance.playSound("Click");
-        int cur = PlayerPrefs.GetInt(Keys.Currency);
-        if (price > cur)
-        {
-            if (IAPPanel.CanShow())
-            {
-                IAPPanel.instance.ShowAfterClose = this;
-                Hide();
-                IAPPanel.instance.Show();
-            }
+        if (!TakeCoins(price))
             return;
-        }
-        PlayerPrefs.SetInt(Keys.Currency, cur - price);
         if (PanelController.instance.GameCurrencyPanel != null)
             PanelController.instance.GameCurrencyPanel.UpdateAmount();
         Hide();

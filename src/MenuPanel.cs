@@ -38,6 +38,27 @@ public class MenuPanel : MonoBehaviour
     }
 
     /// <summary>
+    /// Takes the price from the coins. When they are short it opens the shop instead, which shows
+    /// this panel again when it closes.
+    /// </summary>
+    protected bool TakeCoins(int price)
+    {
+        int cur = PlayerPrefs.GetInt(Keys.Currency);
+        if (price > cur)
+        {
+            if (IAPPanel.CanShow())
+            {
+                IAPPanel.instance.ShowAfterClose = this;
+                Hide();
+                IAPPanel.instance.Show();
+            }
+            return false;
+        }
+        PlayerPrefs.SetInt(Keys.Currency, cur - price);
+        return true;
+    }
+
+    /// <summary>
     /// Called once the panel has finished scaling in.
     /// </summary>
     public virtual void OnFinishEnter()

@@ -23,18 +23,8 @@ namespace BubbleShooter
 			if (IsMoving)
 				return;
 			Audio.instance.playSound("Click");
-			int cur = PlayerPrefs.GetInt("cur");
-			if (MoreMovesPrice > cur)
-			{
-				if (IAPPanel.CanShow())
-				{
-					IAPPanel.instance.ShowAfterClose = this;
-					Hide();
-					IAPPanel.instance.Show();
-				}
+			if (!TakeCoins(MoreMovesPrice))
 				return;
-			}
-			PlayerPrefs.SetInt("cur", cur - MoreMovesPrice);
 			Hide();
 			GameEvents.instance.OnMoreMoves(MoreMovesAmount);
 		}
