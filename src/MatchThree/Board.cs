@@ -4,7 +4,6 @@ using UnityEngine.Events;
 
 namespace MatchThree
 {
-    using MatchThree.Builder;
 
     public class Board : MonoBehaviour
     {

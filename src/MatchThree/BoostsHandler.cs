@@ -118,9 +118,9 @@ namespace MatchThree
     }
 
     public void SetBoostsCount() {
-      BoostsCount[0] = 5;
-      BoostsCount[1] = 5;
-      BoostsCount[2] = 5;
+      BoostsCount[0] = PlayerPrefs.GetInt(BoostsTypes.Wand.ToString());
+      BoostsCount[1] = PlayerPrefs.GetInt(BoostsTypes.Hammer.ToString());
+      BoostsCount[2] = PlayerPrefs.GetInt(BoostsTypes.Brush.ToString());
     }
 
     public void SetBoostsText() {
