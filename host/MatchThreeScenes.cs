@@ -1,4 +1,6 @@
-// MatchThree's scenes: the game (the top bar, the 9×12 board, the boosts in the bottom panel).
+// MatchThree's scenes: the game (the top bar, the 9×12 board, the boosts in the bottom panel) and
+// the builder (the 9×12 grid of cells, the rules and objectives fields, the type buttons, and the
+// bot tester, which outlives the scene).
 using System.Linq;
 using MatchThree;
 using SimpleJSON;
@@ -66,6 +68,73 @@ public static partial class Scenes
         boosts.BoostsV = boosts.BoostsButtons.Select(b => Label("V", b.transform, "selected", 0, -0.6f).gameObject).ToArray();
         boosts.BoostAnimator = Add<Animator>("BoostAnimator", canvas);
         Btn("BoostsInfo", bottom.transform, boosts.ShowBoostsInstructions, 4.5f, 0);
+    }
+
+    public static void MatchThreeBuilder()
+    {
+        MainCamera(10);
+        ServicesIfMissing();
+        var canvas = Ui("Canvas", null, 0, 0, 11, 20).transform;
+        canvas.gameObject.AddComponent<Canvas>();
+        MatchThreeReferences(canvas);
+        var prefabs = Go("Prefabs");
+        prefabs.SetActive(false);
+
+        var bot = Go("BotTester");
+        bot.AddComponent<SaveAndReadFromFile>();
+        bot.AddComponent<BotTester>();
+        Add<MatchThree.Builder.RandomLevelGenerater>("RandomLevelGenerater");
+
+        var cell = Ui("Cell", prefabs.transform).AddComponent<MatchThree.Builder.LevelBuilderCell>();
+        cell.main = cell.gameObject.AddComponent<Image>();
+        cell.front = Ui("Front", cell.transform).AddComponent<Image>();
+        cell.SelectedIndicator = Label("Selected", cell.transform, "x").gameObject;
+        cell.SelectedIndicator.SetActive(false);
+        cell.gameObject.AddComponent<Button>().onClick.AddListener(cell.OnClick);
+
+        var input = Add<MatchThree.Builder.LevelBuilderInput>("LevelBuilderInput");
+        input.canvas = (RectTransform)canvas;
+        input.lines = Enumerable.Range(0, 4).Select(i => Ui("Line" + i, canvas).AddComponent<Image>()).ToArray();
+        foreach (var line in input.lines)
+            line.gameObject.SetActive(false);
+
+        InputField Field(string name, float x, float y, string text)
+        {
+            var f = Ui(name, canvas, x, y, 1.5f, 0.8f).AddComponent<InputField>();
+            f.text = text;
+            return f;
+        }
+        var objectives = Add<MatchThree.Builder.LevelBuilderObjectives>("LevelBuilderObjectives");
+        objectives.BringDownTypesInput = Field("BringDownTypes", -4, 9, "0");
+        objectives.BringDownTypesCount = Field("BringDownCount", -2, 9, "0");
+        objectives.CollectColorTypesInput = Field("ColorTypes", 0, 9, "0");
+        objectives.CollectColorTypesCount = Field("ColorCount", 2, 9, "0");
+        objectives.DestroyBoxInput = Field("Boxes", 4, 9, "0");
+        objectives.DestroyIceToggle = Ui("DestroyIce", canvas, 4, 8).AddComponent<Toggle>();
+
+        var builder = Go("LevelBuilder").AddComponent<MatchThree.Builder.LevelBuilderHandler>();
+        builder.CellsParent = (RectTransform)Ui("Cells", canvas, 0, 0.5f, 9, 12).transform;
+        builder.prefab = cell.gameObject;
+        builder.MovesInputField = Field("Moves", -4, 7.5f, "25");
+        builder.ColorsInputField = Field("Colors", -2, 7.5f, "5");
+        builder.ScoreInputField = Field("Score", 0, 7.5f, "2000");
+        builder.LevelInputField = Field("Level", 2, 7.5f, "");
+        builder.UserInputField = Field("User", 4, 7.5f, "");
+        builder.WebLevelInputField = Field("WebLevel", 4, 6.7f, "");
+        builder.BotLevelStart = 1;
+        builder.BotLevelCount = 2;
+
+        var types = new[] { (0, "None"), (1, "Static"), (7, "Box"), (8, "IceBlock"), (9, "DoubleLayer"), (10, "FrozenBubble"), (11, "Lock"), (12, "Cloud"), (13, "Money") };
+        for (int i = 0; i < types.Length; i++)
+        {
+            int type = types[i].Item1;
+            Btn(types[i].Item2, canvas, () => builder.SetCellMainTypeOnClick(type), -4 + i, -6.5f);
+        }
+        Btn("Save", canvas, () => builder.SaveLevel(), -4, -8.5f);
+        Btn("Load", canvas, builder.LoadLevel, -2, -8.5f);
+        Btn("Play", canvas, builder.PlayLevel, 0, -8.5f);
+        Btn("CreateRawLevels", canvas, builder.CreateRawLevels, 2, -8.5f);
+        Btn("StartBotPlay", canvas, builder.StartBotPlay, 4, -8.5f);
     }
 
     /// <summary>MatchThree's pictures (a blank named after each), colours and effect prefabs.</summary>

@@ -4,6 +4,7 @@ using UnityEngine.Events;
 
 namespace MatchThree
 {
+    using MatchThree.Builder;
 
     public class Board : MonoBehaviour
     {

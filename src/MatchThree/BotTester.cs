@@ -97,6 +97,8 @@ namespace MatchThree
                   // longer than 50 moves.
                   if (GameHandler.instance.MaxMoves > 50)
                         GameHandler.instance.MaxMoves = 50;
+                  // The game plays its best hint now, one move for each time input opens.
+                  MovesUsed++;
             }
 
             private void OnGameOver(bool win)
@@ -132,7 +134,7 @@ namespace MatchThree
             {
                   int level = CurrentLevel;
 
-                  string m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/raw/";
+                  string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
 
                   string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory);
                   // A "null" result means no level was read. No scene is loaded, so the bot run
@@ -144,7 +146,7 @@ namespace MatchThree
 
                   GameHandler.LevelJson = levelToLoad;
                   GameHandler.LevelNumber = level;
-                  SceneManager.LoadScene("BlockBlastGame");
+                  SceneManager.LoadScene("MatchThreeGame");
             }
 
             private void CalculateDataOnEnd(int level)
@@ -193,7 +195,7 @@ namespace MatchThree
             public void AddBotData(int minscore, int maxscore, int avragescore, int minmoves, int maxmoves, int avragemoves)
             {
                   int level = CurrentLevel;
-                  string m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/raw/";
+                  string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
 
                   string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory);
                   if (json == "null")
@@ -210,7 +212,7 @@ namespace MatchThree
                   JsonData["avs"] = avragescore.ToString();
                   levelToLoad["bd"] = JsonData;
 
-                  string botm_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/prosseced/";
+                  string botm_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/prosseced/";
                   SaveAndReadFromFile.instance.WritingToFile(level.ToString(), levelToLoad.ToString(), botm_DestinationDirectory);
 
 
@@ -290,7 +292,7 @@ namespace MatchThree
                         int level = i;
 
 
-                        string m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/prosseced/";
+                        string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/prosseced/";
 
                         string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory);
                         if (json == "null")
@@ -301,7 +303,7 @@ namespace MatchThree
                         bool copy = moves < 45 && moves>12;
                         if (copy == true)
                         {
-                              string botm_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/botcompleted/";
+                              string botm_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/";
                               SaveAndReadFromFile.instance.WritingToFile(level.ToString(), levelToLoad.ToString(), botm_DestinationDirectory);
                         }
                   }
@@ -320,7 +322,7 @@ namespace MatchThree
                   {
                         int level = i;
 
-                        string m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/botcompleted/";
+                        string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/";
                  
 
                         string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory);
@@ -329,7 +331,7 @@ namespace MatchThree
 
                         JSONClass levelToLoad = JSONNode.Parse(json).AsObject;
 
-                        string botm_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/botcompleted/sorted/";
+                        string botm_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/";
                         SaveAndReadFromFile.instance.WritingToFile(index.ToString(), levelToLoad.ToString(), botm_DestinationDirectory);
                         index++;
 
@@ -350,7 +352,7 @@ namespace MatchThree
                         for (int i = 0; i < 500; i++)
                         {
                               int level = i;
-                              string m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/readyforreview/aaa"+j+"/";
+                              string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/readyforreview/aaa"+j+"/";
 
 
                               string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory);
@@ -371,7 +373,7 @@ namespace MatchThree
                         JSONClass level = levels[random];
                         levels.RemoveAt(random);
 
-                        string botm_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/readyforreview/sort/";
+                        string botm_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/readyforreview/sort/";
                         SaveAndReadFromFile.instance.WritingToFile(index.ToString(), level.ToString(), botm_DestinationDirectory);
                         index++;
                   }

@@ -78,6 +78,8 @@ namespace MatchThree
             for (int i = 0; i < board.Count; i++)
                 Board.instance.TileDatas.Add(GetTileData(int.Parse(board[i]["X"]), int.Parse(board[i]["Y"]), (PlayObject.PlayObjectType)int.Parse(board[i]["M"])));
             Board.instance.Create();
+            if (BotTester.IsActive())
+                BotTester.instance.LevelStarted();
 
             // The board starts with no line of three: a piece in one takes another colour.
             foreach (Tile tile in AllTiles())
@@ -266,6 +268,18 @@ namespace MatchThree
             CanClick = true;
             if (OnCanClick != null)
                 OnCanClick();
+            if (BotTester.IsActive())
+                PlayBestHint();
+        }
+
+        /// <summary>
+        /// The bot's move: the hint that matches the most, counting twice the tiles by a key, a
+        /// box, ice or on jelly.
+        /// </summary>
+        void PlayBestHint()
+        {
+            List<Tile> best = GetAllHints().OrderByDescending(h => h.Count + h.Count(t => t.IsUnderKey() || t.IsNextToBox() || t.IsNextToIce() || t.IsContainJelly())).First();
+            StartCoroutine(Swap(best[0], best[1]));
         }
 
         void Apply(MatchResult result, CounterByReferance counter, List<Tile> effectTiles)

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 
 namespace MatchThree.Builder {
 /// <summary>
-/// Editor controller that builds the 9x9 cell grid and converts board, objectives and rules to and
+/// Editor controller that builds the 9x12 cell grid and converts board, objectives and rules to and
 /// from level JSON. BCS is checked after CreateRaw, so it wins when both are set.
 /// </summary>
 public class LevelBuilderHandler : MonoBehaviour
@@ -58,7 +58,7 @@ public class LevelBuilderHandler : MonoBehaviour
       public void Create()
       {
             int rows = 9;
-            int columns = 9;
+            int columns = 12;
 
             WorldSize = CellsParent.GetComponent<RectTransform>().sizeDelta;
             // Cell size is parent width divided by 9; for example width 900 gives 100-unit square
@@ -85,7 +85,7 @@ public class LevelBuilderHandler : MonoBehaviour
                         brick.transform.SetParent(CellsParent, false);
                         LevelBuilderCell br = brick.GetComponent<LevelBuilderCell>();
                         br.SetIndexes(i,j);
-                        // Cells are stored x-major, so a cell's list index is x * 9 + y. Saved
+                        // Cells are stored x-major, so a cell's list index is x * 12 + y. Saved
                         // board keys use this index.
                         AllCells[AllCells.Count - 1] = br;
                         brick.transform.localPosition = GetBrickFirstPosition(i, j);
@@ -167,9 +167,9 @@ public class LevelBuilderHandler : MonoBehaviour
 
                   for (int j = 0; j < instance.AllCells.Count; j++)
                   {
-                        if (instance.AllCells[i].IndexX == indexX && instance.AllCells[i].IndexY == indexY)
+                        if (instance.AllCells[j].IndexX == indexX && instance.AllCells[j].IndexY == indexY)
                         {
-                              instance.AllCells[i].MainType = type;
+                              instance.AllCells[j].MainType = type;
                               instance.AllCells[j].SetGraphics();
                         }
                   }
@@ -269,14 +269,14 @@ public class LevelBuilderHandler : MonoBehaviour
             }
             
 
-            String m_DestinationDirectory = Application.dataPath + "/JsonBlockBlast/";
+            String m_DestinationDirectory = Application.dataPath + "/JsonMatchThreeA/";
 
             if (CreateRaw)
-                  m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/raw/";
+                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
 
             // Under BCS, saves go to sorted/saved/ while LoadLevel reads from sorted/.
             if (BCS)
-                  m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/botcompleted/sorted/saved/";
+                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/saved/";
 
             JSONClass JsonData = new JSONClass();
 
@@ -304,13 +304,13 @@ public class LevelBuilderHandler : MonoBehaviour
             }
 
 
-            String m_DestinationDirectory = Application.dataPath + "/JsonBlockBlast/";
+            String m_DestinationDirectory = Application.dataPath + "/JsonMatchThreeA/";
 
             if (CreateRaw)
-                  m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/raw/";
+                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
 
             if (BCS)
-                  m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/botcompleted/sorted/";
+                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/";
 
             string json =  SaveAndReadFromFile.ReadFile(levelToLoad, m_DestinationDirectory);
 
@@ -364,13 +364,13 @@ public class LevelBuilderHandler : MonoBehaviour
             }
 
 
-            String m_DestinationDirectory = Application.dataPath + "/JsonBlockBlast/";
+            String m_DestinationDirectory = Application.dataPath + "/JsonMatchThreeA/";
 
             if (CreateRaw)
-                  m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/raw/";
+                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
 
             if (BCS)
-                  m_DestinationDirectory = Application.dataPath + "/BlockBlast/Resources/botcompleted/sorted/saved/";
+                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/saved/";
 
 
             string json = SaveAndReadFromFile.ReadFile(levelToLoad, m_DestinationDirectory);
@@ -385,9 +385,9 @@ public class LevelBuilderHandler : MonoBehaviour
             JSONClass levelToPlay = JSONNode.Parse(json).AsObject;
 
             GameHandler.LevelJson = levelToPlay;
-            
+            GameHandler.LevelNumber = levelToLoad;
 
-            SceneManager.LoadScene("BlockBlastGame");
+            SceneManager.LoadScene("MatchThreeGame");
       }
 
       /// <summary>
