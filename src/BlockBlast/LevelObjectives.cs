@@ -328,8 +328,8 @@ public class LevelObjectives : MonoBehaviour {
                 HaveBringDown = true;
             }
         }
-        // The bring-down instructions appear one second in, until the "winBringd" flag is set
-        // elsewhere.
+        // The bring-down instructions appear one second in, until a won bring-down level sets
+        // the "winBringd" flag.
         if (HaveBringDown && PlayerPrefs.GetInt("winBringd") != 1) {
             Invoke("ShowBringDownInstructions",1);
         }
