@@ -115,4 +115,74 @@ public static partial class Scenes
         handler.BeforeBoosts = boosts;
         handler.TopBar = topPanel;
     }
+
+    /// <summary>
+    /// The level builder: the 9 by 9 grid of cells at the board's place (the cell (x, y) at world
+    /// (x - 4, y - 5)), the type buttons, the rules and objective fields, and the bot tester.
+    /// </summary>
+    public static void BlockBlastBuilder()
+    {
+        MainCamera(10);
+        var prefabs = Go("Prefabs");
+        prefabs.SetActive(false);
+        var canvas = Ui("Canvas", null, 0, 0, 11, 20).transform;
+        canvas.gameObject.AddComponent<Canvas>();
+        BlockBlastReferences(prefabs.transform);
+
+        var bot = Go("BotTester");
+        bot.AddComponent<SaveAndReadFromFile>();
+        bot.AddComponent<BotTester>();
+
+        var cell = Ui("Cell", prefabs.transform).AddComponent<BlockBlast.Builder.LevelBuilderCell>();
+        cell.main = cell.gameObject.AddComponent<Image>();
+        cell.front = Ui("Front", cell.transform).AddComponent<Image>();
+        cell.SelectedIndicator = Ui("Selected", cell.transform).AddComponent<Image>().gameObject;
+        cell.SelectedIndicator.GetComponent<Image>().sprite = Art.Blank("Selected");
+        cell.SelectedIndicator.SetActive(false);
+        cell.gameObject.AddComponent<Button>().onClick.AddListener(cell.OnClick);
+
+        var input = Add<BlockBlast.Builder.LevelBuilderInput>("LevelBuilderInput");
+        input.canvas = (RectTransform)canvas;
+        input.lines = Enumerable.Range(0, 4).Select(i => Ui("Line" + i, canvas).AddComponent<Image>()).ToArray();
+        foreach (var line in input.lines) line.gameObject.SetActive(false);
+
+        var objectives = Add<BlockBlast.Builder.LevelBuilderObjectives>("LevelBuilderObjectives");
+        InputField Field(string name, float x, float y, string text = "0")
+        {
+            var f = Ui(name, canvas, x, y, 1.5f, 0.8f).AddComponent<InputField>();
+            f.text = text;
+            return f;
+        }
+        objectives.BringDownTypesInput = Field("BringDownTypes", -4, 8);
+        objectives.BringDownTypesCount = Field("BringDownCount", -2, 8);
+        objectives.CollectColorTypesInput = Field("ColorTypes", 0, 8);
+        objectives.CollectColorTypesCount = Field("ColorCount", 2, 8);
+        objectives.DestroyBoxInput = Field("Boxes", 4, 8);
+        objectives.DestroyIceToggle = Ui("DestroyIce", canvas, 4, 7).AddComponent<Toggle>();
+        Add<BlockBlast.Builder.RandomLevelGenerater>("RandomLevelGenerater");
+
+        var builder = Go("LevelBuilder").AddComponent<BlockBlast.Builder.LevelBuilderHandler>();
+        builder.CellsParent = (RectTransform)Ui("Cells", canvas, 0, -1, 9, 9).transform;
+        builder.prefab = cell.gameObject;
+        builder.MovesInputField = Field("Moves", -4, 6, "25");
+        builder.ColorsInputField = Field("Colors", -2, 6, "4");
+        builder.ScoreInputField = Field("Score", 0, 6, "2000");
+        builder.LevelInputField = Field("Level", 2, 6, "");
+        builder.UserInputField = Field("User", 4, 6, "");
+        builder.WebLevelInputField = Field("WebLevel", 4, 5, "");
+        builder.BotLevelStart = 1;
+        builder.BotLevelCount = 2;
+
+        var types = Ui("Types", canvas, 0, -7).transform;
+        var names = new[] { (0, "Empty"), (1, "Plain"), (7, "Box"), (8, "IceBlock"), (9, "Jelly"), (10, "Ice"), (11, "Lock"), (12, "Cloud"), (13, "Key") };
+        for (int i = 0; i < names.Length; i++)
+        {
+            int type = names[i].Item1;
+            Btn(names[i].Item2, types, () => builder.SetCellMainTypeOnClick(type), -4 + i, 0);
+        }
+        Btn("Save", canvas, () => builder.SaveLevel(), -3, -9);
+        Btn("Load", canvas, builder.LoadLevel, -1, -9);
+        Btn("Play", canvas, builder.PlayLevel, 1, -9);
+        Btn("Bot", canvas, builder.StartBotPlay, 3, -9);
+    }
 }

@@ -13,7 +13,7 @@ using Type = BlockBlast.PlayObject.PlayObjectType;
 public class BlockBlastTests
 {
     /// <summary>Objective entries as the builder saves them: (type, count, types).</summary>
-    static string Objs(params (GameHandler.LevelObjective type, int count, int types)[] objs) =>
+    public static string Objs(params (GameHandler.LevelObjective type, int count, int types)[] objs) =>
         string.Join(",", objs.Select((o, i) => $"\"{i}\":{{\"IsOn\":\"1\",\"ObjectiveType\":\"{(int)o.type}\",\"mainType\":\"0\",\"subType\":\"0\",\"TotalCount\":\"{o.count}\",\"TotalTypes\":\"{o.types}\"}}"));
 
     /// <summary>
@@ -21,26 +21,31 @@ public class BlockBlastTests
     /// jelly, L lock, C cloud, K key; pieces are then painted red and yellow like a checker board,
     /// so no two touch, and the start panels have gone.
     /// </summary>
-    static void Play(string objs, int moves, params string[] rows)
+    public static string Level(string objs, int moves, params string[] rows)
     {
         var board = new StringBuilder();
         for (int x = 0, i = 0; x < 9; x++)
             for (int y = 0; y < 9; y++, i++)
                 board.Append((i > 0 ? "," : "") + $"\"{i}\":{{\"X\":\"{x}\",\"Y\":\"{y}\",\"M\":\"{(rows.Length > 0 ? ".o.....BIJiLCK".IndexOf(rows[8 - y][x]) : 1)}\"}}");
-        GameHandler.LevelJson = JSON.Parse("{\"tm\":\"0\",\"board\":{" + board + "},\"objs\":{" + objs + "},\"rules\":{\"score\":\"300\",\"colors\":\"4\",\"moves\":\"" + moves + "\"}}").AsObject;
+        return "{\"tm\":\"0\",\"board\":{" + board + "},\"objs\":{" + objs + "},\"rules\":{\"score\":\"300\",\"colors\":\"4\",\"moves\":\"" + moves + "\"}}";
+    }
+
+    static void Play(string objs, int moves, params string[] rows)
+    {
+        GameHandler.LevelJson = JSON.Parse(Level(objs, moves, rows)).AsObject;
         GameHandler.LevelNumber = 4;
         Harness.Start("BlockBlast", "BlockBlastGame");
         Harness.Run("wait 6");
         Paint((x, y) => (x + y) % 2 == 0 ? Color.Red : Color.Yellow);
     }
 
-    static void Paint(Func<int, int, Color> color)
+    public static void Paint(Func<int, int, Color> color)
     {
         foreach (var tile in Board.instance.BoardTiles.SelectMany(c => c))
             if (tile.GetMainObject()?.MainType == Type.Normal) tile.GetMainObject().SubType = color(tile.GetX(), tile.GetY());
     }
 
-    static void Green(params (int x, int y)[] tiles) => Paint((x, y) => tiles.Contains((x, y)) ? Color.Green : Board.GetTile(x, y).GetMainObject().SubType);
+    public static void Green(params (int x, int y)[] tiles) => Paint((x, y) => tiles.Contains((x, y)) ? Color.Green : Board.GetTile(x, y).GetMainObject().SubType);
 
     static string Tap(int x, int y) => $"tap {x - 4} {y - 5}";
 

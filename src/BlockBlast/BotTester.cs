@@ -145,8 +145,7 @@ namespace BlockBlast
             bool jelly = false;
             bool box = false;
             bool ice = false;
-            // The loop stops at index 1, so the objective at index 0 never steers the bot.
-            for (int index = LevelObjectives.instance.AnalizedObjectives.Count - 1; index >= 1; index--)
+            for (int index = LevelObjectives.instance.AnalizedObjectives.Count - 1; index >= 0; index--)
             {
                 ObjectiveCalculater ana = LevelObjectives.instance.AnalizedObjectives[index];
                 if (ana.IsCompleted())
@@ -159,7 +158,7 @@ namespace BlockBlast
                     colororders.Add(ana.SubType);
                 }
 
-                if (ana.ObjectiveType == GameHandler.LevelObjective.CollectKey)
+                if (ana.ObjectiveType == GameHandler.LevelObjective.BringDown)
                 {
                     key = true;
                 }

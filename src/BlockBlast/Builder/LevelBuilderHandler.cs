@@ -232,7 +232,7 @@ namespace BlockBlast.Builder
                 return;
             }
 
-            string path = Application.dataPath + "/JsonMatchThreeA/";
+            string path = Application.dataPath + "/JsonBlockBlast/";
 
             JSONClass json = new JSONClass();
 
@@ -257,7 +257,7 @@ namespace BlockBlast.Builder
             else
                 return;
 
-            string path = Application.dataPath + "/JsonMatchThreeA/";
+            string path = Application.dataPath + "/JsonBlockBlast/";
 
             string jsonString = SaveAndReadFromFile.ReadFile(Index, path);
 
@@ -295,7 +295,7 @@ namespace BlockBlast.Builder
             else
                 return;
 
-            string path = Application.dataPath + "/JsonMatchThreeA/";
+            string path = Application.dataPath + "/JsonBlockBlast/";
 
             string jsonString = SaveAndReadFromFile.ReadFile(Index, path);
 
@@ -306,7 +306,8 @@ namespace BlockBlast.Builder
 
             // The game scene reads the level from this static field after the scene loads.
             GameHandler.LevelJson = json;
-            SceneManager.LoadScene("MatchThreeGame");
+            GameHandler.LevelNumber = Index;
+            SceneManager.LoadScene("BlockBlastGame");
         }
 
         public void StartBotPlay()

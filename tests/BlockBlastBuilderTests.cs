@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using System.Linq;
+using BlockBlast;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+using Color = BlockBlast.PlayObject.PlayObjectColor;
+using Type = BlockBlast.PlayObject.PlayObjectType;
+
+public class BlockBlastBuilderTests
+{
+    /// <summary>The builder in a fresh data folder, so that what it writes stays out of assets/.</summary>
+    static string Builder()
+    {
+        Harness.Start("BlockBlast", "BlockBlastBuilder");
+        Application.dataPath = Path.Combine(Path.GetTempPath(), "factory-tests", "bb" + Guid.NewGuid().ToString("N"));
+        return Application.dataPath;
+    }
+
+    /// <summary>Drags a rectangle over the cells x0..x1, y0..y1.</summary>
+    static void Select(int x0, int y0, int x1, int y1) =>
+        Harness.Run(FormattableString.Invariant($"down {x0 - 4.4} {y0 - 5.4}"), FormattableString.Invariant($"move {x1 - 3.6} {y1 - 4.6}"), FormattableString.Invariant($"up {x1 - 3.6} {y1 - 4.6}"), "frames 2");
+
+    [Fact]
+    public void LevelBuiltAndSavedLoadsBackAsItWasAndPlays()
+    {
+        var data = Builder();
+        Select(0, 0, 8, 8);
+        Harness.Run("click Types/Plain");
+        Select(0, 0, 1, 0);
+        Harness.Run("click Types/Box");
+        Select(4, 8, 4, 8);
+        Harness.Run("click Types/Key", "type BringDownTypes 1", "type BringDownCount 1", "type Boxes 2", "type Moves 12", "type Level 9", "click Save");
+
+        Select(0, 0, 8, 8);
+        Harness.Run("click Types/Empty", "type Moves 3", "type Boxes 0", "click Load", "type Level 10", "click Save");
+        Assert.Equal(File.ReadAllText(data + "/JsonBlockBlast/level9.txt"), File.ReadAllText(data + "/JsonBlockBlast/level10.txt"));
+
+        Harness.Run("click Play", "frames 2");
+        Assert.Equal("BlockBlastGame", Engine.ActiveScene);
+        Assert.Equal(10, GameHandler.LevelNumber);
+        Assert.Equal(12, GameHandler.instance.MaxMoves);
+        var types = Board.instance.BoardTiles.SelectMany(c => c).Select(t => t.GetMainObject().MainType).ToList();
+        Assert.Equal(2, types.Count(t => t == Type.UnmatchableDestroyFall));
+        Assert.Equal(1, types.Count(t => t == Type.MissionKey));
+
+        Harness.Run("set BotTester BotTester randomMissles true", "frames 1");
+        Assert.Contains(Board.instance.BoardTiles.SelectMany(c => c), t => t.GetMainObject().IsBoost());
+    }
+
+    [Fact]
+    public void SaveWithNoObjectiveOnSwitchesOneOnAndNeedsALevelNumber()
+    {
+        var data = Builder();
+        Harness.Run("click Save");
+        Assert.False(Directory.Exists(data + "/JsonBlockBlast"));
+        Assert.InRange(int.Parse(Harness.Find<InputField>("ColorTypes").text), 1, 4);
+
+        Harness.Run("type ColorTypes 0", "type Level 3", "click Save");
+
+        var saved = JSON.Parse(File.ReadAllText(data + "/JsonBlockBlast/level3.txt")).AsObject;
+        Assert.Contains(GameHandler.GetObjectivesDataFromLevelJson(saved["objs"].AsObject), o => o.IsOn);
+    }
+
+    [Fact]
+    public void BotBringsTheKeyDownFirstThenPlaysItsRunsAndWritesTheResults()
+    {
+        var data = Builder();
+        var key = BlockBlastTests.Level(BlockBlastTests.Objs((GameHandler.LevelObjective.BringDown, 1, 1)), 5, Enumerable.Repeat("ooooooooo", 7).Concat(new[] { "Koooooooo", "ooooooooo" }).ToArray());
+        Harness.Find<SaveAndReadFromFile>("BotTester").WritingToFile("6", key, data + "/BlockBlast/Resources/raw/");
+        Harness.Run("set LevelBuilder LevelBuilderHandler BotLevelStart 6", "set LevelBuilder LevelBuilderHandler BotLevelCount 1", "click Bot", "frames 1");
+        BlockBlastTests.Paint((x, y) => (x + y) % 2 == 0 ? Color.Red : Color.Yellow);
+        BlockBlastTests.Green((0, 0), (1, 0));
+        Board.GetTile(5, 5).GetMainObject().SubType = Board.GetTile(5, 6).GetMainObject().SubType = Board.GetTile(6, 5).GetMainObject().SubType = Color.Blue;
+        int movesLeft = 0;
+        GameHandler.instance.OnGameOver += win => movesLeft = win ? GameHandler.instance.MaxMoves : -1;
+
+        Harness.Run("wait 3000");
+
+        Assert.Equal(4, movesLeft);
+        Assert.Contains("bot finish", Debug.Lines);
+        Assert.Contains(Debug.Lines, l => l.StartsWith("level 6 min 1 max "));
+        var bd = JSON.Parse(File.ReadAllText(data + "/BlockBlast/Resources/prosseced/level6.txt"))["bd"];
+        Assert.Equal("1", bd["minm"].Value);
+        Assert.InRange(int.Parse(bd["avm"]), 1, 5);
+    }
+
+    [Fact]
+    public void LevelToolsCopyWonLevelsNumberThemAndShuffleTheReviewedOnes()
+    {
+        var data = Builder();
+        var files = Harness.Find<SaveAndReadFromFile>("BotTester");
+        files.WritingToFile("3", "{\"bd\":{\"minm\":\"20\"}}", data + "/BlockBlast/Resources/prosseced/");
+        files.WritingToFile("4", "{\"bd\":{\"minm\":\"50\"}}", data + "/BlockBlast/Resources/prosseced/");
+        files.WritingToFile("7", "{\"r\":\"7\"}", data + "/BlockBlast/Resources/readyforreview/aaa2/");
+
+        Harness.Run("set BotTester BotTester moveLevels true", "set BotTester BotTester sortLevels true", "set BotTester BotTester sortSavedLevels true");
+
+        Assert.True(File.Exists(data + "/BlockBlast/Resources/botcompleted/level3.txt"));
+        Assert.False(File.Exists(data + "/BlockBlast/Resources/botcompleted/level4.txt"));
+        Assert.Equal("{\"bd\":{\"minm\":\"20\"}}", File.ReadAllText(data + "/BlockBlast/Resources/botcompleted/sorted/level1.txt"));
+        Assert.Equal("{\"r\":\"7\"}", File.ReadAllText(data + "/BlockBlast/Resources/readyforreview/sort/level31.txt"));
+    }
+}
