@@ -17,7 +17,7 @@ namespace BrickShooter
 
         void Start()
         {
-            giftType = (GiftType)Random.Range(0, 2);
+            giftType = (GiftType)Random.Range(0, 3);
         }
 
         protected override void OnEnable()

@@ -38,7 +38,6 @@ namespace BrickShooter
         {
             stoppedProjectiles.Add(projectile);
             projectile.StopProjectile();
-            ReleaseProjectiles();
         }
         void ReleaseProjectiles()
         {

@@ -222,15 +222,16 @@ public class Board : MonoBehaviour {
 					collect++;
 				}
 
-				// roll 0-4 keeps the base, 5-6 gives -0.5 and 7-9 gives +0.5. Example at j=2: base
-				// 5, so lives are 5, 3 or 7; higher rows are stronger.
+				// roll 0-4 keeps the base, 5-6 gives -0.5 and 7-9 gives +0.5, but a stop or
+				// projectile block rolling 9 gets +1. Example at j=2: base 5, so lives are 5, 3 or 7
+				// (10); higher rows are stronger.
 				int roll = Random.Range (0, 10);
 				float livesFactor = 0;
 				if (roll >= 5)
 					livesFactor = -0.5f;
 				if (roll >= 7)
 					livesFactor = 0.5f;
-				if (roll >= 9 && gc.type == Block.BlockType.BlockStop && gc.type == Block.BlockType.BlockProjectile)
+				if (roll >= 9 && (gc.type == Block.BlockType.BlockStop || gc.type == Block.BlockType.BlockProjectile))
 					livesFactor = 1f;
 				b.lives = j + 3 + (int)((j + 3) * livesFactor);
 				// Each block adds lives + 10, and maxScore is 90% of that. Example: two blocks of

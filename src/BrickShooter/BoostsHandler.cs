@@ -223,7 +223,7 @@ public class BoostsHandler : MonoBehaviour {
 			{
 				if (blocks[i].transform != transform)
 				{
-					// This damage is far above the most lives CreateGrid assigns (40).
+					// This damage is far above the most lives CreateGrid assigns (54).
 					blocks[i].OnHit(100000, null);
 				}
 			}

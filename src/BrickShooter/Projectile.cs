@@ -198,11 +198,13 @@ namespace BrickShooter
 					}
 
 					/// <summary>
-					/// Bumping the index halts MoveC mid-segment without firing any arrival logic.
+					/// Bumping the index halts MoveC mid-segment without firing any arrival logic;
+					/// stop keeps a board change from sending the held ball on until it falls.
 					/// </summary>
 					public void StopProjectile ()
 					{
 								this.movementIndex++;
+								this.stop = true;
 								GameHandler.instance.OnProjectileWaitToFall (this);
 					}
 

@@ -1,0 +1,183 @@
+// BrickShooter's scenes: the game (a 7 by 9 cell board of one world unit a cell, centred on the
+// origin, the launcher under it and the boosts below) and the level builder.
+using System.Linq;
+using BrickShooter;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+
+public static partial class Scenes
+{
+    // Layers: the side and top walls 9, the bottom 11 (a ball that reaches it is back), blocks 15.
+    const int WallLayer = 9, BottomLayer = 11, BlockLayer = 15;
+
+    /// <summary>The effects (drawn by nothing but their state) and a picture per block type.</summary>
+    static BrickShooterAssets BrickShooterArt()
+    {
+        var a = Go("BrickShooterAssets").AddComponent<BrickShooterAssets>();
+        GameObject Effect(string name)
+        {
+            var g = Go(name, a.transform);
+            g.AddComponent<ParticleSystem>();
+            g.SetActive(false);
+            return g;
+        }
+        GameObject Popup(string name, string text)
+        {
+            var g = Go(name, a.transform);
+            g.AddComponent<TextMesh>().text = text;
+            g.AddComponent<ShowTextEffect>();
+            g.SetActive(false);
+            return g;
+        }
+        a.SmallExplosion = Effect("SmallExplosion");
+        a.StarExplosion = Effect("StarExplosion");
+        a.BombExplosion = Effect("BombExplosion");
+        a.LineExplosion = Effect("LineExplosion");
+        a.BombBoost = SpriteObject("BombBoost", a.transform).gameObject;
+        a.BombBoost.transform.localScale = Vector3.one * 0.3f;
+        a.BombBoost.SetActive(false);
+        a.ExtraMove = Popup("ExtraMove", "+1 move");
+        a.DoubleDamage = Popup("DoubleDamage", "x2 damage");
+        a.BlockSprites = System.Enum.GetNames(typeof(Block.BlockType)).Select(n => Art.Blank(n, 2.56f, 2.56f)).ToArray();
+        return a;
+    }
+
+    /// <summary>One block prefab per type, in type order from Block: a 2.56 unit picture and its polygon.</summary>
+    static GameObject[] BlockPrefabs(BrickShooterAssets art)
+    {
+        var prefabs = new GameObject[15];
+        for (int t = 1; t <= 15; t++)
+        {
+            var type = (Block.BlockType)t;
+            var g = Go(type.ToString());
+            g.AddComponent<SpriteRenderer>().sprite = art.GetSprite(type);
+            g.layer = BlockLayer;
+            var poly = g.AddComponent<PolygonCollider2D>();
+            var shape = g.AddComponent<BlockCollider>();
+            shape.Polycol = poly;
+            Block b;
+            switch (type)
+            {
+                case Block.BlockType.BlockProjectile: b = g.AddComponent<BlockProjectile>(); break;
+                case Block.BlockType.BlockStop: b = g.AddComponent<BlockStopper>(); break;
+                case Block.BlockType.BlockGift: b = g.AddComponent<BlockGift>(); break;
+                case Block.BlockType.Area9:
+                case Block.BlockType.Horizontal:
+                case Block.BlockType.Vertical:
+                    var e = g.AddComponent<BlockExplode>();
+                    // A 3 by 3 area, the whole row, the whole column.
+                    e.destroyWidth = type == Block.BlockType.Area9 ? 3 : type == Block.BlockType.Horizontal ? 14 : 1;
+                    e.destroyHighet = type == Block.BlockType.Area9 ? 3 : type == Block.BlockType.Horizontal ? 1 : 18;
+                    b = e;
+                    break;
+                default: b = g.AddComponent<Block>(); break;
+            }
+            b.type = type;
+            b.blockCollider = shape;
+            // The small blocks keep a half-size square of their own.
+            if (type == Block.BlockType.Block2 || type == Block.BlockType.Block2Spin)
+                poly.points = new[] { new Vector2(-0.64f, 0.64f), new Vector2(0.64f, 0.64f), new Vector2(0.64f, -0.64f), new Vector2(-0.64f, -0.64f) };
+            b.IsRotating = type == Block.BlockType.Block2Spin;
+            b.RotateSpeed = new Vector3(0, 0, 90);
+            b.IsMoving = type == Block.BlockType.MoveBlock;
+            b.MoveSpeed = new Vector3(1, 0, 0);
+            g.SetActive(false);
+            prefabs[t - 1] = g;
+        }
+        return prefabs;
+    }
+
+    static Projectile BallPrefab(string name, int damage, float size)
+    {
+        var s = SpriteObject(name, null, 0, 0, size, size);
+        s.gameObject.AddComponent<TrailRenderer>();
+        var p = s.gameObject.AddComponent<Projectile>();
+        p.StartSpeed = 12;
+        p.StartDamage = damage;
+        p.balls = Sprites(name, 6);
+        p.TrailMaterial = new Material();
+        p.mask = (1 << WallLayer) | (1 << BottomLayer) | (1 << BlockLayer);
+        s.gameObject.SetActive(false);
+        return p;
+    }
+
+    /// <summary>A board edge; the board gives it its wall collider. A side's first child is the wall's picture.</summary>
+    static RectTransform Spot(string name, Transform canvas, float x, float y, int layer)
+    {
+        var spot = (RectTransform)Ui(name, canvas, x, y).transform;
+        spot.gameObject.layer = layer;
+        Ui("Wall", spot, 0, 0, 0.2f, 9).AddComponent<Image>().sprite = Art.Blank("Wall");
+        return spot;
+    }
+
+    static GameObject BoostButton(string name, Transform parent, BoostsHandler boosts, int index, float x)
+    {
+        var b = Btn(name, parent, () => boosts.BoostOnClick(index), x, 0);
+        Ui("Image - Plus", b.transform, 0.4f, 0.4f).AddComponent<Image>().sprite = Art.Blank("Plus");
+        Label("Text - ObjectiveCount", b.transform, "", 0.4f, 0.4f);
+        Ui("Image - V", b.transform, 0.4f, 0.4f).AddComponent<Image>().sprite = Art.Blank("V");
+        return b.gameObject;
+    }
+
+    /// <summary>The level GameHandler.LevelJson holds: board, launcher, boosts, magnet and the moves, score and collect counts.</summary>
+    public static void BrickShooterGame()
+    {
+        MainCamera(10);
+        ServicesIfMissing();
+        var canvas = Ui("Canvas", null, 0, 0, 11.25f, 20).transform;
+        canvas.gameObject.AddComponent<Canvas>();
+        var references = References(canvas);
+        var number = Go("ScoreText");
+        number.AddComponent<TextMesh>();
+        number.AddComponent<MeshRenderer>();
+        number.AddComponent<TextNumber>().blacks = new TextMesh[0];
+        number.SetActive(false);
+        references.ScoreText = number;
+        var art = BrickShooterArt();
+
+        var game = Add<GameHandler>("GameHandler");
+        game.MovesText = Label("Moves", canvas, "", -3, 6);
+        game.ScoreText = Label("Score", canvas, "", 0, 6);
+        game.CollectText = Label("Collect", canvas, "", 3, 6);
+
+        var board = Add<Board>("Board");
+        board.Canvas = (RectTransform)canvas;
+        board.GridParent = Go("Grid").transform;
+        board.BlocksPrefabs = BlockPrefabs(art);
+        board.TopSpot = Spot("TopSpot", canvas, 0, 4.5f, WallLayer);
+        board.BottomSpot = Spot("BottomSpot", canvas, 0, -4.5f, BottomLayer);
+        board.LeftSpot = Spot("LeftSpot", canvas, -3.5f, 0, WallLayer);
+        board.RightSpot = Spot("RightSpot", canvas, 3.5f, 0, WallLayer);
+
+        var shooter = SpriteObject("Shooter", null, 0, -4).gameObject.AddComponent<Shooter>();
+        shooter.SizeRef = shooter.GetComponent<SpriteRenderer>();
+        shooter.FirePos = Go("FirePos", shooter.transform).transform;
+        shooter.ShootDelay = 0.1f;
+        shooter.BallPathParent = Go("BallPath").transform;
+        var dot = SpriteObject("PathDot", null, 0, 0, 0.15f, 0.15f);
+        dot.gameObject.AddComponent<BallPathScript>().balls = new[] { dot.sprite };
+        dot.gameObject.SetActive(false);
+        shooter.BallPathPrefab = dot.gameObject;
+        shooter.ProjectilePrefab = BallPrefab("Ball", 1, 0.25f).gameObject;
+        shooter.ProjectilePrefab2 = BallPrefab("Ball2", 2, 0.25f).gameObject;
+        shooter.ProjectilePrefab3 = BallPrefab("SuperBall", 3, 0.35f).gameObject;
+        shooter.ballsCount = Ui("BallsCount", canvas).AddComponent<BallsCount>();
+        shooter.ballsCount.txt = shooter.ballsCount.gameObject.AddComponent<Text>();
+        shooter.ballsCount.gameObject.SetActive(false);
+        var magnet = Btn("Magnet", canvas, game.MagnetOnClick, 4.5f, -4);
+        shooter.magnet = magnet.gameObject.AddComponent<MagnetButton>();
+        magnet.gameObject.SetActive(false);
+
+        var bottom = Ui("BottomPanel", canvas, 0, -7, 11, 2);
+        shooter.bottomPanel = bottom.AddComponent<BottomPanel>();
+        var boosts = Add<BoostsHandler>("BoostsHandler");
+        boosts.Ball3Parent = BoostButton("SuperBall", bottom.transform, boosts, 1, -3);
+        boosts.BombParent = BoostButton("Bomb", bottom.transform, boosts, 2, 0);
+        boosts.AimParent = BoostButton("SuperAim", bottom.transform, boosts, 3, 3);
+
+        Add<InputHandler>("InputHandler").mask = (1 << WallLayer) | (1 << BottomLayer) | (1 << BlockLayer);
+
+        ((GameOverPanel)Panels(canvas).GameOver).RetryScene = "BrickShooterGame";
+    }
+}

@@ -1,0 +1,154 @@
+using System.Linq;
+using BrickShooter;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+using T = BrickShooter.Block.BlockType;
+
+public class BrickShooterTests
+{
+    static string Cell(int x, int y, T type) => $"\"{x * 25 + y}\":{{\"X\":\"{x}\",\"Y\":\"{y}\",\"M\":\"{(int)type}\"}}";
+
+    /// <summary>
+    /// The game scene on a level of these cells and a collect block out of sight at the top (the
+    /// board moves down only while rows wait above), once the board has scrolled in. Column 3 is
+    /// straight above the launcher.
+    /// </summary>
+    static Board Play(int moves, params string[] cells)
+    {
+        GameHandler.LevelJson = JSON.Parse("{\"board\":{" + string.Join(",", cells.Append(Cell(6, 20, T.BlockCollect))) + "},\"rules\":{\"score\":\"5\",\"moves\":\"" + moves + "\"}}").AsObject;
+        GameHandler.LevelNumber = 3;
+        Harness.Start("BrickShooter", "BrickShooterGame");
+        Harness.Run("wait 5");
+        return Board.instance;
+    }
+
+    static string Text(string name) => Harness.Find<Text>(name).text;
+    static Projectile[] Balls => Shooter.instance.Projectiles.ToArray();
+
+    [Fact]
+    public void ALevelFromTheMapAimsFiresAndEndsTheTurn()
+    {
+        Harness.Start("BrickShooter", "Boot");
+        Harness.Run("wait 1.5", "click Level1/Button", "wait 0.5", "click Play", "wait 5");
+        Assert.Equal("BrickShooterGame", Engine.ActiveScene);
+        Assert.Equal(26, Engine.Objects.Count(g => g.GetComponent<Block>() != null && g.transform.parent != null));
+
+        Harness.Run("down -2 -3");
+        // The path runs to the left wall and shows three dots past it.
+        Assert.InRange(Engine.Objects.Count(g => g.name == "PathDot(Clone)" && g.activeSelf), 10, 20);
+        Harness.Run("up -2 -3", "wait 0.2");
+        Assert.Equal(0, Engine.Objects.Count(g => g.name == "PathDot(Clone)" && g.activeSelf));
+        Assert.False(Shooter.instance.CanShoot);
+        Assert.Equal("14", Text("Moves"));
+
+        Harness.Run("wait 6");
+        Assert.True(Shooter.instance.CanShoot);
+        Assert.True(int.Parse(Text("Score")) > 0);
+        Assert.All(Balls, b => Assert.True(Vector3.Distance(Shooter.instance.transform.position, b.transform.position) < 0.001f));
+    }
+
+    [Fact]
+    public void HitsTakeLivesAndScoreABlockAtZeroBreaksAndTheBoardMovesDown()
+    {
+        var board = Play(10, Cell(3, 6, T.Block), Cell(0, 7, T.Block));
+        Block block = board.GetBlock(3, 6), above = board.GetBlock(0, 7);
+        int lives = block.lives;
+
+        Harness.Run("tap 0 0", "wait 2");
+        Assert.Equal(lives - 3, block.lives);
+        Assert.Equal("3", Text("Score"));
+        Assert.Equal(-0.5f, above.transform.position.y, 3);
+
+        block.lives = 2;
+        Harness.Run("tap 0 0", "wait 3"); // the last ball goes on up to the top wall
+        Assert.False(block.gameObject.activeSelf);
+        Assert.Equal("14", Text("Score")); // 1 for the hit that leaves a life, 10 for the break
+        Assert.Equal(-1.5f, above.transform.position.y, 3);
+        Assert.True(Shooter.instance.CanShoot);
+    }
+
+    [Fact]
+    public void TheLevelIsWonWhenTheLastCollectBlockBreaksAndLostWhenMovesRunOut()
+    {
+        var board = Play(1, Cell(3, 6, T.BlockCollect));
+        board.GetBlock(3, 6).lives = 1;
+        board.GetBlock(6, 20).OnHit(100, null); // the one out of sight breaks first
+        Harness.Run("tap 0 0", "wait 2");
+        Assert.Equal("Level Complete!", Text("GameOverPanel/Title"));
+        Assert.Equal(3, PlayerPrefs.GetInt("mlc"));
+        Assert.Equal(2, PlayerPrefs.GetInt("lsta3")); // the win and the level's 5 points, not 90% of all
+        Assert.True(Host.Find("GiftPanel").activeSelf); // first win of a third level
+
+        Play(1, Cell(3, 6, T.BlockCollect));
+        Harness.Run("tap 0 0", "wait 2");
+        Assert.Equal("Level Failed", Text("GameOverPanel/Title"));
+        Assert.Equal(0, PlayerPrefs.GetInt("mlc"));
+    }
+
+    [Fact]
+    public void BoostsAreBoughtAtNoneThenAddABallBlastAnAreaAndShowTheWholePath()
+    {
+        var board = Play(10, Cell(2, 6, T.Block), Cell(3, 6, T.Block), Cell(4, 6, T.Block), Cell(3, 8, T.Block), Cell(3, 9, T.Block));
+        Assert.True(Host.Find("SuperBall/Image - Plus").activeSelf);
+        PlayerPrefs.SetInt("cur", 20);
+        Harness.Run("click SuperBall", "wait 0.5", "click BuyBoostPanel/Buy", "wait 0.5");
+        Assert.Equal(11, PlayerPrefs.GetInt("cur"));
+        Assert.Equal("3", Text("SuperBall/Text - ObjectiveCount"));
+
+        Harness.Run("click SuperBall", "wait 1");
+        Assert.Equal(2, PlayerPrefs.GetInt("SuperBallbs"));
+        Assert.Equal(3, Balls.Max(b => b.StartDamage));
+        Assert.Equal(4, Balls.Length);
+
+        PlayerPrefs.SetInt("Bombbs", 1);
+        Harness.Run("click Bomb", "tap 0 -1.5", "wait 0.5");
+        Assert.False(board.GetBlock(2, 6).gameObject.activeSelf || board.GetBlock(3, 6).gameObject.activeSelf || board.GetBlock(4, 6).gameObject.activeSelf);
+        Assert.True(board.GetBlock(3, 8).lives > 0); // two rows up: outside the 3 by 3
+        Assert.Equal(0, PlayerPrefs.GetInt("Bombbs"));
+        Assert.Equal("10", Text("Moves"));
+
+        Harness.Run("wait 1", "down 0.5 0");
+        int shortPath = Engine.Objects.Count(g => g.name == "PathDot(Clone)" && g.activeSelf);
+        PlayerPrefs.SetInt("SuperAimbs", 1);
+        Harness.Run("up -5 -9", "click SuperAim", "down 0.5 0");
+        Assert.True(Shooter.instance.IsSuperAim);
+        Assert.True(Engine.Objects.Count(g => g.name == "PathDot(Clone)" && g.activeSelf) > shortPath + 5);
+    }
+
+    [Fact]
+    public void TheMagnetBringsTheBallsInTheAirDown()
+    {
+        Play(10, Cell(3, 6, T.Block));
+        // Near the wall the balls bounce a long way up between the walls.
+        Harness.Run("tap 3.4 -2.9", "wait 0.5");
+        Assert.True(Host.Find("Magnet").activeInHierarchy);
+        Harness.Run("click Magnet", "wait 1.2");
+        Assert.True(Shooter.instance.CanShoot);
+        Assert.Equal("9", Text("Moves"));
+    }
+
+    [Fact]
+    public void AStopperHoldsABallUntilTheOthersAreBack()
+    {
+        var board = Play(10, Cell(3, 6, T.BlockStop), Cell(3, 7, T.Block));
+        board.GetBlock(3, 6).lives = 50;
+        Harness.Run("tap 0 0", "wait 0.3");
+        // The first ball has waited under the stopper since it hit it; the last is still on its way.
+        Assert.Equal(-2f, Balls[0].transform.position.y, 3);
+        Harness.Run("wait 2");
+        Assert.All(Balls, b => Assert.Equal(-4f, b.transform.position.y, 3));
+        Assert.True(Shooter.instance.CanShoot);
+        Assert.Equal(47, board.GetBlock(3, 6).lives);
+    }
+
+    [Fact]
+    public void GiftsGiveEachOfTheirThreeKinds()
+    {
+        var board = Play(10, Enumerable.Range(0, 7).SelectMany(x => new[] { Cell(x, 6, T.BlockGift), Cell(x, 7, T.BlockGift) }).ToArray());
+        var kinds = Enumerable.Range(0, 7).SelectMany(x => new[] { board.GetBlock(x, 6), board.GetBlock(x, 7) }).Select(b => ((BlockGift)b).giftType).Distinct();
+        Assert.Equal(3, kinds.Count());
+    }
+}
