@@ -2,6 +2,7 @@
 // origin, the launcher under it and the boosts below) and the level builder.
 using System.Linq;
 using BrickShooter;
+using BrickShooter.Builder;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
@@ -179,5 +180,71 @@ public static partial class Scenes
         Add<InputHandler>("InputHandler").mask = (1 << WallLayer) | (1 << BottomLayer) | (1 << BlockLayer);
 
         ((GameOverPanel)Panels(canvas).GameOver).RetryScene = "BrickShooterGame";
+    }
+
+    /// <summary>
+    /// The 7 by 25 grid on the left (cells of 0.7), the type buttons (named by block type), the
+    /// level, moves and score fields and the builder's buttons on the right. The Bot object wakes
+    /// only when BotPlay is pressed, and then goes on into the game.
+    /// </summary>
+    public static void BrickShooterBuilder()
+    {
+        MainCamera(10);
+        ServicesIfMissing();
+        var canvas = Ui("Canvas", null, 0, 0, 11.25f, 20).transform;
+        canvas.gameObject.AddComponent<Canvas>();
+        var art = BrickShooterArt();
+        Go("OverRideEvents").AddComponent<BrickShooterOverrideEvents>();
+        Go("SaveAndReadFromFile").AddComponent<SaveAndReadFromFile>();
+        Go("RandomLevelGenerater").AddComponent<RandomLevelGenerater>();
+
+        var input = Go("LevelBuilderInput").AddComponent<LevelBuilderInput>();
+        input.canvas = (RectTransform)canvas;
+        input.lines = Enumerable.Range(0, 4).Select(i => Ui("Line" + i, canvas).AddComponent<Image>()).ToArray();
+        foreach (var line in input.lines) line.gameObject.SetActive(false);
+
+        var cell = Ui("Cell", canvas).AddComponent<LevelBuilderCell>();
+        cell.main = Ui("Main", cell.transform).AddComponent<Image>();
+        cell.front = Ui("Front", cell.transform).AddComponent<Image>();
+        cell.SelectedIndicator = Ui("Selected", cell.transform).AddComponent<Image>().gameObject;
+        cell.SelectedIndicator.GetComponent<Image>().sprite = Art.Blank("Selected");
+        cell.SelectedIndicator.SetActive(false);
+        cell.EditorEmpty = Art.Blank("EditorEmpty");
+        cell.gameObject.AddComponent<Button>().onClick.AddListener(cell.OnClick);
+        cell.gameObject.SetActive(false);
+
+        var handler = Go("LevelBuilderHandler").AddComponent<LevelBuilderHandler>();
+        handler.prefab = cell.gameObject;
+        handler.CellsParent = (RectTransform)Ui("Cells", canvas, -2, 0, 4.9f, 17.5f).transform;
+        InputField Field(string name, float y)
+        {
+            var f = Ui(name, canvas, 4, y, 2, 0.6f).AddComponent<InputField>();
+            Label("Label", f.transform, name, -1.5f, 0);
+            return f;
+        }
+        handler.LevelInputField = Field("Level", 8);
+        handler.MovesInputField = Field("Moves", 7);
+        handler.ScoreInputField = Field("Score", 6);
+        handler.UserInputField = Field("User", 5);
+        handler.WebLevelInputField = Field("WebLevel", 4);
+        handler.RawStart = 10;
+        handler.BotLevelStart = 1;
+        handler.BotLevelCount = 1;
+
+        var names = System.Enum.GetNames(typeof(Block.BlockType));
+        for (int i = 0; i < names.Length; i++)
+        {
+            int type = i;
+            Btn(names[i], canvas, () => handler.SetCellMainTypeOnClick(type), 2 + 2 * (i % 2), 2.5f - 0.6f * (i / 2));
+        }
+        Btn("Save", canvas, () => handler.SaveLevel(), 2, -3);
+        Btn("Load", canvas, handler.LoadLevel, 4, -3);
+        Btn("PlayLevel", canvas, handler.PlayLevel, 2, -4);
+        Btn("Random", canvas, () => RandomLevelGenerater.instance.Random(), 4, -4);
+        Btn("CreateRawLevels", canvas, handler.CreateRawLevels, 2, -5);
+
+        var bot = Go("Bot").AddComponent<Bot>();
+        bot.gameObject.SetActive(false);
+        Btn("BotPlay", canvas, () => { bot.gameObject.SetActive(true); bot.BotPlay(); }, 4, -5);
     }
 }

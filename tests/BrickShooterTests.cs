@@ -1,5 +1,6 @@
 using System.Linq;
 using BrickShooter;
+using BrickShooter.Builder;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
@@ -150,5 +151,102 @@ public class BrickShooterTests
         var board = Play(10, Enumerable.Range(0, 7).SelectMany(x => new[] { Cell(x, 6, T.BlockGift), Cell(x, 7, T.BlockGift) }).ToArray());
         var kinds = Enumerable.Range(0, 7).SelectMany(x => new[] { board.GetBlock(x, 6), board.GetBlock(x, 7) }).Select(b => ((BlockGift)b).giftType).Distinct();
         Assert.Equal(3, kinds.Count());
+    }
+
+    [Fact]
+    public void TheBotsBallsWaitAtTheStopperNotAtTheirNextBounce()
+    {
+        var board = Play(10, Cell(3, 6, T.BlockStop), Cell(3, 7, T.Block));
+        board.GetBlock(3, 6).lives = 50;
+        new GameObject("Bot").AddComponent<Bot>();
+        // Off the right wall into the stopper's right side; from there they would go on to the wall.
+        InputHandler.instance.OnMouseUp(new Vector3(3, -3, 0));
+        for (int i = 0; i < 120 && !Shooter.instance.CanShoot; i++) Engine.Frame();
+        Assert.Equal(0.5f, Shooter.instance.transform.position.x, 2);
+    }
+}
+
+public class BrickShooterBuilderTests
+{
+    static string Temp()
+    {
+        var data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "factory-tests", "bs" + System.Guid.NewGuid().ToString("N"));
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "Resources", "Json"));
+        return data;
+    }
+
+    /// <summary>The builder, writing its levels under a folder of its own. Cell (x, y) is at (0.7x - 4.1, 0.7y - 8.4).</summary>
+    static LevelBuilderHandler Builder()
+    {
+        Harness.Start("BrickShooter", "BrickShooterBuilder");
+        Application.dataPath = Temp();
+        return LevelBuilderHandler.instance;
+    }
+
+    static T[] Types(LevelBuilderHandler h, int rows) => Enumerable.Range(0, 7).SelectMany(x => Enumerable.Range(0, rows).Select(y => h.AllCellsXY[x][y].MainType)).ToArray();
+
+    [Fact]
+    public void ALevelBuiltSavedAndLoadedBackHasItsBlocksAndRulesAndPlays()
+    {
+        var h = Builder();
+        // Row 0 by a drag one way, cells 2 to 4 of row 2 by a drag the other way.
+        Harness.Run("down -4.5 -8.8", "move 0.5 -8", "up 0.5 -8", "frames 2");
+        Assert.Equal(7, LevelBuilderInput.instance.SelectedCells.Count);
+        Harness.Run("click Block", "down -1 -6.5", "move -3 -7.3", "up -3 -7.3", "frames 2");
+        Assert.Equal(new[] { 2, 3, 4 }, LevelBuilderInput.instance.SelectedCells.Select(c => c.IndexX).OrderBy(x => x));
+        Assert.All(LevelBuilderInput.instance.SelectedCells, c => Assert.Equal(2, c.IndexY));
+        Harness.Run("key LeftShift down");
+        h.AllCellsXY[6][5].OnClick();
+        Harness.Run("key LeftShift up", "click BlockCollect", "type Level 7", "type Moves 9", "type Score 30", "click Save");
+        var built = Types(h, 6);
+
+        Harness.Run("click Random", "type Moves 1", "click Load");
+        Assert.Equal(built, Types(h, 6));
+        Assert.Equal(new[] { "9", "30" }, new[] { h.MovesInputField.text, h.ScoreInputField.text });
+
+        Harness.Run("click PlayLevel", "wait 5");
+        Assert.Equal("BrickShooterGame", Engine.ActiveScene);
+        Assert.Equal(7, GameHandler.LevelNumber);
+        Assert.Equal("9", Harness.Find<Text>("Moves").text);
+        Assert.Equal("4", Harness.Find<Text>("Collect").text);
+        Assert.Equal(T.Block, Board.instance.GetBlock(0, 0).type);
+        Assert.Equal(T.BlockCollect, Board.instance.GetBlock(6, 5).type);
+        Assert.Null(Board.instance.GetBlock(0, 1));
+    }
+
+    [Fact]
+    public void ARandomLevelKeepsEachPassToItsBands()
+    {
+        var h = Builder();
+        for (int i = 0; i < 3; i++)
+        {
+            Harness.Run("click Random");
+            int Count(T type, int from, int rows) => Enumerable.Range(from, System.Math.Min(rows, 25 - from)).Sum(y => Enumerable.Range(0, 7).Count(x => h.AllCellsXY[x][y].MainType == type));
+            // One collect block in each band of six rows, at most one gift and three ball blocks in each band of three.
+            Assert.All(new[] { 0, 6, 12, 18, 24 }, y => Assert.Equal(1, Count(T.BlockCollect, y, 6)));
+            Assert.All(Enumerable.Range(0, 9), b => Assert.InRange(Count(T.BlockGift, 3 * b, 3), 0, 1));
+            Assert.All(Enumerable.Range(0, 9), b => Assert.InRange(Count(T.BlockProjectile, 3 * b, 3), 0, 3));
+            Assert.All(new[] { 0, 10, 20 }, y => Assert.InRange(Count(T.BlockStop, y, 10), 0, 1));
+        }
+    }
+
+    [Fact]
+    public void TheBotPlaysALevelTenTimesAndWritesItsAverageMoves()
+    {
+        var h = Builder();
+        var level = System.IO.File.ReadAllText(System.IO.Path.Combine(Host.Root, "assets", "BrickShooter", "Resources", "Json", "level1.txt"));
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.dataPath, "Resources", "Json", "level1.txt"), level);
+        h.BotLevelCount = 0;
+
+        Harness.Run("click BotPlay");
+        for (int i = 0; i < 600 && !Debug.Lines.Contains("WARNING: BOT Finish "); i++) Harness.Run("wait 1");
+
+        var log = Debug.Lines.Single(l => l.StartsWith("WARNING: BOT Level 1 ")).Split(' ');
+        int low = int.Parse(log[5]), high = int.Parse(log[7]), avrg = int.Parse(log[9]);
+        Assert.InRange(avrg, low, high);
+        Assert.True(high <= 15);
+        var saved = JSON.Parse(System.IO.File.ReadAllText(Application.dataPath + "/BrickShooter/JsonBrickShooter/level1.txt"));
+        Assert.Equal(avrg.ToString(), saved["rules"]["moves"].Value);
+        Assert.Equal(JSON.Parse(level)["board"].ToString(), saved["board"].ToString());
     }
 }

@@ -155,7 +155,6 @@ namespace BrickShooter
 										float num = 0f;
 										if (Bot.IsActive ()) {
 												num = 1f;
-												base.transform.position = vector2;
 												yield return new WaitForFixedUpdate ();
 										} else {
 												float startTime = Time.time;
@@ -176,6 +175,9 @@ namespace BrickShooter
 												}
 										}
 										if (num >= 1f && this.movementIndex == index) {
+												// The bot's ball jumps to the segment's end here, so a ball stopped on the
+												// way stays where it was.
+												base.transform.position = vector2;
 												Audio.instance.playSound ("BrickShooter-BallHit");
 												// Captured before Recalc, which clears
 												// NextBlockToHit. Damage is applied after the new

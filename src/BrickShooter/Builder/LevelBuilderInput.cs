@@ -90,13 +90,13 @@ namespace BrickShooter.Builder
 
 		void ShowLine ()
 		{
-			// topRight gets the smaller x and y of the two corners, bottomLeft the larger; both
+			// topRight gets the larger x and y of the two corners, bottomLeft the smaller; both
 			// are in world space.
-			topRight = (lastMousePosition.y > mouseDown.y) ? mouseDown : lastMousePosition;
-			topRight.x = (lastMousePosition.x > mouseDown.x) ? mouseDown.x : lastMousePosition.x;
+			topRight = (lastMousePosition.y > mouseDown.y) ? lastMousePosition : mouseDown;
+			topRight.x = (lastMousePosition.x > mouseDown.x) ? lastMousePosition.x : mouseDown.x;
 
-			bottomLeft = (lastMousePosition.y > mouseDown.y) ? lastMousePosition : mouseDown;
-			bottomLeft.x = (lastMousePosition.x > mouseDown.x) ? lastMousePosition.x : mouseDown.x;
+			bottomLeft = (lastMousePosition.y > mouseDown.y) ? mouseDown : lastMousePosition;
+			bottomLeft.x = (lastMousePosition.x > mouseDown.x) ? mouseDown.x : lastMousePosition.x;
 
 			Vector3 topRightInCanvas = canvas.InverseTransformPoint (topRight);
 			Vector3 bottomLeftInCanvas = canvas.InverseTransformPoint (bottomLeft);
@@ -104,7 +104,7 @@ namespace BrickShooter.Builder
 			topRightInCanvas.z = 0f;
 			bottomLeftInCanvas.z = 0f;
 
-			// Can be negative; the bar positions below assume this sign.
+			// Never negative: topRight holds the larger corner.
 			Vector3 sizeInCanvas = topRightInCanvas - bottomLeftInCanvas;
 
 			foreach (Image tmpLine in lines) {

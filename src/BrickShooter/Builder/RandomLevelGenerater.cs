@@ -217,7 +217,7 @@ namespace BrickShooter.Builder
                         newListRows[y].Add(objectivesRows[y][x]);
                     }
                 }
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
                 {
                     objectivesRows.RemoveAt(0);
                 }
@@ -299,7 +299,7 @@ namespace BrickShooter.Builder
                         newListRows[y].Add(objectivesRows[y][x]);
                     }
                 }
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
                 {
                     objectivesRows.RemoveAt(0);
                 }
@@ -370,7 +370,7 @@ namespace BrickShooter.Builder
                         newListRows[y].Add(objectivesRows[y][x]);
                     }
                 }
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
                 {
                     objectivesRows.RemoveAt(0);
                 }
@@ -443,7 +443,7 @@ namespace BrickShooter.Builder
                         newListRows[y].Add(objectivesRows[y][x]);
                     }
                 }
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
                 {
                     objectivesRows.RemoveAt(0);
                 }
@@ -578,7 +578,7 @@ namespace BrickShooter.Builder
                         newListRows[y].Add(objectivesRows[y][x]);
                     }
                 }
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
                 {
                     objectivesRows.RemoveAt(0);
                 }
@@ -648,7 +648,7 @@ namespace BrickShooter.Builder
                         newListRows[y].Add(objectivesRows[y][x]);
                     }
                 }
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
                 {
                     objectivesRows.RemoveAt(0);
                 }
@@ -726,7 +726,7 @@ namespace BrickShooter.Builder
                         newListRows[y].Add(objectivesRows[y][x]);
                     }
                 }
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
                 {
                     objectivesRows.RemoveAt(0);
                 }
@@ -803,7 +803,7 @@ namespace BrickShooter.Builder
                         newListRows[y].Add(objectivesRows[y][x]);
                     }
                 }
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
                 {
                     objectivesRows.RemoveAt(0);
                 }
