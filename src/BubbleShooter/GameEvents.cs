@@ -154,9 +154,10 @@ public class GameEvents : MonoBehaviour
                 }
                 else
                 {
-                    // Without visuals no call in this loop invokes onFinish.
+                    // Without visuals the points come at once, and the last move calls onFinish.
                     Score += 200;
                     GameGui.instance.OnScoreChange(Score);
+                    if (MovesLeft <= 0) onFinish.Invoke();
                 }
             }
         }
