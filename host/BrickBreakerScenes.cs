@@ -41,3 +41,18 @@ public static partial class Scenes
         b.mask = ~(1 << 8);
     }
 }
+
+public static partial class Scenes
+{
+    /// <summary>BrickBreaker's builder: the builders' grid of cells, selected by a drag or a click (Shift adds).</summary>
+    public static void BrickBreakerBuilder()
+    {
+        var canvas = BuilderCanvas();
+        BuilderGrid(canvas, cell => cell.SelectBrickCell);
+        var input = canvas.gameObject.AddComponent<LevelBuilderMouseInputBrick>();
+        input.canvas = (RectTransform)canvas;
+        input.lines = SelectionLines(canvas);
+    }
+
+    static void SelectBrickCell(this LevelBuilderBrickCell cell) => LevelBuilderMouseInputBrick.instance.SelectCell(cell);
+}

@@ -120,6 +120,102 @@ public static partial class Scenes
         bot.BackToEditorButton = Btn("BackToEditor", canvas, bot.BackToEditorOnClick, 5, 8).gameObject;
     }
 
+    /// <summary>
+    /// The level builder: the grid of cells on the left (drag a rectangle or click cells, Shift
+    /// adds), on the right the type buttons Main0-Main9 and Sub0-Sub2, the level's number, scores
+    /// and moves, FromWeb, and Save, Load, Play and BotTest.
+    /// </summary>
+    public static void BubbleShooterBuilder()
+    {
+        var canvas = BuilderCanvas();
+        BuilderGrid(canvas, cell => cell.SelectBubbleCell);
+        var input = canvas.gameObject.AddComponent<LevelBuilderMouseInput>();
+        input.canvas = (RectTransform)canvas;
+        input.lines = SelectionLines(canvas);
+        canvas.gameObject.AddComponent<SaveAndReadFromFile>();
+        canvas.gameObject.AddComponent<WebLevelsRequest>();
+
+        var handler = canvas.gameObject.AddComponent<LevelBuilderHandler>();
+        var names = new[] { "Empty", "Blue", "Green", "Yellow", "Purple", "Red", "Pink", "Block", "Ice", "Spike" };
+        for (int i = 0; i < names.Length; i++)
+        {
+            int type = i;
+            Label("Name", Btn("Main" + i, canvas, () => handler.SetCellMainTypeOnClick(type), 2 + i % 5 * 2.2f, 20 - i / 5 * 2).transform, names[i]);
+        }
+        names = new[] { "None", "Question", "Cream" };
+        for (int i = 0; i < names.Length; i++)
+        {
+            int type = i;
+            Label("Name", Btn("Sub" + i, canvas, () => handler.SetCellSubTypeOnClick(type), 2 + i * 2.2f, 15).transform, names[i]);
+        }
+        InputField Field(string name, float y, string text)
+        {
+            Label(name + "Label", canvas, name, 3, y);
+            var f = Ui(name, canvas, 7, y, 3, 1).AddComponent<InputField>();
+            f.text = text;
+            return f;
+        }
+        handler.LevelInputField = Field("Level", 12, "");
+        handler.ScoreThreeInputField = Field("Score3", 10.5f, "600");
+        handler.ScoreTwoInputField = Field("Score2", 9, "400");
+        handler.ScoreOneInputField = Field("Score1", 7.5f, "200");
+        handler.MovesMaxInputField = Field("MovesMax", 6, "20");
+        handler.MovesMinInputField = Field("MovesMin", 4.5f, "20");
+        var web = Ui("FromWeb", canvas, 3, 3).AddComponent<Toggle>();
+        web.onValueChanged.AddListener(on => handler.FromWeb = on);
+        Label("Label", web.transform, "From web");
+        Btn("Save", canvas, handler.SaveLevel, 2, 1);
+        Btn("Load", canvas, handler.LoadLevel, 4.2f, 1);
+        Btn("Play", canvas, handler.PlayLevel, 6.4f, 1);
+        Btn("BotTest", canvas, handler.BotTestLevel, 8.6f, 1);
+    }
+
+    static void SelectBubbleCell(this BrickBreaker.LevelBuilderBrickCell cell) => LevelBuilderMouseInput.instance.SelectCell(cell);
+
+    /// <summary>The builders' camera and canvas, and the ReferanceHandler their cells draw with.</summary>
+    static Transform BuilderCanvas()
+    {
+        MainCamera(24);
+        var canvas = Ui("Canvas", null, 0, 0, 27, 48).transform;
+        canvas.gameObject.AddComponent<Canvas>();
+        References(canvas);
+        return canvas;
+    }
+
+    /// <summary>
+    /// The grid of cells the builders share. A cell's button selects it, as its inspector's
+    /// onClick does: the call is bound to the cell itself, so each copy selects itself.
+    /// </summary>
+    static LevelBuilderGrid BuilderGrid(Transform canvas, System.Func<BrickBreaker.LevelBuilderBrickCell, UnityEngine.Events.UnityAction> select)
+    {
+        var grid = canvas.gameObject.AddComponent<LevelBuilderGrid>();
+        grid.CellsParent = (RectTransform)Ui("Cells", canvas, -7, 0, 10, 43).transform;
+        var prefab = Ui("Cell", canvas);
+        var cell = prefab.AddComponent<BrickBreaker.LevelBuilderBrickCell>();
+        cell.main = prefab.AddComponent<Image>();
+        cell.main.sprite = canvas.GetComponentInChildren<ReferanceHandler>(true).EditorEmpty;
+        cell.main.color = Color.gray;
+        prefab.AddComponent<Button>().onClick.AddListener(select(cell));
+        cell.front = Ui("Front", prefab.transform).AddComponent<Image>();
+        cell.front.gameObject.SetActive(false);
+        cell.SelectedIndicator = Ui("Selected", prefab.transform).AddComponent<Image>().gameObject;
+        cell.SelectedIndicator.GetComponent<Image>().sprite = Art.Blank("Selected");
+        cell.SelectedIndicator.SetActive(false);
+        prefab.SetActive(false);
+        grid.prefab = prefab;
+        return grid;
+    }
+
+    /// <summary>The four sides of the selection rectangle.</summary>
+    static Image[] SelectionLines(Transform canvas) =>
+        Enumerable.Range(0, 4).Select(i =>
+        {
+            var line = Ui("Line" + i, canvas).AddComponent<Image>();
+            line.sprite = Art.Blank("Line");
+            line.gameObject.SetActive(false);
+            return line;
+        }).ToArray();
+
     /// <summary>A wall collider whose inner face lies on its position, outside the play area on the given side.</summary>
     static Transform Wall(string name, int layer, float side)
     {

@@ -57,9 +57,9 @@ namespace BrickBreaker
                 main.color = Color.gray;
                 main.sprite = ReferanceHandler.instance.EditorEmpty;
             }
-            // Main types 1 to 6 map to Balls[0] to Balls[5]; other values outside 0 to 9 keep the
-            // previous sprite.
-            if (MainType < 7 && MainType > 0) main.sprite = ReferanceHandler.instance.Balls[MainType - 1];
+            // Main types 1 to 6 map to Balls[1] to Balls[6], as in the game; other values outside 0
+            // to 9 keep the previous sprite.
+            if (MainType < 7 && MainType > 0) main.sprite = ReferanceHandler.instance.Balls[MainType];
             if (MainType == 7) main.sprite = ReferanceHandler.instance.BallBlock;
             if (MainType == 8) main.sprite = ReferanceHandler.instance.BallIce;
             if (MainType == 9) main.sprite = ReferanceHandler.instance.BallSpike;

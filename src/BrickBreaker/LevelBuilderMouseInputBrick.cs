@@ -173,7 +173,7 @@ namespace BrickBreaker
 
             LevelBuilderBrickCell cellToAdd;
 
-            foreach (var cell in LevelBuilderGridBrick.instance.AllCells)
+            foreach (var cell in BubbleShooter.LevelBuilderGrid.instance.AllCells)
             {
                 if (cell == null) continue;
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
+using BrickBreaker;
 
 namespace BubbleShooter
 {
@@ -10,7 +11,7 @@ namespace BubbleShooter
 		public static LevelBuilderMouseInput instance;
 
 
-		public List <LevelBuilderGridCell> SelectedCells = new List<LevelBuilderGridCell> ();
+		public List <LevelBuilderBrickCell> SelectedCells = new List<LevelBuilderBrickCell> ();
 		public Image [] lines;
 
 		Vector3 mouseDown;
@@ -139,14 +140,14 @@ namespace BubbleShooter
 		void SetSelectedCells ()
 		{
 			if (!ShiftPressed) {
-				foreach (LevelBuilderGridCell s in SelectedCells) {
+				foreach (LevelBuilderBrickCell s in SelectedCells) {
 					s.SelectedIndicator.SetActive (false);
 				}
 				SelectedCells.Clear ();
 			}
 
 
-			foreach (LevelBuilderGridCell s in LevelBuilderGrid.instance.AllCells) {
+			foreach (LevelBuilderBrickCell s in LevelBuilderGrid.instance.AllCells) {
 				if(s == null){
 					continue;
 				}
@@ -167,11 +168,11 @@ namespace BubbleShooter
 			}
 		}
 
-		public void SelectCell (LevelBuilderGridCell selectedCell)
+		public void SelectCell (LevelBuilderBrickCell selectedCell)
 		{
 			Clicked = true;
 			if (!ShiftPressed) {
-				foreach (LevelBuilderGridCell s in SelectedCells) {
+				foreach (LevelBuilderBrickCell s in SelectedCells) {
 					s.SelectedIndicator.SetActive (false);
 				}
 				SelectedCells.Clear ();

@@ -81,7 +81,7 @@ namespace BubbleShooter
         {
             if (!LevelBuilderHandler.instance.FromWeb)
             {
-                string data = SaveAndReadFromFile.ReadFile(Level, UnityEngine.Application.dataPath + "/Resources/Json/");
+                string data = SaveAndReadFromFile.ReadFile(level, UnityEngine.Application.dataPath + "/Resources/Json/");
                 LoadWithString(data);
             }
             else
@@ -92,7 +92,7 @@ namespace BubbleShooter
         }
         public bool LoadFromPath(int level, bool isEditor, string path)
         {
-            string data = SaveAndReadFromFile.ReadFile(Level, UnityEngine.Application.dataPath + path);
+            string data = SaveAndReadFromFile.ReadFile(level, UnityEngine.Application.dataPath + path);
             return LoadWithString(data);
         }
         public bool LoadWithString(string data)
