@@ -19,7 +19,7 @@ namespace BlockBlast
         /// </summary>
         public enum LevelObjective { BringDown, CollectColor, CollectJelly, CollectIce, CollectBox, CollectKey }
 
-        public const int RocketGroupSize = 5;
+        const int RocketGroupSize = 5;
         public const int ScorePerObject = 10;
 
         public static GameHandler instance;
@@ -39,7 +39,6 @@ namespace BlockBlast
         public int MaxMoves;
         public int MaxColor;
         public int ScoreMade;
-        public int StarsCount;
         public Transform[] StarsUI;
         public Text MovesText;
         public TopPanel TopBar;
@@ -51,6 +50,7 @@ namespace BlockBlast
         public event Action<bool> OnGameOver;
 
         int LevelScore;
+        int StarsCount;
         bool CanClick;
         List<Tile> SelectedTiles = new List<Tile>();
         List<Tile> FreeTiles = new List<Tile>();
