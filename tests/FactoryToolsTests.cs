@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using UnityEngine.UI;
 using UnityEngine;
 using Xunit;
 
@@ -72,5 +74,24 @@ public class FactoryToolsTests
         p.CurrentGameType = ProjectSelector.GameType.BrickShooter;
         ProjectSelector.CreateDescription();
         Assert.Equal("", Debug.Lines[Debug.Lines.Count - 1]);
+    }
+
+    [Fact]
+    public void TheScreenshotSceneShowsOneTitleInTwoColourSetsAndOneBoardSet()
+    {
+        Harness.Start("BlockBlast", "ScreenShots");
+        var creator = Harness.Find<ScreenShotCreator>("ScreenShotCreator");
+        for (int shot = 0; shot < 2; shot++)
+        {
+            Harness.Run("set ScreenShotCreator ScreenShotCreator test true");
+            var titles = creator.TextsParent.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToList();
+            Assert.Single(titles);
+            Assert.Single(creator.SetsParent.Cast<Transform>(), t => t.gameObject.activeSelf);
+            Assert.NotEqual(titles[0].Find("Afront").GetComponent<Text>().color, titles[0].Find("Bfront").GetComponent<Text>().color);
+        }
+        Harness.Run("wait 1");
+        var tiles = creator.SetsParent.GetComponentsInChildren<BlockBlast.Tile>(true);
+        Assert.NotEqual(tiles[0].TileImage.color, tiles[1].TileImage.color);
+        Assert.Equal(tiles[0].TileImage.color, tiles[2].TileImage.color);
     }
 }
