@@ -124,6 +124,12 @@ public static partial class Scenes
     /// <summary>The level GameHandler.LevelJson holds: board, launcher, boosts, magnet and the moves, score and collect counts.</summary>
     public static void BrickShooterGame()
     {
+        // Started on its own, the scene plays level 1, as the map would.
+        if (GameHandler.LevelJson == null)
+        {
+            GameHandler.LevelJson = SimpleJSON.JSON.Parse(SaveAndReadFromFile.ReadFile(1, "")).AsObject;
+            GameHandler.LevelNumber = 1;
+        }
         MainCamera(10);
         ServicesIfMissing();
         var canvas = Ui("Canvas", null, 0, 0, 11.25f, 20).transform;

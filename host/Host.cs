@@ -77,9 +77,11 @@ quit                        save and quit";
         {
             Execute(a, line);
         }
-        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+        catch (Exception e)
         {
-            Console.WriteLine("? " + line.Trim() + ": " + e.Message + " (help lists the commands)");
+            // as in Unity, an exception is shown and the next command runs
+            var bad = e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is InvalidCastException || e is OverflowException;
+            Console.WriteLine("? " + line.Trim() + ": " + (e is TargetInvocationException ? e.InnerException : e).Message + (bad ? " (help lists the commands)" : ""));
         }
         if (Application.Requests.Contains("Quit")) Quit();
     }

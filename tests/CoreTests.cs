@@ -34,4 +34,18 @@ public class CoreTests
 
         Assert.Equal("42", panel.CurrencyText.text);
     }
+
+    [Fact]
+    public void ACommandWhoseMethodThrowsOrWhoseArgumentHasTheWrongTypePrintsTheErrorAndTheNextRuns()
+    {
+        Harness.Start("BubbleShooter", "Boot");
+        Harness.Run("wait 1");
+        Application.dataPath = Path.Combine(Path.GetTempPath(), "factory-tests", "empty" + System.Guid.NewGuid().ToString("N"));
+
+        var shown = Harness.Run("call ProjectSelector ProjectSelector SaveProjectData", "set IAPPanel IAPPanel PackIds x", "print Level1");
+
+        Assert.Contains("? call ProjectSelector ProjectSelector SaveProjectData: Could not find a part of the path", shown);
+        Assert.Contains("? set IAPPanel IAPPanel PackIds x: Invalid cast", shown);
+        Assert.Contains("Level1/Button", shown);
+    }
 }
