@@ -17,14 +17,17 @@ public class SaveAndReadFromFile : MonoBehaviour
 
     /// <summary>
     /// Reads path + "level&lt;N&gt;.txt" when that file exists; otherwise the level comes from
-    /// Resources/Json/level&lt;N&gt;, and "null" is returned when that asset is absent.
+    /// Resources/Json/level&lt;N&gt; (unless fromResources is false), and "null" is returned when
+    /// that asset is absent.
     /// </summary>
-    public static string ReadFile(int wantedLevel, string path)
+    public static string ReadFile(int wantedLevel, string path, bool fromResources = true)
     {
         try
         {
             if (File.Exists(path + "level" + wantedLevel + ".txt"))
                 return File.ReadAllText(path + "level" + wantedLevel + ".txt");
+            if (!fromResources)
+                return "null";
             TextAsset textRe = Resources.Load("Json/level" + wantedLevel) as TextAsset;
 
             if (textRe == null)

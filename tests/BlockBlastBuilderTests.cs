@@ -104,4 +104,27 @@ public class BlockBlastBuilderTests
         Assert.Equal("{\"bd\":{\"minm\":\"20\"}}", File.ReadAllText(data + "/BlockBlast/Resources/botcompleted/sorted/level1.txt"));
         Assert.Equal("{\"r\":\"7\"}", File.ReadAllText(data + "/BlockBlast/Resources/readyforreview/sort/level31.txt"));
     }
+
+    [Fact]
+    public void LevelToolsLeaveTheShippedLevelsOut()
+    {
+        Harness.Start("BlockBlast", "BlockBlastBuilder");
+        var data = Application.dataPath + "/BlockBlast/Resources/";
+        var files = Harness.Find<SaveAndReadFromFile>("BotTester");
+        try
+        {
+            files.WritingToFile("2", "{\"bd\":{\"minm\":\"20\"}}", data + "prosseced/");
+            files.WritingToFile("7", "{\"r\":\"7\"}", data + "readyforreview/aaa2/");
+
+            Harness.Run("set BotTester BotTester moveLevels true", "set BotTester BotTester sortLevels true", "set BotTester BotTester sortSavedLevels true");
+
+            Assert.Equal(new[] { "level2.txt" }, Directory.GetFiles(data + "botcompleted/").Select(Path.GetFileName));
+            Assert.Equal(new[] { "level1.txt" }, Directory.GetFiles(data + "botcompleted/sorted/").Select(Path.GetFileName));
+            Assert.Equal(new[] { "level31.txt" }, Directory.GetFiles(data + "readyforreview/sort/").Select(Path.GetFileName));
+        }
+        finally
+        {
+            Directory.Delete(Application.dataPath + "/BlockBlast", true);
+        }
+    }
 }

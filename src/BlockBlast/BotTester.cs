@@ -493,7 +493,7 @@ namespace BlockBlast
             {
                 int levelNo = level;
                 string path = Application.dataPath + "/BlockBlast/Resources/prosseced/";
-                string jsonText = SaveAndReadFromFile.ReadFile(levelNo, path);
+                string jsonText = SaveAndReadFromFile.ReadFile(levelNo, path, false);
                 if (jsonText=="null")
                 {
                      continue;
@@ -524,7 +524,7 @@ namespace BlockBlast
             {
                 int levelNo = level;
                 string path = Application.dataPath + "/BlockBlast/Resources/botcompleted/";
-                string jsonText = SaveAndReadFromFile.ReadFile(levelNo, path);
+                string jsonText = SaveAndReadFromFile.ReadFile(levelNo, path, false);
                 if (jsonText=="null")
                 {
                     continue;
@@ -548,7 +548,7 @@ namespace BlockBlast
                 for (int level = 0; level < 500; level++)
                 {
                     string path = Application.dataPath + "/BlockBlast/Resources/readyforreview/aaa"+index+"/";
-                    string jsonText = SaveAndReadFromFile.ReadFile(level, path);
+                    string jsonText = SaveAndReadFromFile.ReadFile(level, path, false);
                     if (jsonText=="null")
                     {
                         continue;

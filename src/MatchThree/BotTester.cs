@@ -294,7 +294,7 @@ namespace MatchThree
 
                         string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/prosseced/";
 
-                        string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory);
+                        string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory, false);
                         if (json == "null")
                               continue;
 
@@ -325,7 +325,7 @@ namespace MatchThree
                         string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/";
                  
 
-                        string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory);
+                        string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory, false);
                         if (json == "null")
                               continue;
 
@@ -355,7 +355,7 @@ namespace MatchThree
                               string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/readyforreview/aaa"+j+"/";
 
 
-                              string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory);
+                              string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory, false);
                               if (json == "null")
                                     continue;
 
