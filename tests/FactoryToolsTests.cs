@@ -94,4 +94,18 @@ public class FactoryToolsTests
         Assert.NotEqual(tiles[0].TileImage.color, tiles[1].TileImage.color);
         Assert.Equal(tiles[0].TileImage.color, tiles[2].TileImage.color);
     }
+
+    [Fact]
+    public void AnotherAppSavesLoadsAndFindsItsSettings()
+    {
+        Harness.Start("BrickShooter", "Boot");
+        var config = File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "config.txt"));
+
+        Harness.Run("call ProjectSelector ProjectSelector SaveProjectData", "set ProjectSelector ProjectSelector ProductName x", "call ProjectSelector ProjectSelector LoadProjectData",
+                    "set ProjectSelector ProjectSelector PackageFind com.factory.brickshooter", "call ProjectSelector ProjectSelector PackageFindM");
+
+        Assert.Equal(config, File.ReadAllText(Path.Combine(Application.dataPath, "ProjectsData", "4.txt")));
+        Assert.Equal("Brick Shooter", ProjectSelector.instance.ProductName);
+        Assert.Equal(config.Trim(), Debug.Lines[Debug.Lines.Count - 1]);
+    }
 }
