@@ -96,35 +96,14 @@ public class BlockBlastBuilderTests
         files.WritingToFile("3", "{\"bd\":{\"minm\":\"20\"}}", data + "/BlockBlast/Resources/prosseced/");
         files.WritingToFile("4", "{\"bd\":{\"minm\":\"50\"}}", data + "/BlockBlast/Resources/prosseced/");
         files.WritingToFile("7", "{\"r\":\"7\"}", data + "/BlockBlast/Resources/readyforreview/aaa2/");
+        files.WritingToFile("5", "{}", data + "/Resources/Json/"); // a shipped level: the tools leave it out
 
         Harness.Run("set BotTester BotTester moveLevels true", "set BotTester BotTester sortLevels true", "set BotTester BotTester sortSavedLevels true");
 
-        Assert.True(File.Exists(data + "/BlockBlast/Resources/botcompleted/level3.txt"));
-        Assert.False(File.Exists(data + "/BlockBlast/Resources/botcompleted/level4.txt"));
+        Assert.Equal(new[] { "level3.txt" }, Directory.GetFiles(data + "/BlockBlast/Resources/botcompleted/").Select(Path.GetFileName));
+        Assert.Equal(new[] { "level1.txt" }, Directory.GetFiles(data + "/BlockBlast/Resources/botcompleted/sorted/").Select(Path.GetFileName));
         Assert.Equal("{\"bd\":{\"minm\":\"20\"}}", File.ReadAllText(data + "/BlockBlast/Resources/botcompleted/sorted/level1.txt"));
+        Assert.Equal(new[] { "level31.txt" }, Directory.GetFiles(data + "/BlockBlast/Resources/readyforreview/sort/").Select(Path.GetFileName));
         Assert.Equal("{\"r\":\"7\"}", File.ReadAllText(data + "/BlockBlast/Resources/readyforreview/sort/level31.txt"));
-    }
-
-    [Fact]
-    public void LevelToolsLeaveTheShippedLevelsOut()
-    {
-        Harness.Start("BlockBlast", "BlockBlastBuilder");
-        var data = Application.dataPath + "/BlockBlast/Resources/";
-        var files = Harness.Find<SaveAndReadFromFile>("BotTester");
-        try
-        {
-            files.WritingToFile("2", "{\"bd\":{\"minm\":\"20\"}}", data + "prosseced/");
-            files.WritingToFile("7", "{\"r\":\"7\"}", data + "readyforreview/aaa2/");
-
-            Harness.Run("set BotTester BotTester moveLevels true", "set BotTester BotTester sortLevels true", "set BotTester BotTester sortSavedLevels true");
-
-            Assert.Equal(new[] { "level2.txt" }, Directory.GetFiles(data + "botcompleted/").Select(Path.GetFileName));
-            Assert.Equal(new[] { "level1.txt" }, Directory.GetFiles(data + "botcompleted/sorted/").Select(Path.GetFileName));
-            Assert.Equal(new[] { "level31.txt" }, Directory.GetFiles(data + "readyforreview/sort/").Select(Path.GetFileName));
-        }
-        finally
-        {
-            Directory.Delete(Application.dataPath + "/BlockBlast", true);
-        }
     }
 }
