@@ -15,6 +15,10 @@ public class GameCurrency : MonoBehaviour {
 		startScale = transform.localScale;
 	}
 
+	private void Start() {
+		UpdateAmount();
+	}
+
 	/// <summary>
 	/// Repeated Show calls while shown are ignored, so the pop animation is not restarted.
 	/// </summary>

@@ -73,4 +73,14 @@ public class StartAndMapTests
         Harness.Run("click Level1/Button", "up 0 -3");
         Assert.Null(PanelController.instance.CurrentlyIn);
     }
+
+    [Fact]
+    public void TheMapShowsTheStoredCoinsWhenItOpens()
+    {
+        Harness.Start("BubbleShooter", "Boot");
+        PlayerPrefs.SetInt("cur", 46);
+        Harness.Run("wait 1.5");
+
+        Assert.Equal("46", Harness.Find<Text>("Coins/Amount").text);
+    }
 }
