@@ -93,6 +93,7 @@ public static partial class Scenes
         var objectives = Add<LevelObjectives>("LevelObjectives");
         objectives.Finger = Ui("Finger", canvas, 0, -3).AddComponent<Image>().gameObject;
         objectives.Finger.GetComponent<Image>().sprite = Art.Blank("Finger");
+        objectives.Finger.AddComponent<FingerScript>().Range = 0.3f;
         objectives.Finger.SetActive(false);
         var start = Ui("StartObjectivesPanel", canvas, -15, 0, 8, 3).AddComponent<UIStartObjectivesPanel>();
         start.objectiveParent = (RectTransform)Ui("Objectives", start.transform).transform;

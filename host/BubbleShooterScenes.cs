@@ -70,6 +70,7 @@ public static partial class Scenes
         player.BallPathParent = Go("BallPath").transform;
         player.BallPathPrefab = dot.gameObject;
         player.SwitchBallFinger = SpriteObject("SwitchBallFinger", null, -2, -9).gameObject;
+        player.SwitchBallFinger.AddComponent<FingerScript>().Range = 0.3f;
 
         var pc = Panels(canvas);
         ((GameOverPanel)pc.GameOver).RetryScene = "BubbleShooterGame";
@@ -243,6 +244,7 @@ public static partial class Scenes
         boost.Plus = Ui("Plus", btn.transform, 0.4f, 0.4f).AddComponent<Image>().gameObject;
         boost.Plus.GetComponent<Image>().sprite = Art.Blank("Plus");
         boost.Finger = SpriteObject("Finger", btn.transform, 0, 0.8f).gameObject;
+        boost.Finger.AddComponent<FingerScript>().Range = 0.3f;
         boost.Finger.SetActive(false);
         return (RectTransform)btn.transform;
     }
