@@ -95,12 +95,14 @@ public static partial class Scenes
         objectives.Finger.GetComponent<Image>().sprite = Art.Blank("Finger");
         objectives.Finger.AddComponent<FingerScript>().Range = 0.3f;
         objectives.Finger.SetActive(false);
-        var start = Ui("StartObjectivesPanel", canvas, -15, 0, 8, 3).AddComponent<UIStartObjectivesPanel>();
+        // Laid out in pixels, 35 to a unit: SetObjectiveCount shifts one or three goals 35 pixels to centre them.
+        var start = Ui("StartObjectivesPanel", canvas, -15, 0, 280, 105).AddComponent<UIStartObjectivesPanel>();
+        start.transform.localScale = Vector3.one / 35;
         start.objectiveParent = (RectTransform)Ui("Objectives", start.transform).transform;
         for (int i = 0; i < 4; i++)
         {
-            objectives.StartObjectivesImagesUI.Add(Ui("Objective" + (i + 1), start.objectiveParent, -3 + 2 * i, 0).AddComponent<Image>());
-            objectives.StartObjectivesTextsUI.Add(Label("Count", start.objectiveParent, "", -3 + 2 * i, -1));
+            objectives.StartObjectivesImagesUI.Add(Ui("Objective" + (i + 1), start.objectiveParent, -105 + 70 * i, 0, 35, 35).AddComponent<Image>());
+            objectives.StartObjectivesTextsUI.Add(Label("Count", start.objectiveParent, "", -105 + 70 * i, -35));
         }
         var boosts = Ui("BeforeBoostsMessage", canvas, -15, 0, 8, 3).AddComponent<BeforeBoostsMessage>();
         Label("Text", boosts.transform, "Tap groups of one colour; five or more make a rocket");

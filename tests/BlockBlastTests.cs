@@ -155,4 +155,16 @@ public class BlockBlastTests
         Harness.Run(Tap(6, 1), "wait 3");
         Assert.Equal(0, Left(GameHandler.LevelObjective.CollectIce));
     }
+
+    [Fact]
+    public void LevelThreesThreeStartGoalsSitInsideTheCanvas()
+    {
+        Harness.Start("BlockBlast", "Boot");
+        PlayerPrefs.SetInt("mlc", 2);
+        Harness.Run("wait 1.5", "click Level3/Button", "wait 0.5", "click Play", "wait 1.5");
+
+        var shown = LevelObjectives.instance.StartObjectivesImagesUI.Where(i => i.gameObject.activeSelf).ToList();
+        Assert.Equal(3, shown.Count);
+        Assert.All(shown, i => Assert.InRange(i.transform.position.x, -5.5f, 5.5f));
+    }
 }
