@@ -249,4 +249,19 @@ public class BrickShooterBuilderTests
         Assert.Equal(avrg.ToString(), saved["rules"]["moves"].Value);
         Assert.Equal(JSON.Parse(level)["board"].ToString(), saved["board"].ToString());
     }
+
+    [Fact]
+    public void ALevelSavedWithNoScorePlaysAndItsWinEarnsTheScoreStar()
+    {
+        var h = Builder();
+        Harness.Run("key LeftShift down", "frames 2");
+        h.AllCellsXY[3][6].OnClick();
+        h.AllCellsXY[6][20].OnClick();
+        Harness.Run("key LeftShift up", "click BlockCollect", "type Level 7", "type Moves 9", "click Save", "click PlayLevel", "wait 5");
+        Board.instance.GetBlock(3, 6).lives = 1;
+        Board.instance.GetBlock(6, 20).OnHit(100, null);
+        Harness.Run("tap 0 0", "wait 2");
+        Assert.Equal("Level Complete!", Harness.Find<Text>("GameOverPanel/Title").text);
+        Assert.Equal(2, PlayerPrefs.GetInt("lsta7")); // the win and the score, not 90% of all
+    }
 }

@@ -46,7 +46,7 @@ namespace BrickShooter
         void Start()
         {
             moves = int.Parse(LevelJson["rules"]["moves"]);
-            levelScore = int.Parse(LevelJson["rules"]["score"]);
+            int.TryParse(LevelJson["rules"]["score"], out levelScore);
             Board.instance.CreateGrid(LevelJson);
             Shooter.instance.SetUp();
             BoostsHandler.instance.SyncUi();
