@@ -146,4 +146,17 @@ public class BubbleShooterTests
         Assert.Contains(Debug.Lines, l => l.StartsWith("BOT level 1 won"));
         Assert.False(Host.Find("BackToEditor").activeSelf);
     }
+
+    [Fact]
+    public void AWinOnTheLastMoveSavesTheScoreAndStarThatTheLevelEndsWith()
+    {
+        // Five blocks hang from the blues: they don't count toward the win and fall after it.
+        Play("{\"5\":{\"1\":\"1-0\",\"2\":\"1-0\"},\"6\":{\"3\":\"7-0\",\"4\":\"7-0\",\"5\":\"7-0\",\"6\":\"7-0\",\"7\":\"7-0\"}}", moves: 1);
+        Shoot("-0.1 0");
+
+        Assert.Equal("Level Complete!", Text("GameOverPanel/Title"));
+        Assert.Equal("110", Text("Canvas/Score")); // 15 + 20 + 25, and 10 for each block
+        Assert.Equal(110, PlayerPrefs.GetInt("lsco4"));
+        Assert.Equal(1, PlayerPrefs.GetInt("lsta4"));
+    }
 }

@@ -72,14 +72,16 @@ public class GameEvents : MonoBehaviour
 
     void CheckLevelGoals()
     {
+        // The win is completed in OnFinishTurn, once the shot's last pops and falls are scored.
         if (TotalBallsInGame.Count == 0)
         {
             DidWin = true;
-            LevelCompleted();
         }
     }
     public void OnFinishTurn()
     {
+        if (DidWin)
+            LevelCompleted();
         // Runs only while balls remain, so a turn that cleared the board never opens the no-moves
         // panel.
         if (TotalBallsInGame.Count > 0)
