@@ -155,4 +155,14 @@ public class BlockBlastTests
         Harness.Run(Tap(6, 1), "wait 3");
         Assert.Equal(0, Left(GameHandler.LevelObjective.CollectIce));
     }
+
+    [Fact]
+    public void ATapOnTheBoardsRightEdgeIsOffTheBoard()
+    {
+        Play(Objs((GameHandler.LevelObjective.CollectBox, 1, 0)), 5);
+
+        Harness.Run("tap 4.5 0", "wait 1");
+
+        Assert.Empty(Engine.Exceptions);
+    }
 }

@@ -97,13 +97,13 @@ namespace BlockBlast
             var tileWidth = boardWidth / 9;
             var tileHeight = boardHeight / 9;
 
-            // Truncation picks the cell; a point exactly on the top or right edge gives index 9,
-            // past a nine-wide grid.
+            // Truncation picks the cell; a point on the top or right edge, or a hair inside it by
+            // rounding, gives index 9, past a nine-wide grid: it is off the board too.
             var tileX = (int)(Mathf.Abs (downLeft.x - position.x) / tileWidth);
             var tileY = (int)(Mathf.Abs (downLeft.y - position.y) / tileHeight);
 
 
-            return Board.instance.BoardTiles [tileX] [tileY];
+            return tileX < 9 && tileY < 9 ? Board.instance.BoardTiles [tileX] [tileY] : null;
         }
     }
 }
