@@ -217,4 +217,26 @@ public class MatchThreeTests
         Assert.Contains(Board.instance.BoardTiles.SelectMany(c => c), t => pieces.IndexOf(t.GetMainObject()) != t.GetX() * 12 + t.GetY());
         Assert.True(GameHandler.instance.CanClick);
     }
+
+    [Fact]
+    public void LineWhoseStarterAnEarlierLinesRocketTookStillClearsAndTheMoveEnds()
+    {
+        Play();
+        Paint(3, 4, Color.Red);
+        Paint(5, 4, Color.Red);
+        Obj(2, 4).ChangeType(Type.Horizontal, new CounterByReferance(), 0, Color.Red);
+        Paint(5, 5, Color.Green);
+        Paint(5, 7, Color.Green);
+
+        // Red in at (4, 4) lines up with the rocket, whose row takes the green that comes to (5, 4)
+        // to head the four greens of column 5.
+        Drag(T(4, 4), T(5, 4));
+        Harness.Run("wait 5");
+
+        // The rocket's row and the three greens above it: 12 pieces at least.
+        Assert.True(GameHandler.instance.ScoreMade >= 120);
+        Assert.Equal(108, Board.instance.BoardTiles.Sum(c => c.Count(t => t.GetMainObject() != null)));
+        Assert.Equal("19", Harness.Find<Text>("TopBar/Moves").text);
+        Assert.True(GameHandler.instance.CanClick);
+    }
 }

@@ -284,7 +284,7 @@ namespace MatchThree
 
         void Apply(MatchResult result, CounterByReferance counter, List<Tile> effectTiles)
         {
-            if (result.actionType == MatchResult.EActionType.ChangeOnlyStarter)
+            if (result.actionType == MatchResult.EActionType.ChangeOnlyStarter && result.starter.GetMainObject() != null)
             {
                 // The members go into the new special, so a special among them does not fire.
                 foreach (Tile member in result.members)
