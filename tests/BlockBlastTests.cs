@@ -167,4 +167,14 @@ public class BlockBlastTests
         Assert.Equal(3, shown.Count);
         Assert.All(shown, i => Assert.InRange(i.transform.position.x, -5.5f, 5.5f));
     }
+
+    [Fact]
+    public void ATapOnTheBoardsRightEdgeIsOffTheBoard()
+    {
+        Play(Objs((GameHandler.LevelObjective.CollectBox, 1, 0)), 5);
+
+        Harness.Run("tap 4.5 0", "wait 1");
+
+        Assert.Empty(Engine.Exceptions);
+    }
 }
