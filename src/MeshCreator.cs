@@ -26,6 +26,7 @@ public class MeshCreator : MonoBehaviour
     }
     void LateUpdate()
     {
+        Destroy(GetComponent<MeshRenderer>().material);
         GetComponent<MeshRenderer>().material = new Material(mat);
         GetComponent<MeshRenderer>().material.color = color;
         // Vertices are scaled by the sprite's world half-width and divided by the parent's world

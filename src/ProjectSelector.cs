@@ -195,8 +195,7 @@ public class ProjectSelector : MonoBehaviour
     }
 
     /// <summary>
-    /// The target may hold files but no subdirectories. Only its files are deleted before the
-    /// non-recursive Directory.Delete.
+    /// An existing target is deleted with all it holds, then made anew.
     /// </summary>
     static void CopyAll(DirectoryInfo source, DirectoryInfo target)
     {
@@ -209,7 +208,7 @@ public class ProjectSelector : MonoBehaviour
             {
                 File.Delete(file);
             }
-            Directory.Delete(target.FullName);
+            Directory.Delete(target.FullName, true);
         }
 
         Directory.CreateDirectory(target.FullName);
@@ -371,7 +370,7 @@ public class ProjectSelector : MonoBehaviour
                 Debug.Log("Could not Open the file: " + GetFile(wantedLevel) + " for reading.");
                 return level;
             }
-            StreamReader reader = File.OpenText(GetPath() + GetFile(wantedLevel));
+            using StreamReader reader = File.OpenText(GetPath() + GetFile(wantedLevel));
             string s = reader.ReadLine();
             if (s != null)
             {
@@ -469,7 +468,7 @@ public class ProjectSelector : MonoBehaviour
             {
                 if (File.Exists(GetPath() + instance.GetFile(i)))
                 {
-                    StreamReader reader = File.OpenText(GetPath() + instance.GetFile(i));
+                    using StreamReader reader = File.OpenText(GetPath() + instance.GetFile(i));
                     string s = reader.ReadLine();
                     if (s != null)
                     {

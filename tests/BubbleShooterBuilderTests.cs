@@ -43,6 +43,7 @@ public class BubbleShooterBuilderTests
         BuildAndSave();
         Assert.Same(ReferanceHandler.instance.Balls[2], Cell(1, 1).main.sprite); // the game's picture for green
         ClearGrid();
+        Assert.Equal((0, false), (Cell(3, 3).SubType, Cell(3, 3).front.gameObject.activeSelf)); // an emptied cell drops its Cream
 
         Harness.Run("type Level 6", "click Load");
         Assert.Equal(0, Cell(1, 1).MainType);

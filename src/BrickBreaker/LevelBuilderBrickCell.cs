@@ -24,6 +24,7 @@ namespace BrickBreaker
         public void SetMainType(int type)
         {
             MainType = type;
+            if (MainType == 0) SubType = 0;
             SetGraphics();
         }
 
