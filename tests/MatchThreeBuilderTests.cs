@@ -62,6 +62,22 @@ public class MatchThreeBuilderTests
     }
 
     [Fact]
+    public void CellSelectedOnPressAndHeldStaysTheSelectionAndDrawsNoBox()
+    {
+        Harness.Start("MatchThree", "MatchThreeBuilder");
+        Harness.Run("down -4.6 -5.6", "move -2.4 -3.4", "up -2.4 -3.4", "frames 3");
+        var cell = LevelBuilderHandler.instance.AllCells.First(c => c.transform.position == new Vector3(1, 1, 0));
+
+        // The press on the cell selects it before the frame runs; the button is held a few frames.
+        LevelBuilderInput.instance.SelectCell(cell);
+        Harness.Run("down 1 1", "frames 3");
+        Assert.DoesNotContain(LevelBuilderInput.instance.lines, l => l.gameObject.activeSelf);
+        Harness.Run("up 1 1", "frames 3");
+
+        Assert.Equal(new[] { cell }, LevelBuilderInput.instance.SelectedCells);
+    }
+
+    [Fact]
     public void BotPlaysALevelToItsEndTenTimesAndWritesItsMoves()
     {
         Harness.Start("MatchThree", "MatchThreeBuilder");

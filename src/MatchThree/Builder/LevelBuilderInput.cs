@@ -32,10 +32,10 @@ namespace MatchThree.Builder
 
         void Update()
         {
-            // SelectCell sets Clicked, so the whole frame's mouse handling is skipped and a click
-            // on a cell does not also start a box. The frame countdown is skipped as well.
+            // SelectCell sets Clicked, so the mouse handling is skipped until the button is up and a
+            // click on a cell does not also start a box. The frame countdown is skipped as well.
             if (Clicked)
-                Clicked = false;
+                Clicked = Input.GetMouseButton(0);
             else
             {
                 Vector3 mousePosition = Input.mousePosition;
