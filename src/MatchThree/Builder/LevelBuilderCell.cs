@@ -60,6 +60,8 @@ public class LevelBuilderCell : MonoBehaviour
       public void SetMainType(int type)
       {
             MainType = type;
+            if (MainType == 0)
+                  SubType = 0;
             SetGraphics();
       }
 
