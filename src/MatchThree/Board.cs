@@ -139,9 +139,9 @@ namespace MatchThree
             float scale = Mathf.Min(8 / tilesAreaSize.x, 11 / tilesAreaSize.y);
             BoardParent.localScale *= scale;
 
-            // Shifts the board by half the bar height difference, always upward. Bars of 200 and
-            // 120 give 40.
-            float dif = Mathf.Abs(sizeBottomBar.y - sizeTopBar.y) * 0.5f;
+            // Shifts the board by half the bar height difference, toward the shorter bar. A bottom
+            // bar of 200 and a top bar of 120 give 40 upward.
+            float dif = (sizeBottomBar.y - sizeTopBar.y) * 0.5f;
             BoardParent.localPosition = new Vector3(0, dif, 0);
 
         }
