@@ -52,6 +52,27 @@ public class BlockBlastBuilderTests
     }
 
     [Fact]
+    public void AClickOnACellSelectsItAndHidesTheOutline()
+    {
+        Builder();
+        var cell = BlockBlast.Builder.LevelBuilderHandler.instance.AllCells[0];
+        var input = BlockBlast.Builder.LevelBuilderInput.instance;
+
+        // the button's click comes in the release frame, before the input's Update...
+        Harness.Run("down -4 -5");
+        Input.SetMouseButton(0, false);
+        Harness.Run("click Cell(Clone)", "frames 3");
+        Assert.Equal(new[] { cell }, input.SelectedCells);
+        Assert.DoesNotContain(input.lines, l => l.gameObject.activeSelf);
+
+        // ...or after it
+        Select(1, 0, 2, 0);
+        Harness.Run("down -4 -5", "up -4 -5", "click Cell(Clone)", "frames 3");
+        Assert.Equal(new[] { cell }, input.SelectedCells);
+        Assert.True(cell.SelectedIndicator.activeSelf);
+    }
+
+    [Fact]
     public void SaveWithNoObjectiveOnSwitchesOneOnAndNeedsALevelNumber()
     {
         var data = Builder();

@@ -29,11 +29,17 @@ namespace BlockBlast.Builder
         // Update is called once per frame
         private void Update()
         {
-            // A cell click sets Clicked, so the frame that handled it skips drag handling;
-            // otherwise the same press would also start a rectangle.
+            // A cell click sets Clicked, so the frame that handled it skips drag handling; the
+            // click's press has drawn the outline and may have queued a rectangle, so the outline
+            // goes and the rectangle is dropped, else it would clear the cell just selected.
             if (Clicked)
             {
                 Clicked = false;
+                foreach (Image line in lines)
+                {
+                    line.gameObject.SetActive(false);
+                }
+                countFramesDelay = 0;
 
                 return;
             }
