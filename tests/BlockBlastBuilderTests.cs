@@ -33,11 +33,12 @@ public class BlockBlastBuilderTests
         Select(0, 0, 1, 0);
         Harness.Run("click Types/Box");
         Select(4, 8, 4, 8);
-        Harness.Run("click Types/Key", "type BringDownTypes 1", "type BringDownCount 1", "type Boxes 2", "type Moves 12", "type Level 9", "click Save");
+        Harness.Run("click Types/Key", "call LevelBuilder LevelBuilderHandler SetCellSubTypeOnClick 3", "type BringDownTypes 1", "type BringDownCount 1", "type Boxes 2", "type Moves 12", "type Level 9", "click Save");
 
         Select(0, 0, 8, 8);
-        Harness.Run("click Types/Empty", "type Moves 3", "type Boxes 0", "click Load", "type Level 10", "click Save");
+        Harness.Run("click Types/Empty", "call LevelBuilder LevelBuilderHandler SetCellSubTypeOnClick 0", "type Moves 3", "type Boxes 0", "click Load", "type Level 10", "click Save");
         Assert.Equal(File.ReadAllText(data + "/JsonBlockBlast/level9.txt"), File.ReadAllText(data + "/JsonBlockBlast/level10.txt"));
+        Assert.Equal(3, BlockBlast.Builder.LevelBuilderHandler.instance.AllCells[4 * 9 + 8].SubType);
 
         Harness.Run("click Play", "frames 2");
         Assert.Equal("BlockBlastGame", Engine.ActiveScene);

@@ -135,6 +135,7 @@ namespace BlockBlast.Builder
                 child["X"] = instance.AllCells[i].IndexX.ToString();
                 child["Y"] = instance.AllCells[i].IndexY.ToString();
                 child["M"] = instance.AllCells[i].MainType.ToString();
+                child["S"] = instance.AllCells[i].SubType.ToString();
                 json.Add(i.ToString(), child);
             }
 
@@ -142,7 +143,8 @@ namespace BlockBlast.Builder
         }
         /// <summary>
         /// Cells are matched by X and Y, not by key. An entry with no matching cell is ignored, and
-        /// a cell with no entry keeps its current type. Every entry scans the whole grid.
+        /// a cell with no entry keeps its current type. An entry with no sub type S, as in the
+        /// shipped levels, clears the cell's. Every entry scans the whole grid.
         /// </summary>
         public static void ConvertJsonToTileData(JSONClass json)
         {
@@ -151,12 +153,14 @@ namespace BlockBlast.Builder
                 int X = int.Parse(json[i]["X"]);
                 int Y = int.Parse(json[i]["Y"]);
                 int M = int.Parse(json[i]["M"]);
+                int S = json[i]["S"] != null ? int.Parse(json[i]["S"]) : 0;
 
                 for (int j = 0; j < instance.AllCells.Count; j++)
                 {
                     if (instance.AllCells[j].IndexX == X && instance.AllCells[j].IndexY == Y)
                     {
                         instance.AllCells[j].MainType = M;
+                        instance.AllCells[j].SubType = S;
                         instance.AllCells[j].SetGraphics();
                     }
                 }
