@@ -335,9 +335,9 @@ namespace BlockBlast
             {
                 this.ObjectsInTile.Add(playObject);
             }
-            // Reports the tile as occupied only when it holds a main object and also an unfalling
-            // object.
-            if (!this.IsFree() && (this.GetUnFallingObject() != null))
+            // Reports the tile as occupied when it holds a main object or an unfalling object, the
+            // opposite of the exit's free test.
+            if (!this.IsFree() || (this.GetUnFallingObject() != null))
             {
                 GameHandler.instance.OnTileFree(this, false);
             }
