@@ -280,9 +280,10 @@ namespace BlockBlast.Builder
             LevelBuilderObjectives.instance.SyncUiFromList();
 
 
-            // Takes moves and score from the level's "bd" data. Moves are rounded down to an even
-            // number, e.g. minm 7 gives 6.
-            if (BCS == true)
+            // Takes moves and score from the level's "bd" data, where the bot has written it (the
+            // editor's own saves have none). Moves are rounded down to an even number, e.g. minm 7
+            // gives 6.
+            if (BCS == true && json["bd"] != null)
             {
                 MovesInputField.text = ((int.Parse(json["bd"]["minm"].Value) / 2) * 2).ToString();
                 ScoreInputField.text = json["bd"]["mins"].Value;
