@@ -57,6 +57,11 @@ namespace BlockBlast.Builder
         public void SetMainType(int type)
         {
             MainType = type;
+            // An empty cell (main type 0) cannot hold a sub type.
+            if (MainType == 0)
+            {
+                SubType = 0;
+            }
             SetGraphics();
         }
 
