@@ -183,6 +183,7 @@ namespace BlockBlast.Builder
         public void SelectCell(LevelBuilderCell selectedCell)
         {
             Clicked = true;
+            bool wasSelected = SelectedCells.Contains(selectedCell);
             if (!ShiftPressed)
             {
                 foreach (LevelBuilderCell cell in SelectedCells)
@@ -191,7 +192,7 @@ namespace BlockBlast.Builder
                 }
                 SelectedCells.Clear();
             }
-            if (!SelectedCells.Contains(selectedCell))
+            if (!wasSelected)
             {
                 SelectedCells.Add(selectedCell);
                 selectedCell.SelectedIndicator.SetActive(true);
