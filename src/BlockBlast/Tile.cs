@@ -102,9 +102,10 @@ namespace BlockBlast
         {
             Vector3 localPosition = base.transform.localPosition;
             // The +8 and -4 shift the index by +4, which is even and so leaves the parity, and the
-            // colour, unchanged. The int cast truncates toward zero.
-            int num = (((int) (localPosition.x / 80f)) + 8) + -4;
-            int num2 = (((int) (localPosition.y / 80f)) + 8) + -4;
+            // colour, unchanged. Flooring gives the cells on either side of zero different
+            // indices, where truncation toward zero would give both 0.
+            int num = ((Mathf.FloorToInt(localPosition.x / 80f)) + 8) + -4;
+            int num2 = ((Mathf.FloorToInt(localPosition.y / 80f)) + 8) + -4;
             bool flag = ((num % 2) == 0) && ((num2 % 2) == 0);
             if (((num % 2) == 1) && ((num2 % 2) == 1))
             {
