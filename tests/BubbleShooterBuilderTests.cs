@@ -96,6 +96,23 @@ public class BubbleShooterBuilderTests
     }
 
     [Fact]
+    public void AClickOnACellSelectsItAndHidesTheOutlineInBothBuilders()
+    {
+        foreach (var game in new[] { "BubbleShooter", "BrickBreaker" })
+        {
+            Harness.Start(game, game + "Builder");
+            // the button's click comes in the release frame, before the input's Update...
+            Harness.Run("down -9 19.3");
+            Input.SetMouseButton(0, false);
+            Harness.Run("click Cell3_3", "frames 3");
+            Assert.False(Host.Find("Line0").activeSelf);
+            // ...or after it
+            Harness.Run("down -11 21", "up -11 21", "click Cell1_1", "frames 3");
+            Assert.Equal((true, false), (Cell(1, 1).SelectedIndicator.activeSelf, Cell(3, 3).SelectedIndicator.activeSelf));
+        }
+    }
+
+    [Fact]
     public void BrickBreakersBuilderSelectsOnTheSameGrid()
     {
         Harness.Start("BrickBreaker", "BrickBreakerBuilder");

@@ -36,10 +36,15 @@ namespace BrickBreaker
         private void Update()
         {
             // A cell click sets this, so the same frame's mouse input is not also handled as a
-            // drag.
+            // drag: the click's outline goes and its queued box is dropped.
             if (Clicked)
             {
                 Clicked = false;
+                foreach (var item in lines)
+                {
+                    item.gameObject.SetActive(false);
+                }
+                countFramesDelay = 0;
                 return;
             }
 
@@ -196,6 +201,7 @@ namespace BrickBreaker
         public void SelectCell(LevelBuilderBrickCell selectedCell)
         {
             Clicked = true;
+            bool wasSelected = SelectedCells.Contains(selectedCell);
             if (!ShiftPressed)
             {
                 foreach (var cell in SelectedCells)
@@ -206,7 +212,7 @@ namespace BrickBreaker
             }
 
             // Clicking an already selected cell toggles it off.
-            if (!SelectedCells.Contains(selectedCell))
+            if (!wasSelected)
             {
                 SelectedCells.Add(selectedCell);
                 selectedCell.SelectedIndicator.SetActive(true);

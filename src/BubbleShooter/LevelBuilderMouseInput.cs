@@ -32,12 +32,17 @@ namespace BubbleShooter
 
 		/// <summary>
 		/// Clicked is raised by SelectCell and makes the next Update skip all mouse handling for
-		/// one frame, so a cell click is not also treated as the start of a drag.
+		/// one frame, so a cell click is not also treated as the start of a drag: the click's
+		/// outline goes and its queued box is dropped, else the box would clear the cell.
 		/// </summary>
 		void Update ()
 		{
 			if (Clicked) {
 				Clicked = false;
+				foreach (Image item in lines) {
+					item.gameObject.SetActive (false);
+				}
+				countFramesDelay = 0;
 				return;
 			}
 			
@@ -171,6 +176,7 @@ namespace BubbleShooter
 		public void SelectCell (LevelBuilderBrickCell selectedCell)
 		{
 			Clicked = true;
+			bool wasSelected = SelectedCells.Contains (selectedCell);
 			if (!ShiftPressed) {
 				foreach (LevelBuilderBrickCell s in SelectedCells) {
 					s.SelectedIndicator.SetActive (false);
@@ -179,7 +185,7 @@ namespace BubbleShooter
 			}
 
 			// Clicking an already selected cell toggles it off, including with Shift held.
-			if (!SelectedCells.Contains (selectedCell)) {
+			if (!wasSelected) {
 				
 				SelectedCells.Add (selectedCell);
 				selectedCell.SelectedIndicator.SetActive (true);
