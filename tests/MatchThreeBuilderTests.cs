@@ -75,6 +75,10 @@ public class MatchThreeBuilderTests
         Harness.Run("up 1 1", "frames 3");
 
         Assert.Equal(new[] { cell }, LevelBuilderInput.instance.SelectedCells);
+
+        // A cell's button click comes after the release: the press's empty box does not undo it.
+        Harness.Run("down -4 -5", "up -4 -5", "click Cell(Clone)", "frames 3");
+        Assert.Equal(new Vector3(-4, -5, 0), LevelBuilderInput.instance.SelectedCells.Single().transform.position);
     }
 
     [Fact]

@@ -33,9 +33,15 @@ namespace MatchThree.Builder
         void Update()
         {
             // SelectCell sets Clicked, so the mouse handling is skipped until the button is up and a
-            // click on a cell does not also start a box. The frame countdown is skipped as well.
+            // click on a cell does not also start a box: the press's outline goes and a queued box
+            // is dropped, else it would clear the cell.
             if (Clicked)
+            {
                 Clicked = Input.GetMouseButton(0);
+                foreach (Image line in lines)
+                    line.gameObject.SetActive(false);
+                countFramesDelay = 0;
+            }
             else
             {
                 Vector3 mousePosition = Input.mousePosition;
