@@ -129,6 +129,16 @@ public class BrickShooterTests
         Harness.Run("click Magnet", "wait 1.2");
         Assert.True(Shooter.instance.CanShoot);
         Assert.Equal("9", Text("Moves"));
+
+        // Switched off while shown, each is hidden then and shows again when next due: the bottom
+        // panel at the turn's end, the magnet on the next volley.
+        GameObject magnet = Host.Find("Magnet"), bottom = Host.Find("BottomPanel");
+        bottom.SetActive(false);
+        Harness.Run("tap 0 0", "wait 0.5");
+        magnet.SetActive(false);
+        Harness.Run("wait 3", "tap 0 0", "wait 0.5");
+        Assert.True(magnet.activeSelf);
+        Assert.True(bottom.activeSelf);
     }
 
     [Fact]

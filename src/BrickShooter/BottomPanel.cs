@@ -38,8 +38,10 @@ public class BottomPanel : MonoBehaviour {
 			return;
 
 		// StartCoroutine cannot run on an inactive object.
-		if(!gameObject.activeInHierarchy)
+		if(!gameObject.activeInHierarchy) {
+			showT = false;
 			return;
+		}
 		StartCoroutine (ShowHideC(false));
 	}
 

@@ -36,7 +36,7 @@ namespace BrickShooter
             showV = showV.x < 0.00001f ? transform.localScale : showV;
 
             // A coroutine cannot be started on an inactive object.
-            if (!gameObject.activeInHierarchy) { return; }
+            if (!gameObject.activeInHierarchy) { showT = false; return; }
 
             StartCoroutine(ShowHideC(false));
         }
