@@ -156,6 +156,20 @@ public class BrickShooterTests
     }
 
     [Fact]
+    public void ABallHeldAfterABounceStaysWhenABlockBreaks()
+    {
+        var board = Play(10, Cell(3, 6, T.BlockStop), Cell(0, 7, T.Block));
+        board.GetBlock(3, 6).lives = 50;
+        // Off the right wall into the stopper's right side: the first ball is held, the others are on their way.
+        Harness.Run("tap 3 -3", "wait 0.65");
+        var held = Balls[0].transform.position;
+        board.GetBlock(0, 7).OnHit(100, null);
+        Harness.Run("wait 0.1");
+        Assert.Equal(held.x, Balls[0].transform.position.x, 3);
+        Assert.Equal(held.y, Balls[0].transform.position.y, 3);
+    }
+
+    [Fact]
     public void GiftsGiveEachOfTheirThreeKinds()
     {
         var board = Play(10, Enumerable.Range(0, 7).SelectMany(x => new[] { Cell(x, 6, T.BlockGift), Cell(x, 7, T.BlockGift) }).ToArray());
