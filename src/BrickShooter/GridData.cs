@@ -52,7 +52,7 @@ namespace BrickShooter
 		/// </summary>
 		public GridCell GetCell(int x,int y)
 		{
-			if (GridCells.Count>x && GridCells[x].Count>y)
+			if (x >= 0 && y >= 0 && GridCells.Count>x && GridCells[x].Count>y)
 			{
 				return GridCells[x][y];
 			}
