@@ -229,9 +229,9 @@ namespace BrickShooter.Builder
 		public void LoadLevel ()
 		{
 			int level = 0;
-			if (LevelInputField.text.Length > 0) {
+			try {
 				level = int.Parse (LevelInputField.text);
-			} else {
+			} catch {
 				return;
 			}
 
@@ -260,9 +260,9 @@ namespace BrickShooter.Builder
 		public void PlayLevel ()
 		{
 			int level = 0;
-			if (LevelInputField.text.Length > 0) {
+			try {
 				level = int.Parse (LevelInputField.text);
-			} else {
+			} catch {
 				return;
 			}
 
