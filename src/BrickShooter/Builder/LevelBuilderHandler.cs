@@ -133,6 +133,7 @@ namespace BrickShooter.Builder
 			// Clears every cell first, so cells missing from the JSON end up empty.
 			for (int i = 0; i < instance.AllCells.Count; i++) {
 				instance.AllCells [i].MainType = Block.BlockType.Non;
+				instance.AllCells [i].SubType = 0;
 				instance.AllCells [i].SetGraphics ();
 			}
 
