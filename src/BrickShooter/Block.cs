@@ -256,7 +256,7 @@ namespace BrickShooter
                     ChangeDirection();
 
                     v = FarRight.position;
-                    v.x = v.x - (Board.instance.CellSize * extra - 0.01f);
+                    v.x = v.x - (Board.instance.CellSize * extra + 0.01f);
                     v.y = transform.position.y;
                     transform.position = v;
                 }
