@@ -30,17 +30,17 @@ namespace BrickShooter
 			List<Vector3> points = new List<Vector3> ();
 
 			float distance = 0.25f;
-			float passedDistance = distance;
+			float passedDistance = 0f;
 			for (int i = 0; i < HitPoints.Count - 1; i++) {
 				float currentDistance = Vector3.Distance (HitPoints [i], HitPoints [i + 1]);
-				float currentPassedDistance = passedDistance;
+				float currentPassedDistance = 0f;
 				int count = 0;
 				while (currentPassedDistance < currentDistance) {
 					Vector3 pos = HitPoints [i] + (HitPoints [i + 1] - HitPoints [i]) * (currentPassedDistance / currentDistance);
 
 					Vector3 dir = pos + (HitPoints [i + 1] - HitPoints [i]) * ((distance - passedDistance) / currentDistance);
 
-					if (currentDistance - currentPassedDistance >= distance) {
+					if (currentDistance - currentPassedDistance >= distance - passedDistance) {
 						currentPassedDistance += distance - passedDistance;
 						passedDistance = 0f;
 						points.Add (dir);
@@ -53,7 +53,7 @@ namespace BrickShooter
 						}
 					} else {
 						// Carries the unused length into the next segment.
-						passedDistance = distance - (currentDistance - currentPassedDistance);
+						passedDistance += currentDistance - currentPassedDistance;
 						break;
 					}
 				}
