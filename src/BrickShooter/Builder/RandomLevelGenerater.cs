@@ -119,11 +119,11 @@ namespace BrickShooter.Builder
                 var min = 7;
 
                 int count;
-                // This counts the two rows before iRow. For rows 0 and 1 the start index is
-                // negative and the counting loop body never runs, so the count stays 0.
+                // This counts the two rows before iRow, or the one row before row 1; for row 0
+                // the count stays 0.
                 int blocksOnTopRows = 0;
                 //select count blocks to place into row
-                for (int y = iRow - 2; y < iRow && y >= 0; y++)
+                for (int y = Mathf.Max(iRow - 2, 0); y < iRow; y++)
                 {
                     for (int xx = 0; xx < rows[y].Count; xx++)
                     {
