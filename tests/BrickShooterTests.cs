@@ -129,6 +129,16 @@ public class BrickShooterTests
         Harness.Run("click Magnet", "wait 1.2");
         Assert.True(Shooter.instance.CanShoot);
         Assert.Equal("9", Text("Moves"));
+
+        // Switched off while shown, each is hidden then and shows again when next due: the bottom
+        // panel at the turn's end, the magnet on the next volley.
+        GameObject magnet = Host.Find("Magnet"), bottom = Host.Find("BottomPanel");
+        bottom.SetActive(false);
+        Harness.Run("tap 0 0", "wait 0.5");
+        magnet.SetActive(false);
+        Harness.Run("wait 3", "tap 0 0", "wait 0.5");
+        Assert.True(magnet.activeSelf);
+        Assert.True(bottom.activeSelf);
     }
 
     [Fact]
@@ -143,6 +153,20 @@ public class BrickShooterTests
         Assert.All(Balls, b => Assert.Equal(-4f, b.transform.position.y, 3));
         Assert.True(Shooter.instance.CanShoot);
         Assert.Equal(47, board.GetBlock(3, 6).lives);
+    }
+
+    [Fact]
+    public void ABallHeldAfterABounceStaysWhenABlockBreaks()
+    {
+        var board = Play(10, Cell(3, 6, T.BlockStop), Cell(0, 7, T.Block));
+        board.GetBlock(3, 6).lives = 50;
+        // Off the right wall into the stopper's right side: the first ball is held, the others are on their way.
+        Harness.Run("tap 3 -3", "wait 0.65");
+        var held = Balls[0].transform.position;
+        board.GetBlock(0, 7).OnHit(100, null);
+        Harness.Run("wait 0.1");
+        Assert.Equal(held.x, Balls[0].transform.position.x, 3);
+        Assert.Equal(held.y, Balls[0].transform.position.y, 3);
     }
 
     [Fact]

@@ -133,6 +133,7 @@ namespace BrickShooter.Builder
 			// Clears every cell first, so cells missing from the JSON end up empty.
 			for (int i = 0; i < instance.AllCells.Count; i++) {
 				instance.AllCells [i].MainType = Block.BlockType.Non;
+				instance.AllCells [i].SubType = 0;
 				instance.AllCells [i].SetGraphics ();
 			}
 
@@ -229,9 +230,9 @@ namespace BrickShooter.Builder
 		public void LoadLevel ()
 		{
 			int level = 0;
-			if (LevelInputField.text.Length > 0) {
+			try {
 				level = int.Parse (LevelInputField.text);
-			} else {
+			} catch {
 				return;
 			}
 
@@ -260,9 +261,9 @@ namespace BrickShooter.Builder
 		public void PlayLevel ()
 		{
 			int level = 0;
-			if (LevelInputField.text.Length > 0) {
+			try {
 				level = int.Parse (LevelInputField.text);
-			} else {
+			} catch {
 				return;
 			}
 
