@@ -213,6 +213,9 @@ public class BrickShooterBuilderTests
     public void ALevelBuiltSavedAndLoadedBackHasItsBlocksAndRulesAndPlays()
     {
         var h = Builder();
+        // A cell's button click comes after the release: the press's empty box does not undo it.
+        Harness.Run("down -4.1 -8.4", "up -4.1 -8.4", "click Cell(Clone)", "frames 3");
+        Assert.Single(LevelBuilderInput.instance.SelectedCells);
         // Row 0 by a drag one way, cells 2 to 4 of row 2 by a drag the other way.
         Harness.Run("down -4.5 -8.8", "move 0.5 -8", "up 0.5 -8", "frames 2");
         Assert.Equal(7, LevelBuilderInput.instance.SelectedCells.Count);

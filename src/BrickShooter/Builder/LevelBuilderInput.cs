@@ -35,9 +35,14 @@ namespace BrickShooter.Builder
 
 		void Update ()
 		{
-			// Skips one frame after a cell click so that click doesn't also start or end a drag.
+			// Skips one frame after a cell click so that click doesn't also start or end a drag:
+			// the press's outline goes and its queued box is dropped, else it would clear the cell.
 			if (Clicked) {
 				Clicked = false;
+				foreach (Image tmpLine in lines) {
+					tmpLine.gameObject.SetActive (false);
+				}
+				countFramesDelay = 0;
 				return;
 			}
 
