@@ -53,6 +53,9 @@ namespace BrickShooter.Builder
 		public void SetMainType (Block.BlockType type)
 		{
 			MainType = type;
+			if (MainType == Block.BlockType.Non) {
+				SubType = 0;
+			}
 			SetGraphics ();
 		}
 
