@@ -159,4 +159,18 @@ public class BubbleShooterTests
         Assert.Equal(110, PlayerPrefs.GetInt("lsco4"));
         Assert.Equal(1, PlayerPrefs.GetInt("lsta4"));
     }
+
+    [Fact]
+    public void ASuperBallWhoseLineLeavesOverTheWallsPopsTheBallsOnItAndTheTurnGoesOn()
+    {
+        // Fifty rows on the right: the top bar stands above the walls, so the line up the side leaves the play area.
+        Play("{\"9\":{" + string.Join(",", Enumerable.Range(1, 50).Select(r => "\"" + r + "\":\"1-0\"")) + "}}");
+        PlayerPrefs.SetInt("cur", 9);
+        Harness.Run("wait 10", "click SuperBall", "wait 0.5", "click BuyBoostPanel/Buy", "wait 0.5", "click SuperBall", "wait 2.5");
+        Assert.Equal(BoostGui.BoostType.SuperBall, PlayerHandler.instance.ShootingBall.boostType);
+
+        Shoot("1.02 0");
+        Assert.Equal("595", Text("Canvas/Score")); // nine on the line pop, 15 to 55, and the 28 below them fall
+        Assert.Equal(BoostGui.BoostType.Non, PlayerHandler.instance.ShootingBall.boostType); // the next ball is ready
+    }
 }

@@ -413,7 +413,7 @@ namespace BubbleShooter
                 while (ray.collider != null && ray.collider.gameObject.layer == 12)
                 {
                     ray = Physics2D.Raycast(origin, dir);
-                    if (ray.collider.gameObject.layer == 12) // 12 is "Ball"
+                    if (ray.collider != null && ray.collider.gameObject.layer == 12) // 12 is "Ball"
                     {
                         var b = ray.collider.gameObject.GetComponent<Ball>();
                         if (b != null && b != searchBall)
