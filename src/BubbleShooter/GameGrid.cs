@@ -269,11 +269,11 @@ public class GameGrid : MonoBehaviour
         }
         else
         {
-            // This assumes both cached balls are already set.
-            if (ball.GridCell.indexY < mLowestBall.GridCell.indexY)
+            // A cache left cleared (no ball in the grid since) takes the new ball.
+            if (mLowestBall == null || ball.GridCell.indexY < mLowestBall.GridCell.indexY)
                 mLowestBall = ball;
 
-            if (ball.GridCell.indexY > mHighestBall.GridCell.indexY)
+            if (mHighestBall == null || ball.GridCell.indexY > mHighestBall.GridCell.indexY)
                 mHighestBall = ball;
         }
 
