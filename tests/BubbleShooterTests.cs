@@ -41,6 +41,7 @@ public class BubbleShooterTests
         Assert.Equal("70", Text("Canvas/Score")); // 15 + 20 + 25, and 10 for the block that fell
         Assert.Equal("19", Harness.Find<TextMesh>("Moves").text);
         Assert.NotNull(At(1, 1));
+        Assert.False(BallsAnimations.instance.BallsHittedAnimating); // the block's wobble beside the shot is over
     }
 
     [Fact]

@@ -169,7 +169,7 @@ namespace BubbleShooter
 
                     if (i == balls.Count)
                     {
-                        BallsHittedAnimating = true;
+                        BallsHittedAnimating = false;
                     }
 
                 ; }));
