@@ -204,6 +204,7 @@ public class GameGrid : MonoBehaviour
 
         if (calc)
         {
+            mLowestBall = null;
             // Scans from row 0 upward; the first filled cell found is the lowest ball.
             for (int indexY = 0; indexY < BallCellsGrid[0].Count; indexY++)
             {
@@ -230,6 +231,7 @@ public class GameGrid : MonoBehaviour
 
         if (calc)
         {
+            mHighestBall = null;
             // Scans from the last row downward to find the highest ball.
             for (int indexY = BallCellsGrid[0].Count - 1; indexY >= 0; indexY--)
             {
