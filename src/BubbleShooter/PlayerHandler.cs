@@ -43,18 +43,18 @@ namespace BubbleShooter
             for (int i = 0; i < HitPoints.Count - 1; i++)
             {
                 float PointsDist = Vector3.Distance(HitPoints[i], HitPoints[i + 1]);
-                float PathDist = prevPointDiff;
+                float PathDist = prevPointDiff - PathPointReduce;
                 int addCount = 0;
                 while (PathDist < PointsDist)
                 {
                     Vector3 pathPointPos = HitPoints[i] + (HitPoints[i + 1] - HitPoints[i]) * (PathDist / PointsDist);
-                    // Offsets by the part of the step still owed from the previous segment; once
-                    // prevPointDiff is zero this is the plain position at PathDist.
-                    Vector3 offsetVect = pathPointPos + (HitPoints[i + 1] - HitPoints[i]) * ((PathPointReduce - prevPointDiff) / PointsDist);
+                    // PathDist is the last dot, below zero while it lies on the previous segment;
+                    // the next dot is one step past it.
+                    Vector3 offsetVect = pathPointPos + (HitPoints[i + 1] - HitPoints[i]) * (PathPointReduce / PointsDist);
                     if (PointsDist - PathDist >= PathPointReduce)
                     {
-                        PathDist += PathPointReduce - prevPointDiff;
-                        prevPointDiff = 0f;
+                        PathDist += PathPointReduce;
+                        prevPointDiff = PathPointReduce;
                         PathPoints.Add(offsetVect);
                         addCount++;
                         // Without super aim the path stops three dots past the first bounce, so
