@@ -41,6 +41,7 @@ public class BubbleShooterTests
         Assert.Equal("70", Text("Canvas/Score")); // 15 + 20 + 25, and 10 for the block that fell
         Assert.Equal("19", Harness.Find<TextMesh>("Moves").text);
         Assert.NotNull(At(1, 1));
+        Assert.False(BallsAnimations.instance.BallsHittedAnimating); // the block's wobble beside the shot is over
     }
 
     [Fact]
@@ -158,5 +159,19 @@ public class BubbleShooterTests
         Assert.Equal("110", Text("Canvas/Score")); // 15 + 20 + 25, and 10 for each block
         Assert.Equal(110, PlayerPrefs.GetInt("lsco4"));
         Assert.Equal(1, PlayerPrefs.GetInt("lsta4"));
+    }
+
+    [Fact]
+    public void ASuperBallWhoseLineLeavesOverTheWallsPopsTheBallsOnItAndTheTurnGoesOn()
+    {
+        // Fifty rows on the right: the top bar stands above the walls, so the line up the side leaves the play area.
+        Play("{\"9\":{" + string.Join(",", Enumerable.Range(1, 50).Select(r => "\"" + r + "\":\"1-0\"")) + "}}");
+        PlayerPrefs.SetInt("cur", 9);
+        Harness.Run("wait 10", "click SuperBall", "wait 0.5", "click BuyBoostPanel/Buy", "wait 0.5", "click SuperBall", "wait 2.5");
+        Assert.Equal(BoostGui.BoostType.SuperBall, PlayerHandler.instance.ShootingBall.boostType);
+
+        Shoot("1.02 0");
+        Assert.Equal("595", Text("Canvas/Score")); // nine on the line pop, 15 to 55, and the 28 below them fall
+        Assert.Equal(BoostGui.BoostType.Non, PlayerHandler.instance.ShootingBall.boostType); // the next ball is ready
     }
 }

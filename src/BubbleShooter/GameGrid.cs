@@ -204,6 +204,7 @@ public class GameGrid : MonoBehaviour
 
         if (calc)
         {
+            mLowestBall = null;
             // Scans from row 0 upward; the first filled cell found is the lowest ball.
             for (int indexY = 0; indexY < BallCellsGrid[0].Count; indexY++)
             {
@@ -230,6 +231,7 @@ public class GameGrid : MonoBehaviour
 
         if (calc)
         {
+            mHighestBall = null;
             // Scans from the last row downward to find the highest ball.
             for (int indexY = BallCellsGrid[0].Count - 1; indexY >= 0; indexY--)
             {
@@ -269,11 +271,11 @@ public class GameGrid : MonoBehaviour
         }
         else
         {
-            // This assumes both cached balls are already set.
-            if (ball.GridCell.indexY < mLowestBall.GridCell.indexY)
+            // A cache left cleared (no ball in the grid since) takes the new ball.
+            if (mLowestBall == null || ball.GridCell.indexY < mLowestBall.GridCell.indexY)
                 mLowestBall = ball;
 
-            if (ball.GridCell.indexY > mHighestBall.GridCell.indexY)
+            if (mHighestBall == null || ball.GridCell.indexY > mHighestBall.GridCell.indexY)
                 mHighestBall = ball;
         }
 
