@@ -29,10 +29,10 @@ namespace BrickBreaker
             // Stops within 0.05 units to avoid jittering around the target.
             if (Mathf.Abs(transform.position.x - x) < 0.05f) return;
 
-            var a = Speed * Time.deltaTime;
+            var step = Speed * Time.deltaTime;
             var pos = transform.position;
             // Moves a fixed Speed per second toward the target rather than snapping to the mouse.
-            pos.x += x > pos.x ? a : -a;
+            pos.x += x > pos.x ? step : -step;
             pos.x = checkBounds(ref pos.x);
             transform.position = pos;
         }
