@@ -54,11 +54,11 @@ namespace BrickBreaker
             {
                 for (int i = 0; i < YCount; i++)
                 {
-                    var tmp = Instantiate(BrickPrefab);
+                    var brick = Instantiate(BrickPrefab);
                     // Columns are centred on x = 0 and rows hang down from the top edge, each
                     // offset by half a brick to its centre.
-                    tmp.transform.position = new Vector3(x * BrickSize.x - WorldWidth / 2 + BrickSize.x / 2, y - i * BrickSize.y - BrickSize.y / 2, 0);
-                    tmp.SetActive(true);
+                    brick.transform.position = new Vector3(x * BrickSize.x - WorldWidth / 2 + BrickSize.x / 2, y - i * BrickSize.y - BrickSize.y / 2, 0);
+                    brick.SetActive(true);
                 }
             }
         }
