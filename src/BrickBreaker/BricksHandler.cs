@@ -39,7 +39,7 @@ namespace BrickBreaker
             WorldWidth = rightEdge.transform.position.x - leftEdge.transform.position.x;
 
             var y = topEdge.transform.position.y;
-            BrickSize.x = WorldWidth / 11;
+            BrickSize.x = WorldWidth / XCount;
             // The width is split into 11 columns and bricks are half as tall as wide; a width of
             // 11 gives bricks 1 by 0.5.
             BrickSize.y = BrickSize.x / 2;
