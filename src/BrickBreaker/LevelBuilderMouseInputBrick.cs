@@ -12,8 +12,8 @@ namespace BrickBreaker
 
         private Vector3 mouseDown;
         private Vector3 lastMousePosition;
-        private Vector3 topRight;
         private Vector3 bottomLeft;
+        private Vector3 topRight;
 
         public List<LevelBuilderBrickCell> SelectedCells
             = new List<LevelBuilderBrickCell>();
@@ -116,24 +116,24 @@ namespace BrickBreaker
 
         private void ShowLine()
         {
-            // Despite the names, topRight holds the lower y and the lower x, and bottomLeft the
-            // higher of each; SetSelectedCells relies on this.
-            topRight = lastMousePosition.y > mouseDown.y ? mouseDown : lastMousePosition;
-            topRight.x = lastMousePosition.x > mouseDown.x ? mouseDown.x : lastMousePosition.x;
+            // bottomLeft holds the lower y and the lower x, and topRight the higher of each;
+            // SetSelectedCells relies on this.
+            bottomLeft = lastMousePosition.y > mouseDown.y ? mouseDown : lastMousePosition;
+            bottomLeft.x = lastMousePosition.x > mouseDown.x ? mouseDown.x : lastMousePosition.x;
 
-            bottomLeft = lastMousePosition.y > mouseDown.y ? lastMousePosition : mouseDown;
-            bottomLeft.x = lastMousePosition.x > mouseDown.x ? lastMousePosition.x : mouseDown.x;
+            topRight = lastMousePosition.y > mouseDown.y ? lastMousePosition : mouseDown;
+            topRight.x = lastMousePosition.x > mouseDown.x ? lastMousePosition.x : mouseDown.x;
 
             // Lines are placed in canvas space while the corners stay in world space for the cell
             // test.
-            var top = canvas.InverseTransformPoint(topRight);
             var bottom = canvas.InverseTransformPoint(bottomLeft);
-            top.z = 0;
+            var top = canvas.InverseTransformPoint(topRight);
             bottom.z = 0;
+            top.z = 0;
 
             // diff is negative in both axes, so each line is offset from its corner by half the
             // box size.
-            var diff = top - bottom;
+            var diff = bottom - top;
 
             foreach (var item in lines)
             {
@@ -142,25 +142,25 @@ namespace BrickBreaker
 
             var lineWidth = 5f;
 
-            // Top line
-            lines[0].transform.localPosition = top - new Vector3(diff.x / 2, 0, 0);
+            // Bottom line
+            lines[0].transform.localPosition = bottom - new Vector3(diff.x / 2, 0, 0);
             lines[0].rectTransform.sizeDelta = new Vector2(diff.x, lineWidth);
 
 
 
-            // Right line
-            lines[1].transform.localPosition = top - new Vector3(0, diff.y / 2, 0);
+            // Left line
+            lines[1].transform.localPosition = bottom - new Vector3(0, diff.y / 2, 0);
             lines[1].rectTransform.sizeDelta = new Vector2(lineWidth, diff.y);
 
 
 
-            // Bottom line
-            lines[2].transform.localPosition = bottom + new Vector3(diff.x / 2, 0, 0);
+            // Top line
+            lines[2].transform.localPosition = top + new Vector3(diff.x / 2, 0, 0);
             lines[2].rectTransform.sizeDelta = new Vector2(diff.x, lineWidth);
 
 
-            // Left line
-            lines[3].transform.localPosition = bottom + new Vector3(0, diff.y / 2, 0);
+            // Right line
+            lines[3].transform.localPosition = top + new Vector3(0, diff.y / 2, 0);
             lines[3].rectTransform.sizeDelta = new Vector2(lineWidth, diff.y);
         }
 
@@ -183,12 +183,12 @@ namespace BrickBreaker
                 if (cell == null) continue;
 
                 // Bounds are strict, so cells exactly on the box edge are not selected.
-                if (cell.transform.position.x > topRight.x
-                    && cell.transform.position.x < bottomLeft.x
-                    && cell.transform.position.y > topRight.y)
+                if (cell.transform.position.x > bottomLeft.x
+                    && cell.transform.position.x < topRight.x
+                    && cell.transform.position.y > bottomLeft.y)
                 {
                     // Box selection only adds; cells already selected stay selected.
-                    if (cell.transform.position.y < bottomLeft.y && !SelectedCells.Contains(cell))
+                    if (cell.transform.position.y < topRight.y && !SelectedCells.Contains(cell))
                     {
                         cellToAdd = cell;
                         SelectedCells.Add(cellToAdd);
