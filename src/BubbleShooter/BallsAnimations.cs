@@ -54,9 +54,7 @@ namespace BubbleShooter
 
                 precent = (Time.time - startTime) / 0.2f;
 
-                Vector3 pos=Vector3.Lerp(PlayerHandler.instance.WaitingBallPos.position, PlayerHandler.instance.ShootingBallPos.position, precent);
-
-                PlayerHandler.instance.ShootingBall.transform.position = pos;
+                PlayerHandler.instance.ShootingBall.transform.position = Vector3.Lerp(PlayerHandler.instance.WaitingBallPos.position, PlayerHandler.instance.ShootingBallPos.position, precent);
 
                 PlayerHandler.instance.ShootingBall.transform.localScale = Vector3.Lerp(sourceWaiting, sourceShooting, precent);
                 PlayerHandler.instance.WaitingBall.transform.localScale = Vector3.Lerp(Vector3.zero, sourceWaiting, precent);
@@ -123,26 +121,26 @@ namespace BubbleShooter
             if (isBoostBall) { 
 
                 //Push ball back a little:
-                float startTime2 = Time.time;
-                float precent2 = 0;
+                float pushStartTime = Time.time;
+                float pushPrecent = 0;
 
-                Vector3 hitPoint1_2 = data.HitPoints[0];
-                Vector3 hitPoint2_2 = data.HitPoints[lastPoint];
-                Vector3 dir = hitPoint2_2 - hitPoint1_2;
+                Vector3 firstHitPoint = data.HitPoints[0];
+                Vector3 lastHitPoint = data.HitPoints[lastPoint];
+                Vector3 dir = lastHitPoint - firstHitPoint;
 
                 // Continues along the first-to-last direction for three times that length. For
                 // example, first (0,0) and last (0,4) give an end of (0,16), a distance of 12,
                 // taking 0.6 s.
-                Vector3 newHitPoint2_2 = (hitPoint2_2) + dir * 3;
+                Vector3 pushEnd = (lastHitPoint) + dir * 3;
 
-                float distance2 = Vector3.Distance(hitPoint2_2, newHitPoint2_2);
+                float pushDistance = Vector3.Distance(lastHitPoint, pushEnd);
 
-                while (precent2 < 1 && GameHandler.ShowVisual())
+                while (pushPrecent < 1 && GameHandler.ShowVisual())
                 {
-                    precent2 = (Time.time - startTime2) / (distance2 / 20f);
-                    precent2 = precent2 > 1 ? 1 : precent2;
+                    pushPrecent = (Time.time - pushStartTime) / (pushDistance / 20f);
+                    pushPrecent = pushPrecent > 1 ? 1 : pushPrecent;
 
-                    ball.transform.localPosition = Vector3.Lerp(hitPoint2_2, newHitPoint2_2, precent2);
+                    ball.transform.localPosition = Vector3.Lerp(lastHitPoint, pushEnd, pushPrecent);
 
                     yield return null;
                 }
@@ -188,14 +186,14 @@ namespace BubbleShooter
 
             Vector3 sourcePos = ball.transform.localPosition;
 
-            float radius = GameGrid.instance.BallRadius * 2;
+            float diameter = GameGrid.instance.BallRadius * 2;
 
             float distance = Vector3.Distance(sourcePos, center);
 
             // Offset = (2r − d) · (d / 2r) · 0.3, with r = BallRadius. For r = 0.5 and d = 0.5,
             // that is 0.5 · 0.5 · 0.3 = 0.075. A ball at the centre (d = 0) or at d = 2r does not
             // move.
-            float newDistance = (GameGrid.instance.BallRadius * 2 - distance) * ((distance / radius)*0.3f);
+            float newDistance = (GameGrid.instance.BallRadius * 2 - distance) * ((distance / diameter)*0.3f);
 
             Vector3 dir = (center - sourcePos).normalized;
 
@@ -327,8 +325,7 @@ namespace BubbleShooter
 
             ball.transform.position = PlayerHandler.instance.ShootingBallPos.position;
 
-            SpriteRenderer spriteRenderer = ball.GetComponent<SpriteRenderer>();
-            float orignalSize = spriteRenderer.bounds.size.x;
+            float orignalSize = ball.GetComponent<SpriteRenderer>().bounds.size.x;
 
             // Scales the sprite so its width equals BallRadius.
             ball.transform.localScale = ball.transform.localScale * (GameGrid.instance.BallRadius / orignalSize);
@@ -353,10 +350,10 @@ namespace BubbleShooter
 
             ballCS.SetTypes(randomType, 0,true);
 
-            float dirX = UnityEngine.Random.Range(-0.3f, 0.3f);
+            float aimX = UnityEngine.Random.Range(-0.3f, 0.3f);
 
             Vector3 source = ballCS.transform.position;
-            Vector3 pos = new Vector3(dirX, InputHandler.instance.GetLowestShootY(), ballCS.transform.position.z);
+            Vector3 pos = new Vector3(aimX, InputHandler.instance.GetLowestShootY(), ballCS.transform.position.z);
             Vector3 dir = (pos-source).normalized;
 
             // Aims at x in [−0.3, 0.3] at the lowest shoot height and travels 3 to 7 units,
