@@ -137,7 +137,7 @@ public class GameEvents : MonoBehaviour
     {
         int MovesLeft = MaxMoves - MovesUsed;
         // Holds the number of moves left at the win, not the moves used.
-        int MovesUsedBefore = MovesLeft;
+        int MovesLeftAtWin = MovesLeft;
 
         if (MovesLeft > 0)
         {
@@ -152,7 +152,7 @@ public class GameEvents : MonoBehaviour
                 {
                     // Only the last animated shot, when MovesLeft reaches 0, receives onFinish, so
                     // the win screen waits for the final animation.
-                    BallsAnimations.instance.ShootBallOnEnd(MovesLeft, MovesLeft > 0 ? null : onFinish, MovesUsedBefore);
+                    BallsAnimations.instance.ShootBallOnEnd(MovesLeft, MovesLeft > 0 ? null : onFinish, MovesLeftAtWin);
                 }
                 else
                 {
