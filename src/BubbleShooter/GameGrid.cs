@@ -77,16 +77,16 @@ public class GameGrid : MonoBehaviour
                 if (indexY < ExtraYRows)
                     continue;
 
-                int RandomType = 0;
-                int RandomBoostType = 0;
+                int MainType = 0;
+                int SubType = 0;
 
                 if (GameHandler.CurrentJsonObject == null)
                 {
-                    RandomType = Random.Range(StartIndex, EndIndex);
+                    MainType = Random.Range(StartIndex, EndIndex);
                     // With random generation only rows 145 to 149 are filled.
                     if (indexY < 145)
                     {
-                        RandomType = 0;
+                        MainType = 0;
                     }
                 }
                 else
@@ -96,12 +96,12 @@ public class GameGrid : MonoBehaviour
                     int ActuallY = MaxGameRowsY - (indexY - ExtraYRows);
                     string Line = (string)GameHandler.CurrentJsonObject["g"][indexX.ToString()][ActuallY.ToString()];
                     bool isSetUp = !string.IsNullOrEmpty(Line);
-                    // A cell is "type-boost"; an empty or missing string leaves the cell empty.
-                    RandomType = !isSetUp ? 0 : int.Parse(Line.Split('-')[0]);
-                    RandomBoostType = !isSetUp ? 0 : int.Parse(Line.Split('-')[1]);
+                    // A cell is "main-sub"; an empty or missing string leaves the cell empty.
+                    MainType = !isSetUp ? 0 : int.Parse(Line.Split('-')[0]);
+                    SubType = !isSetUp ? 0 : int.Parse(Line.Split('-')[1]);
                 }
 
-                if (RandomType == 0)
+                if (MainType == 0)
                     continue;
 
                 GameObject newBall = ReferanceHandler.Get(ReferanceHandler.instance.BallPrefab);
@@ -111,15 +111,14 @@ public class GameGrid : MonoBehaviour
                 GridCell.ContainedBall = NewBall;
                 NewBall.GridCell = GridCell;
                 NewBall.IsCreatedOnStart = true;
-                NewBall.SetTypes(RandomType, RandomBoostType, false);
+                NewBall.SetTypes(MainType, SubType, false);
                 newBall.transform.position = GridCell.GetWorldPosition();
                 GridCell.BallSearchNode.isActive = true;
                 // Blocks and spikes do not count toward the win.
                 if (NewBall.type != Ball.BallType.Block && NewBall.type != Ball.BallType.Spike)
                     GameEvents.instance.OnLevelGeneratedBall(NewBall);
 
-                SpriteRenderer spr = newBall.GetComponent<SpriteRenderer>();
-                float XSize = spr.bounds.size.x;
+                float XSize = newBall.GetComponent<SpriteRenderer>().bounds.size.x;
 
                 // Scales the sprite so its width equals BallRadius.
                 newBall.transform.localScale = newBall.transform.localScale * (GameGrid.instance.BallRadius / XSize);
@@ -158,9 +157,9 @@ public class GameGrid : MonoBehaviour
     }
     void SetGameSize(int sizeX, int sizeY)
     {
-        Vector3[] v = new Vector3[4];
+        Vector3[] corners = new Vector3[4];
         RectTransform AreaRect = GameObject.Find("Canvas").GetComponent<RectTransform>();
-        AreaRect.GetWorldCorners(v);
+        AreaRect.GetWorldCorners(corners);
 
         // Screens wider than 3:4 are narrowed so the play area keeps that ratio.
         float Ratio = AreaRect.sizeDelta.x / AreaRect.sizeDelta.y;
@@ -168,15 +167,15 @@ public class GameGrid : MonoBehaviour
         if (Ratio > MaxRatio)
         {
             float ReduceRatio = MaxRatio / Ratio;
-            v[0].x *= ReduceRatio;
-            v[2].x *= ReduceRatio;
+            corners[0].x *= ReduceRatio;
+            corners[2].x *= ReduceRatio;
 
         }
-        LeftCollider.position = new Vector3(v[0].x, LeftCollider.position.y, LeftCollider.position.z);
-        RightCollider.position = new Vector3(v[2].x, RightCollider.position.y, RightCollider.position.z);
+        LeftCollider.position = new Vector3(corners[0].x, LeftCollider.position.y, LeftCollider.position.z);
+        RightCollider.position = new Vector3(corners[2].x, RightCollider.position.y, RightCollider.position.z);
 
         // Ten balls span the width exactly, so BallRadius is really a ball diameter.
-        BallRadius = Mathf.Abs(v[0].x - v[2].x) / sizeX;
+        BallRadius = Mathf.Abs(corners[0].x - corners[2].x) / sizeX;
         // Rows are 0.85 ball widths apart, so neighboring rows overlap.
         WorldSize = new Vector2(BallRadius * sizeX, BallRadius * 0.85f * sizeY);
     }
