@@ -174,20 +174,20 @@ public class GameGui : MonoBehaviour
         BoostLeft.position = BoostLeftPos.position;
         BoostRight.position = BoostRightPos.position;
 
-        Vector3[] v = new Vector3[4];
-        BoostLeft.GetWorldCorners(v);
-        float dis = Mathf.Abs(v[0].x - v[2].x);
+        Vector3[] corners = new Vector3[4];
+        BoostLeft.GetWorldCorners(corners);
+        float dis = Mathf.Abs(corners[0].x - corners[2].x);
         // The left boost is sized to 1.3 ball widths, the right to 1.5, and the down boost to 1.3.
         BoostLeft.localScale = BoostLeft.localScale * (GameGrid.instance.BallRadius * 1.3f / dis);
 
-        v = new Vector3[4];
-        BoostRight.GetWorldCorners(v);
-        dis = Mathf.Abs(v[0].x - v[2].x);
+        corners = new Vector3[4];
+        BoostRight.GetWorldCorners(corners);
+        dis = Mathf.Abs(corners[0].x - corners[2].x);
         BoostRight.localScale = BoostRight.localScale * (GameGrid.instance.BallRadius * 1.5f / dis);
 
-        v = new Vector3[4];
-        BoostDown.GetWorldCorners(v);
-        dis = Mathf.Abs(v[0].x - v[2].x);
+        corners = new Vector3[4];
+        BoostDown.GetWorldCorners(corners);
+        dis = Mathf.Abs(corners[0].x - corners[2].x);
         BoostDown.localScale = BoostDown.localScale * (GameGrid.instance.BallRadius * 1.3f / dis);
 
         float YMax;
@@ -204,9 +204,9 @@ public class GameGui : MonoBehaviour
     {
         // Set one unit closer on z so it draws in front of the waiting ball.
         SwitchBallButton.transform.position = PlayerHandler.instance.WaitingBallPos.position + new Vector3(0, 0, -1f);
-        Vector3[] v = new Vector3[4];
-        SwitchBallButton.GetWorldCorners(v);
-        float dis = Mathf.Abs(v[0].x - v[2].x);
+        Vector3[] corners = new Vector3[4];
+        SwitchBallButton.GetWorldCorners(corners);
+        float dis = Mathf.Abs(corners[0].x - corners[2].x);
         SwitchBallButton.localScale = SwitchBallButton.localScale * (GameGrid.instance.BallRadius * 1.6f / dis);
 
         StartCoroutine(SpinSwitchButton());
