@@ -162,15 +162,15 @@ namespace BubbleShooter
             {
                 if (uniqueCreamEffect)
                 {
-                    var temp = new List<Ball>();
+                    var withCream = new List<Ball>();
                     // The second pass follows Cream links. Its results are merged without
                     // duplicates, so a ball is never hit twice.
-                    SearchMatchingBalls(ball, temp, data, true, ref uniqueCreamEffect);
-                    for (int i = 0; i < temp.Count; i++)
+                    SearchMatchingBalls(ball, withCream, data, true, ref uniqueCreamEffect);
+                    for (int i = 0; i < withCream.Count; i++)
                     {
-                        if (!matchingBalls.Contains(temp[i]))
+                        if (!matchingBalls.Contains(withCream[i]))
                         {
-                            matchingBalls.Add(temp[i]);
+                            matchingBalls.Add(withCream[i]);
                         }
                     }
                 }
@@ -178,7 +178,7 @@ namespace BubbleShooter
                 if (OnMatchedBalls != null)
                     OnMatchedBalls(matchingBalls.Count);
 
-                var score = 0;
+                var popped = 0;
 
                 for (int i = 0; i < matchingBalls.Count; i++)
                 {
@@ -193,8 +193,8 @@ namespace BubbleShooter
                     matchingBalls[i].GridCell.OnBallHit(ball, out uniqueCreamEffect);
                     if (uniqueCreamEffect)
                     {
-                        score++;
-                        GameEvents.instance.AddScore(score * 5 + 10, matchingBalls[i].GridCell.LocalPositionInParent, false);
+                        popped++;
+                        GameEvents.instance.AddScore(popped * 5 + GameEvents.BaseScoreValue, matchingBalls[i].GridCell.LocalPositionInParent, false);
                     }
                 }
 
@@ -230,7 +230,7 @@ namespace BubbleShooter
 
 
             //Unconnected balls score when dropped        
-            int scoreAmount = 10;
+            int scoreAmount = GameEvents.BaseScoreValue;
             // Every dropped ball is worth a flat 10 points. The score is added before the ball
             // falls, while its cell position is still valid.
             for (int i = 0; i < unconnectedBalls.Count; i++)
