@@ -38,29 +38,29 @@ namespace BubbleShooter
                 return;
 
 
-            Vector3 vec = Input.mousePosition;
+            Vector3 mousePosition = Input.mousePosition;
             // ScreenToWorldPoint needs a distance from the camera. The result is then flattened
             // onto the 2D plane at z = 0.
-            vec.z = 10;
-            vec = Camera.main.ScreenToWorldPoint(vec);
-            vec.z = 0;
+            mousePosition.z = 10;
+            mousePosition = Camera.main.ScreenToWorldPoint(mousePosition);
+            mousePosition.z = 0;
 
             if (Input.GetMouseButtonDown(0))
             {
-                OnMouseDown(vec);
+                OnMouseDown(mousePosition);
             }
             else
             if (Input.GetMouseButton(0))
             {
                 // Skips re-tracing while the pointer is still. lastMousePosition is only stored
                 // when the aim is valid.
-                if (lastMousePosition != vec)
-                    OnMouseMoved(vec);
+                if (lastMousePosition != mousePosition)
+                    OnMouseMoved(mousePosition);
             }
             else
             if (Input.GetMouseButtonUp(0))
             {
-                OnMouseUp(vec);
+                OnMouseUp(mousePosition);
             }
         }
 
@@ -167,7 +167,7 @@ namespace BubbleShooter
             CalcRay(PlayerHandler.instance.ShootingBallPos.position, direction, null, data);
         }
 
-        void CalcRay(Vector3 source, Vector3 direction, GameObject setActive, ShootBallData data)
+        void CalcRay(Vector3 source, Vector3 direction, GameObject hiddenWall, ShootBallData data)
         {
             // The counter starts at 10 and is decremented before the check, so one shot traces at
             // most nine raycasts. At the cap, the wall hidden by the previous level is shown again
@@ -175,8 +175,8 @@ namespace BubbleShooter
             mRecrusiveMaxCount--;
             if (mRecrusiveMaxCount == 0)
             {
-                if (setActive != null)
-                    setActive.SetActive(true);
+                if (hiddenWall != null)
+                    hiddenWall.SetActive(true);
                 return;
             }
 
@@ -185,31 +185,31 @@ namespace BubbleShooter
             if (hit.collider != null)
             {
                 Vector3 newDir = Vector3.Reflect(direction, hit.normal);
-                if (setActive != null)
-                    setActive.SetActive(true);
+                if (hiddenWall != null)
+                    hiddenWall.SetActive(true);
 
                 if (hit.collider.gameObject.layer == 9 || hit.collider.gameObject.layer == 10)	// Wall
                 {
                     data.HitPoints.Add(hit.point);
-                    setActive = hit.collider.gameObject;
+                    hiddenWall = hit.collider.gameObject;
                     // The wall is hidden so the reflected ray, cast from a point on this collider,
                     // does not hit the same wall straight away. It is shown again by the next hit
                     // or by the check at the end.
-                    setActive.SetActive(false);
+                    hiddenWall.SetActive(false);
                     // A SuperBall does not bounce, so its path stops at the first wall.
                     if (PlayerHandler.instance.ShootingBall.boostType != BoostGui.BoostType.SuperBall)
-                        CalcRay(hit.point, newDir, setActive, data);
+                        CalcRay(hit.point, newDir, hiddenWall, data);
                 }
                 else if (hit.collider.gameObject.layer == 11)	// GameOverLine
                 {
-                    if (setActive != null)
-                        setActive.SetActive(true);
+                    if (hiddenWall != null)
+                        hiddenWall.SetActive(true);
                     data.HitPoints.Add(hit.point);
                 }
                 else if (hit.collider.gameObject.layer == 12)	//Ball
                 {
-                    if (setActive != null)
-                        setActive.SetActive(true);
+                    if (hiddenWall != null)
+                        hiddenWall.SetActive(true);
                     data.HitPoints.Add(hit.point);
                     Ball ball = hit.collider.gameObject.GetComponent<Ball>();
                     data.BallHitPosition = hit.point;
@@ -219,8 +219,8 @@ namespace BubbleShooter
                 }
                 else if (hit.collider.gameObject.layer == 13)	// BallCell
                 {
-                    if (setActive != null)
-                        setActive.SetActive(true);
+                    if (hiddenWall != null)
+                        hiddenWall.SetActive(true);
                     data.HitPoints.Add(hit.point);
                     GridBallCell topCell = null;
                     float dis = float.MaxValue;
@@ -247,8 +247,8 @@ namespace BubbleShooter
 
             // Shows the hidden wall again when the ray hits nothing, or after the deeper bounces
             // return, so no wall stays inactive after tracing.
-            if (setActive != null)
-                setActive.SetActive(true);
+            if (hiddenWall != null)
+                hiddenWall.SetActive(true);
         }
     }
 
