@@ -236,8 +236,7 @@ namespace BubbleShooter
             ball.transform.position = WaitingBallPos.position;
 
             //Scalling
-            SpriteRenderer ballSprite = ball.GetComponent<SpriteRenderer>();
-            float spriteSizex = ballSprite.bounds.size.x;
+            float spriteSizex = ball.GetComponent<SpriteRenderer>().bounds.size.x;
 
             // Scales the sprite to the grid ball radius, then to 0.8 of that for the waiting slot.
             ball.transform.localScale = ball.transform.localScale * (GameGrid.instance.BallRadius / spriteSizex) * WaitingBallSize;
@@ -247,8 +246,7 @@ namespace BubbleShooter
             ball.GetComponent<CircleCollider2D>().enabled = false;
 
             //Set Color
-            Ball WBall = ball.GetComponent<Ball>();
-            WBall.SetTypes(GetRandomColorForBall(), 0, true);
+            ball.GetComponent<Ball>().SetTypes(GetRandomColorForBall(), 0, true);
         }
         public void CreateShootingBall()
         {
@@ -261,8 +259,7 @@ namespace BubbleShooter
             ShootingBall = WaitingBall;
             ShootingBall.transform.position = ShootingBallPos.position;
             //Scalling
-            SpriteRenderer ballSprite = ShootingBall.GetComponent<SpriteRenderer>();
-            float spriteSizex = ballSprite.bounds.size.x;
+            float spriteSizex = ShootingBall.GetComponent<SpriteRenderer>().bounds.size.x;
             ShootingBall.transform.localScale = ShootingBall.transform.localScale * (GameGrid.instance.BallRadius / spriteSizex);
 
             CreateWaitingBall();
@@ -292,10 +289,10 @@ namespace BubbleShooter
             {
                 if (BallPathObjects.Count <= i)
                 {
-                    GameObject temppath = ReferanceHandler.Get(BallPathPrefab);
-                    temppath.SetActive(true);
-                    temppath.transform.SetParent(BallPathParent);
-                    BallPathObjects.Add(temppath.GetComponent<BallPathScript>());
+                    GameObject pathDot = ReferanceHandler.Get(BallPathPrefab);
+                    pathDot.SetActive(true);
+                    pathDot.transform.SetParent(BallPathParent);
+                    BallPathObjects.Add(pathDot.GetComponent<BallPathScript>());
                 }
                 BallPathObjects[i].transform.position = data.PathPoints[i];
                 BallPathObjects[i].sprite.color = CurrentPathColor;
