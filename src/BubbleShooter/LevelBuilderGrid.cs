@@ -28,13 +28,13 @@ namespace BubbleShooter
             {
                 for (int x = row % 2 == 1 ? 1 : 0; x < GameGrid.MaxGameRowsX; x++)
                 {
-                    var tmp = Instantiate(prefab, CellsParent);
-                    tmp.name = "Cell" + x + "_" + row;
-                    var builderCell = tmp.GetComponent<BrickBreaker.LevelBuilderBrickCell>();
+                    var cellObject = Instantiate(prefab, CellsParent);
+                    cellObject.name = "Cell" + x + "_" + row;
+                    var builderCell = cellObject.GetComponent<BrickBreaker.LevelBuilderBrickCell>();
                     builderCell.SetIndexes(x, row);
                     float xPos = (row % 2 == 1 ? 0 : cell * 0.5f) + cell * x - size.x * 0.5f;
-                    tmp.transform.localPosition = new Vector3(xPos, size.y * 0.5f - cell * 0.5f - cell * 0.85f * (row - 1), 0);
-                    tmp.SetActive(true);
+                    cellObject.transform.localPosition = new Vector3(xPos, size.y * 0.5f - cell * 0.5f - cell * 0.85f * (row - 1), 0);
+                    cellObject.SetActive(true);
                     AllCells.Add(builderCell);
                 }
             }
