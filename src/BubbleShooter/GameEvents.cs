@@ -122,11 +122,11 @@ public class GameEvents : MonoBehaviour
 
         if (DidWin)
         {
-            System.Action TotalAfter = delegate
+            System.Action ShowWin = delegate
             {
                 GameGui.instance.OnGameWin();
             };
-            AddBallsLeftScore(TotalAfter);
+            AddBallsLeftScore(ShowWin);
         }
         else
         {
