@@ -174,10 +174,10 @@ namespace BubbleShooter
 
         // When the neighbor of this ball is hit , even thought it will not be destroyed but it could 
         // have some affect on this ball so we do that in here , such as Block , Ice behaviour
-        public void OnNeighborHit(Ball neighbor , Ball hitedNeighbor)
+        public void OnNeighborHit(Ball neighbor , Ball hitter)
         {
             // has been hit by a bomb boost , so ignore everything and don't do anything
-            if(hitedNeighbor.boostType != BoostGui.BoostType.Non)
+            if(hitter.boostType != BoostGui.BoostType.Non)
             {
                 return;
             }
