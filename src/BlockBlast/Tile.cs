@@ -69,15 +69,15 @@ namespace BlockBlast
             base.transform.SetParent(Board.instance.BoardParent, false);
             // Scales the sprite so it covers exactly one tile size; for example a 1.0-unit sprite
             // with tileSize 80 gets a scale of 80.
-            float x = tileSize / this.TileImage.sprite.bounds.size.x;
-            float y = tileSize / this.TileImage.sprite.bounds.size.y;
-            base.transform.localScale = new Vector3(x, y, 0f);
+            float scaleX = tileSize / this.TileImage.sprite.bounds.size.x;
+            float scaleY = tileSize / this.TileImage.sprite.bounds.size.y;
+            base.transform.localScale = new Vector3(scaleX, scaleY, 0f);
             // Centres the grid on BoardParent: the left edge sits at -width/2 and each tile is
             // offset by half a tile to its centre. With width 640 and tileSize 80, X=0 gives -280
             // and X=7 gives 280.
-            float num3 = -(Board.instance.BoardParent.sizeDelta.x / 2f) + (tileSize * this.GetX()) + (tileSize * 0.5f);
-            float num4 = -(Board.instance.BoardParent.sizeDelta.y / 2f) + (tileSize * this.GetY()) + (tileSize * 0.5f);
-            base.transform.localPosition = new Vector3(num3, num4, -1f);
+            float x = -(Board.instance.BoardParent.sizeDelta.x / 2f) + (tileSize * this.GetX()) + (tileSize * 0.5f);
+            float y = -(Board.instance.BoardParent.sizeDelta.y / 2f) + (tileSize * this.GetY()) + (tileSize * 0.5f);
+            base.transform.localPosition = new Vector3(x, y, -1f);
         }
 
         private void SetGraphics()
@@ -86,12 +86,12 @@ namespace BlockBlast
             // Tiles whose X and Y have the same parity get TileColors[0] and the rest
             // TileColors[1], giving a checkerboard. C# % keeps the sign, so a negative odd
             // coordinate gives -1, never matches 1, and falls to TileColors[1].
-            bool flag = ((this.tileData.X % 2) == 0) && ((this.tileData.Y % 2) == 0);
+            bool sameParity = ((this.tileData.X % 2) == 0) && ((this.tileData.Y % 2) == 0);
             if (((this.tileData.X % 2) == 1) && ((this.tileData.Y % 2) == 1))
             {
-                flag = true;
+                sameParity = true;
             }
-            this.TileImage.color = !flag ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
+            this.TileImage.color = !sameParity ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
         }
 
         /// <summary>
@@ -104,14 +104,14 @@ namespace BlockBlast
             // The +8 and -4 shift the index by +4, which is even and so leaves the parity, and the
             // colour, unchanged. Flooring gives the cells on either side of zero different
             // indices, where truncation toward zero would give both 0.
-            int num = ((Mathf.FloorToInt(localPosition.x / 80f)) + 8) + -4;
-            int num2 = ((Mathf.FloorToInt(localPosition.y / 80f)) + 8) + -4;
-            bool flag = ((num % 2) == 0) && ((num2 % 2) == 0);
-            if (((num % 2) == 1) && ((num2 % 2) == 1))
+            int x = ((Mathf.FloorToInt(localPosition.x / 80f)) + 8) + -4;
+            int y = ((Mathf.FloorToInt(localPosition.y / 80f)) + 8) + -4;
+            bool sameParity = ((x % 2) == 0) && ((y % 2) == 0);
+            if (((x % 2) == 1) && ((y % 2) == 1))
             {
-                flag = true;
+                sameParity = true;
             }
-            this.TileImage.color = !flag ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
+            this.TileImage.color = !sameParity ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
         }
 
         /// <summary>
