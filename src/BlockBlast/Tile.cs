@@ -122,68 +122,68 @@ namespace BlockBlast
         {
             if (this.IsExist())
             {
-                bool flag = Board.GetTile(this.GetX() - 1, this.GetY(), true) == null;
-                bool flag2 = Board.GetTile(this.GetX() + 1, this.GetY(), true) == null;
-                bool flag3 = Board.GetTile(this.GetX(), this.GetY() + 1, true) == null;
-                bool flag4 = Board.GetTile(this.GetX(), this.GetY() - 1, true) == null;
+                bool boarderLeft = Board.GetTile(this.GetX() - 1, this.GetY(), true) == null;
+                bool boarderRight = Board.GetTile(this.GetX() + 1, this.GetY(), true) == null;
+                bool boarderUp = Board.GetTile(this.GetX(), this.GetY() + 1, true) == null;
+                bool boarderDown = Board.GetTile(this.GetX(), this.GetY() - 1, true) == null;
                 // A corner square is added only for an outer corner, where both sides and the
                 // diagonal are missing; an inner corner gets none.
-                bool flag5 = (flag && flag3) && (Board.GetTile(this.GetX() - 1, this.GetY() + 1, true) == null);
-                bool flag6 = (flag2 && flag3) && (Board.GetTile(this.GetX() + 1, this.GetY() + 1, true) == null);
-                bool flag7 = (flag4 && flag) && (Board.GetTile(this.GetX() - 1, this.GetY() - 1, true) == null);
-                bool flag8 = (flag4 && flag2) && (Board.GetTile(this.GetX() + 1, this.GetY() - 1, true) == null);
-                float x = this.TileImage.sprite.bounds.size.x;
+                bool boarderLeftTop = (boarderLeft && boarderUp) && (Board.GetTile(this.GetX() - 1, this.GetY() + 1, true) == null);
+                bool boarderRightTop = (boarderRight && boarderUp) && (Board.GetTile(this.GetX() + 1, this.GetY() + 1, true) == null);
+                bool boarderLeftDown = (boarderDown && boarderLeft) && (Board.GetTile(this.GetX() - 1, this.GetY() - 1, true) == null);
+                bool boarderRightDown = (boarderDown && boarderRight) && (Board.GetTile(this.GetX() + 1, this.GetY() - 1, true) == null);
+                float sizeX = this.TileImage.sprite.bounds.size.x;
                 // The border is 7% of the sprite width and its centre sits half a tile plus half a
                 // border out from the tile centre, so it lies just outside the edge. For a width
                 // of 1.0 the thickness is 0.07 and the offset is 0.535.
-                float num2 = x * 0.07f;
-                float num3 = (x * 0.5f) + (num2 * 0.5f);
-                if (flag)
+                float boarderWidth = sizeX * 0.07f;
+                float boarderPos = (sizeX * 0.5f) + (boarderWidth * 0.5f);
+                if (boarderLeft)
                 {
-                    this.CreateBoarder(new Vector3(-num3, 0f, 0f), new Vector2(num2, x));
+                    this.CreateBoarder(new Vector3(-boarderPos, 0f, 0f), new Vector2(boarderWidth, sizeX));
                 }
-                if (flag2)
+                if (boarderRight)
                 {
-                    this.CreateBoarder(new Vector3(num3, 0f, 0f), new Vector2(num2, x));
+                    this.CreateBoarder(new Vector3(boarderPos, 0f, 0f), new Vector2(boarderWidth, sizeX));
                 }
-                if (flag3)
+                if (boarderUp)
                 {
-                    this.CreateBoarder(new Vector3(0f, num3, 0f), new Vector2(x, num2));
+                    this.CreateBoarder(new Vector3(0f, boarderPos, 0f), new Vector2(sizeX, boarderWidth));
                 }
-                if (flag4)
+                if (boarderDown)
                 {
-                    this.CreateBoarder(new Vector3(0f, -num3, 0f), new Vector2(x, num2));
+                    this.CreateBoarder(new Vector3(0f, -boarderPos, 0f), new Vector2(sizeX, boarderWidth));
                 }
-                if (flag5)
+                if (boarderLeftTop)
                 {
-                    this.CreateBoarder(new Vector3(-num3, num3, 0f), new Vector2(num2, num2));
+                    this.CreateBoarder(new Vector3(-boarderPos, boarderPos, 0f), new Vector2(boarderWidth, boarderWidth));
                 }
-                if (flag6)
+                if (boarderRightTop)
                 {
-                    this.CreateBoarder(new Vector3(num3, num3, 0f), new Vector2(num2, num2));
+                    this.CreateBoarder(new Vector3(boarderPos, boarderPos, 0f), new Vector2(boarderWidth, boarderWidth));
                 }
-                if (flag7)
+                if (boarderLeftDown)
                 {
-                    this.CreateBoarder(new Vector3(-num3, -num3, 0f), new Vector2(num2, num2));
+                    this.CreateBoarder(new Vector3(-boarderPos, -boarderPos, 0f), new Vector2(boarderWidth, boarderWidth));
                 }
-                if (flag8)
+                if (boarderRightDown)
                 {
-                    this.CreateBoarder(new Vector3(num3, -num3, 0f), new Vector2(num2, num2));
+                    this.CreateBoarder(new Vector3(boarderPos, -boarderPos, 0f), new Vector2(boarderWidth, boarderWidth));
                 }
             }
         }
 
         private void CreateBoarder(Vector3 localPosition, Vector2 sizeDelta)
         {
-            Transform transform = UnityEngine.Object.Instantiate<GameObject>(Board.instance.EmptyImage).transform;
-            transform.SetParent(base.transform, false);
+            Transform boarder = UnityEngine.Object.Instantiate<GameObject>(Board.instance.EmptyImage).transform;
+            boarder.SetParent(base.transform, false);
             // Sizes are in sprite units, so they are divided by the tile sprite size to get a
             // scale for the EmptyImage child, which inherits the tile's own scale.
-            float x = sizeDelta.x / this.TileImage.sprite.bounds.size.x;
-            float y = sizeDelta.y / this.TileImage.sprite.bounds.size.y;
-            transform.localScale = new Vector3(x, y, 1f);
-            transform.localPosition = localPosition;
-            transform.GetComponent<SpriteRenderer>().color = ReferanceHandler.instance.BoarderColor;
+            float scaleX = sizeDelta.x / this.TileImage.sprite.bounds.size.x;
+            float scaleY = sizeDelta.y / this.TileImage.sprite.bounds.size.y;
+            boarder.localScale = new Vector3(scaleX, scaleY, 1f);
+            boarder.localPosition = localPosition;
+            boarder.GetComponent<SpriteRenderer>().color = ReferanceHandler.instance.BoarderColor;
         }
 
         /// <summary>
