@@ -235,13 +235,13 @@ namespace BlockBlast
             // below within 12 cells.
             for (int j = 1; j < 13; j++)
             {
-                Tile tile2 = Board.GetTile(x, y - j, false);
-                if ((tile2 != null) && tile2.IsExist())
+                Tile tile = Board.GetTile(x, y - j, false);
+                if ((tile != null) && tile.IsExist())
                 {
                     this.IsBottomSpot = false;
                     break;
                 }
-                if ((tile2 == null) || !tile2.IsExist())
+                if ((tile == null) || !tile.IsExist())
                 {
                     this.IsBottomSpot = true;
                 }
@@ -269,19 +269,19 @@ namespace BlockBlast
         /// </summary>
         public PlayObject GetFallDownObject()
         {
-            PlayObject objectiveToCreate = null;
+            PlayObject returnValue = null;
             for (int i = 0; i < this.ObjectsInTile.Count; i++)
             {
                 if (this.ObjectsInTile[i].CanFallDown())
                 {
-                    objectiveToCreate = this.ObjectsInTile[i];
+                    returnValue = this.ObjectsInTile[i];
                 }
                 if (this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.StayBlock)
                 {
                     return null;
                 }
             }
-            return objectiveToCreate;
+            return returnValue;
         }
 
         /// <summary>
@@ -289,15 +289,15 @@ namespace BlockBlast
         /// </summary>
         public PlayObject GetUnFallingObject()
         {
-            PlayObject objectiveToCreate = null;
+            PlayObject returnValue = null;
             for (int i = 0; i < this.ObjectsInTile.Count; i++)
             {
                 if ((this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.UnmatchableDestroyStay) || (this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.Spreading))
                 {
-                    objectiveToCreate = this.ObjectsInTile[i];
+                    returnValue = this.ObjectsInTile[i];
                 }
             }
-            return objectiveToCreate;
+            return returnValue;
         }
 
         public PlayObject GetMainObject()
@@ -468,15 +468,15 @@ namespace BlockBlast
             {
                 return false;
             }
-            bool flag = true;
+            bool returnValue = true;
             for (int i = 0; i < this.ObjectsInTile.Count; i++)
             {
                 if ((((this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.UnmatchableDestroyFall) || (this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.UnmatchableDestroyStay)) || ((this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.TileCollectable) || (this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.MissionKey))) || (this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.Spreading))
                 {
-                    flag = false;
+                    returnValue = false;
                 }
             }
-            return flag;
+            return returnValue;
         }
 
         public bool CanUseForSpreading()
