@@ -468,9 +468,9 @@ namespace BlockBlast
         {
             // Assumes a 9 by 9 board; each normal piece has a 1 in 4 chance to become a horizontal
             // or vertical striped piece, half and half.
-            for (int indexX = 0; indexX < 9; indexX++)
+            for (int indexX = 0; indexX < Board.MaxBoardCells; indexX++)
             {
-                for (int indexY = 0; indexY < 9; indexY++)
+                for (int indexY = 0; indexY < Board.MaxBoardCells; indexY++)
                 {
                     Tile T = Board.instance.BoardTiles[indexX][indexY];
                     if (T.GetMainObject() != null &&

@@ -94,8 +94,8 @@ namespace BlockBlast
 
             var boardWidth = Mathf.Abs (downLeft.x - topRight.x);
             var boardHeight = Mathf.Abs (downLeft.y - topRight.y);
-            var tileWidth = boardWidth / 9;
-            var tileHeight = boardHeight / 9;
+            var tileWidth = boardWidth / Board.MaxBoardCells;
+            var tileHeight = boardHeight / Board.MaxBoardCells;
 
             // Truncation picks the cell; a point on the top or right edge, or a hair inside it by
             // rounding, gives index 9, past a nine-wide grid: it is off the board too.
@@ -103,7 +103,7 @@ namespace BlockBlast
             var tileY = (int)(Mathf.Abs (downLeft.y - position.y) / tileHeight);
 
 
-            return tileX < 9 && tileY < 9 ? Board.instance.BoardTiles [tileX] [tileY] : null;
+            return tileX < Board.MaxBoardCells && tileY < Board.MaxBoardCells ? Board.instance.BoardTiles [tileX] [tileY] : null;
         }
     }
 }
