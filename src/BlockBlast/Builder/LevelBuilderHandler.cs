@@ -76,11 +76,11 @@ namespace BlockBlast.Builder
                     GameObject go = Instantiate(prefab);
                     go.transform.SetParent(CellsParent, false);
 
-                    LevelBuilderCell XD = go.GetComponent<LevelBuilderCell>();
+                    LevelBuilderCell cell = go.GetComponent<LevelBuilderCell>();
 
-                    XD.SetIndexes(x, y);
+                    cell.SetIndexes(x, y);
 
-                    AllCells[AllCells.Count - 1] = XD;
+                    AllCells[AllCells.Count - 1] = cell;
 
                     go.transform.localPosition = GetBrickFirstPosition(x, y);
                     go.SetActive(true);

@@ -127,22 +127,22 @@ namespace BlockBlast.Builder
                 line.gameObject.SetActive(true);
             }
             // Expects exactly four line images in order top, right, bottom, left.
-            float length = 5; //it's image thickness
+            float thickness = 5; //it's image thickness
             //Top line
             lines[0].transform.localPosition = newTopRight - new Vector3(differense.x / 2, 0, 0);
-            lines[0].rectTransform.sizeDelta = new Vector2(differense.x, length);
+            lines[0].rectTransform.sizeDelta = new Vector2(differense.x, thickness);
 
             //Right line
             lines[1].transform.localPosition = newTopRight - new Vector3(0, differense.y / 2, 0);
-            lines[1].rectTransform.sizeDelta = new Vector2(length, differense.y);
+            lines[1].rectTransform.sizeDelta = new Vector2(thickness, differense.y);
 
             //Bottom line
             lines[2].transform.localPosition = newBottomLeft + new Vector3(differense.x / 2, 0, 0);
-            lines[2].rectTransform.sizeDelta = new Vector2(differense.x, length);
+            lines[2].rectTransform.sizeDelta = new Vector2(differense.x, thickness);
 
             //Left line
             lines[3].transform.localPosition = newBottomLeft + new Vector3(0, differense.y / 2);
-            lines[3].rectTransform.sizeDelta = new Vector2(length, differense.y);
+            lines[3].rectTransform.sizeDelta = new Vector2(thickness, differense.y);
         }
 
         private void SetSelectedCells()
