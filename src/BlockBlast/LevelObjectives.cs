@@ -315,10 +315,10 @@ public class LevelObjectives : MonoBehaviour {
             // the loop variable.
             var current = AnalizedObjectives[i];
             current.ObjectivePos = ObjectivesImagesUI[UIIndexes[i]].transform.position;
-            current.OnCountChanged += (obj) => {
+            current.OnCountChanged += (count) => {
                 // Negative counts, from destroying pieces after the goal is done, are shown as
                 // "0".
-                ObjectivesTextsUI[current.UIIndex].text = obj >= 0 ? obj.ToString() : "0";
+                ObjectivesTextsUI[current.UIIndex].text = count >= 0 ? count.ToString() : "0";
             };
             current.OnCountCompleted += ()=> {
                 ObjectivesTextsUI[current.UIIndex].gameObject.SetActive(false);

@@ -99,9 +99,9 @@ namespace BlockBlast {
 					Pool[prefab].Remove(Pool [prefab][i]);
 			}
 				
-			GameObject comp = Instantiate(prefab) as GameObject;
-			Pool [prefab].Add (comp);
-			return comp;
+			GameObject pooled = Instantiate(prefab) as GameObject;
+			Pool [prefab].Add (pooled);
+			return pooled;
 		}
 
 
