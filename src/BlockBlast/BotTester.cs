@@ -430,8 +430,8 @@ namespace BlockBlast
 
             levelJson["bd"] = botdata;
             
-            string path1 = Application.dataPath + "/BlockBlast/Resources/prosseced/";
-            SaveAndReadFromFile.instance.WritingToFile(levelNo.ToString(), levelJson.ToString(),path1);
+            string savePath = Application.dataPath + "/BlockBlast/Resources/prosseced/";
+            SaveAndReadFromFile.instance.WritingToFile(levelNo.ToString(), levelJson.ToString(),savePath);
             
         }
     
@@ -507,8 +507,8 @@ namespace BlockBlast
                 bool shouldw = minM < 45 && minM > 12;
                 if (shouldw)
                 {
-                    string path1 = Application.dataPath + "/BlockBlast/Resources/botcompleted/";
-                    SaveAndReadFromFile.instance.WritingToFile(levelNo.ToString(), levelJson.ToString(),path1);
+                    string savePath = Application.dataPath + "/BlockBlast/Resources/botcompleted/";
+                    SaveAndReadFromFile.instance.WritingToFile(levelNo.ToString(), levelJson.ToString(),savePath);
                 }
                
              }
@@ -531,8 +531,8 @@ namespace BlockBlast
                 }
                 JSONClass levelJson = JSON.Parse(jsonText).AsObject;
  
-                string path1 = Application.dataPath + "/BlockBlast/Resources/botcompleted/sorted/";
-                SaveAndReadFromFile.instance.WritingToFile(saveIndex.ToString(), levelJson.ToString(),path1);
+                string savePath = Application.dataPath + "/BlockBlast/Resources/botcompleted/sorted/";
+                SaveAndReadFromFile.instance.WritingToFile(saveIndex.ToString(), levelJson.ToString(),savePath);
                 saveIndex++;
                
             }
@@ -561,16 +561,16 @@ namespace BlockBlast
 
             // Shuffled levels are written from number 31 upward, one file per level, in random
             // order.
-            int index1 = 31;
+            int saveIndex = 31;
             while (result.Count >0)
             {
                 int random = UnityEngine.Random.Range(0, result.Count);
                 JSONClass levelJson = result[random];
                 result.RemoveAt(random);
                     
-                string path1 = Application.dataPath + "/BlockBlast/Resources/readyforreview/sort/";
-                SaveAndReadFromFile.instance.WritingToFile(index1.ToString(), levelJson.ToString(),path1);
-                index1++;
+                string savePath = Application.dataPath + "/BlockBlast/Resources/readyforreview/sort/";
+                SaveAndReadFromFile.instance.WritingToFile(saveIndex.ToString(), levelJson.ToString(),savePath);
+                saveIndex++;
             }
         }
     }
