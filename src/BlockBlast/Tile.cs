@@ -69,15 +69,15 @@ namespace BlockBlast
             base.transform.SetParent(Board.instance.BoardParent, false);
             // Scales the sprite so it covers exactly one tile size; for example a 1.0-unit sprite
             // with tileSize 80 gets a scale of 80.
-            float x = tileSize / this.TileImage.sprite.bounds.size.x;
-            float y = tileSize / this.TileImage.sprite.bounds.size.y;
-            base.transform.localScale = new Vector3(x, y, 0f);
+            float scaleX = tileSize / this.TileImage.sprite.bounds.size.x;
+            float scaleY = tileSize / this.TileImage.sprite.bounds.size.y;
+            base.transform.localScale = new Vector3(scaleX, scaleY, 0f);
             // Centres the grid on BoardParent: the left edge sits at -width/2 and each tile is
             // offset by half a tile to its centre. With width 640 and tileSize 80, X=0 gives -280
             // and X=7 gives 280.
-            float num3 = -(Board.instance.BoardParent.sizeDelta.x / 2f) + (tileSize * this.GetX()) + (tileSize * 0.5f);
-            float num4 = -(Board.instance.BoardParent.sizeDelta.y / 2f) + (tileSize * this.GetY()) + (tileSize * 0.5f);
-            base.transform.localPosition = new Vector3(num3, num4, -1f);
+            float x = -(Board.instance.BoardParent.sizeDelta.x / 2f) + (tileSize * this.GetX()) + (tileSize * 0.5f);
+            float y = -(Board.instance.BoardParent.sizeDelta.y / 2f) + (tileSize * this.GetY()) + (tileSize * 0.5f);
+            base.transform.localPosition = new Vector3(x, y, -1f);
         }
 
         private void SetGraphics()
@@ -86,12 +86,12 @@ namespace BlockBlast
             // Tiles whose X and Y have the same parity get TileColors[0] and the rest
             // TileColors[1], giving a checkerboard. C# % keeps the sign, so a negative odd
             // coordinate gives -1, never matches 1, and falls to TileColors[1].
-            bool flag = ((this.tileData.X % 2) == 0) && ((this.tileData.Y % 2) == 0);
+            bool sameParity = ((this.tileData.X % 2) == 0) && ((this.tileData.Y % 2) == 0);
             if (((this.tileData.X % 2) == 1) && ((this.tileData.Y % 2) == 1))
             {
-                flag = true;
+                sameParity = true;
             }
-            this.TileImage.color = !flag ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
+            this.TileImage.color = !sameParity ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
         }
 
         /// <summary>
@@ -104,14 +104,14 @@ namespace BlockBlast
             // The +8 and -4 shift the index by +4, which is even and so leaves the parity, and the
             // colour, unchanged. Flooring gives the cells on either side of zero different
             // indices, where truncation toward zero would give both 0.
-            int num = ((Mathf.FloorToInt(localPosition.x / 80f)) + 8) + -4;
-            int num2 = ((Mathf.FloorToInt(localPosition.y / 80f)) + 8) + -4;
-            bool flag = ((num % 2) == 0) && ((num2 % 2) == 0);
-            if (((num % 2) == 1) && ((num2 % 2) == 1))
+            int x = ((Mathf.FloorToInt(localPosition.x / 80f)) + 8) + -4;
+            int y = ((Mathf.FloorToInt(localPosition.y / 80f)) + 8) + -4;
+            bool sameParity = ((x % 2) == 0) && ((y % 2) == 0);
+            if (((x % 2) == 1) && ((y % 2) == 1))
             {
-                flag = true;
+                sameParity = true;
             }
-            this.TileImage.color = !flag ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
+            this.TileImage.color = !sameParity ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
         }
 
         /// <summary>
@@ -122,68 +122,68 @@ namespace BlockBlast
         {
             if (this.IsExist())
             {
-                bool flag = Board.GetTile(this.GetX() - 1, this.GetY(), true) == null;
-                bool flag2 = Board.GetTile(this.GetX() + 1, this.GetY(), true) == null;
-                bool flag3 = Board.GetTile(this.GetX(), this.GetY() + 1, true) == null;
-                bool flag4 = Board.GetTile(this.GetX(), this.GetY() - 1, true) == null;
+                bool boarderLeft = Board.GetTile(this.GetX() - 1, this.GetY(), true) == null;
+                bool boarderRight = Board.GetTile(this.GetX() + 1, this.GetY(), true) == null;
+                bool boarderUp = Board.GetTile(this.GetX(), this.GetY() + 1, true) == null;
+                bool boarderDown = Board.GetTile(this.GetX(), this.GetY() - 1, true) == null;
                 // A corner square is added only for an outer corner, where both sides and the
                 // diagonal are missing; an inner corner gets none.
-                bool flag5 = (flag && flag3) && (Board.GetTile(this.GetX() - 1, this.GetY() + 1, true) == null);
-                bool flag6 = (flag2 && flag3) && (Board.GetTile(this.GetX() + 1, this.GetY() + 1, true) == null);
-                bool flag7 = (flag4 && flag) && (Board.GetTile(this.GetX() - 1, this.GetY() - 1, true) == null);
-                bool flag8 = (flag4 && flag2) && (Board.GetTile(this.GetX() + 1, this.GetY() - 1, true) == null);
-                float x = this.TileImage.sprite.bounds.size.x;
+                bool boarderLeftTop = (boarderLeft && boarderUp) && (Board.GetTile(this.GetX() - 1, this.GetY() + 1, true) == null);
+                bool boarderRightTop = (boarderRight && boarderUp) && (Board.GetTile(this.GetX() + 1, this.GetY() + 1, true) == null);
+                bool boarderLeftDown = (boarderDown && boarderLeft) && (Board.GetTile(this.GetX() - 1, this.GetY() - 1, true) == null);
+                bool boarderRightDown = (boarderDown && boarderRight) && (Board.GetTile(this.GetX() + 1, this.GetY() - 1, true) == null);
+                float sizeX = this.TileImage.sprite.bounds.size.x;
                 // The border is 7% of the sprite width and its centre sits half a tile plus half a
                 // border out from the tile centre, so it lies just outside the edge. For a width
                 // of 1.0 the thickness is 0.07 and the offset is 0.535.
-                float num2 = x * 0.07f;
-                float num3 = (x * 0.5f) + (num2 * 0.5f);
-                if (flag)
+                float boarderWidth = sizeX * 0.07f;
+                float boarderPos = (sizeX * 0.5f) + (boarderWidth * 0.5f);
+                if (boarderLeft)
                 {
-                    this.CreateBoarder(new Vector3(-num3, 0f, 0f), new Vector2(num2, x));
+                    this.CreateBoarder(new Vector3(-boarderPos, 0f, 0f), new Vector2(boarderWidth, sizeX));
                 }
-                if (flag2)
+                if (boarderRight)
                 {
-                    this.CreateBoarder(new Vector3(num3, 0f, 0f), new Vector2(num2, x));
+                    this.CreateBoarder(new Vector3(boarderPos, 0f, 0f), new Vector2(boarderWidth, sizeX));
                 }
-                if (flag3)
+                if (boarderUp)
                 {
-                    this.CreateBoarder(new Vector3(0f, num3, 0f), new Vector2(x, num2));
+                    this.CreateBoarder(new Vector3(0f, boarderPos, 0f), new Vector2(sizeX, boarderWidth));
                 }
-                if (flag4)
+                if (boarderDown)
                 {
-                    this.CreateBoarder(new Vector3(0f, -num3, 0f), new Vector2(x, num2));
+                    this.CreateBoarder(new Vector3(0f, -boarderPos, 0f), new Vector2(sizeX, boarderWidth));
                 }
-                if (flag5)
+                if (boarderLeftTop)
                 {
-                    this.CreateBoarder(new Vector3(-num3, num3, 0f), new Vector2(num2, num2));
+                    this.CreateBoarder(new Vector3(-boarderPos, boarderPos, 0f), new Vector2(boarderWidth, boarderWidth));
                 }
-                if (flag6)
+                if (boarderRightTop)
                 {
-                    this.CreateBoarder(new Vector3(num3, num3, 0f), new Vector2(num2, num2));
+                    this.CreateBoarder(new Vector3(boarderPos, boarderPos, 0f), new Vector2(boarderWidth, boarderWidth));
                 }
-                if (flag7)
+                if (boarderLeftDown)
                 {
-                    this.CreateBoarder(new Vector3(-num3, -num3, 0f), new Vector2(num2, num2));
+                    this.CreateBoarder(new Vector3(-boarderPos, -boarderPos, 0f), new Vector2(boarderWidth, boarderWidth));
                 }
-                if (flag8)
+                if (boarderRightDown)
                 {
-                    this.CreateBoarder(new Vector3(num3, -num3, 0f), new Vector2(num2, num2));
+                    this.CreateBoarder(new Vector3(boarderPos, -boarderPos, 0f), new Vector2(boarderWidth, boarderWidth));
                 }
             }
         }
 
         private void CreateBoarder(Vector3 localPosition, Vector2 sizeDelta)
         {
-            Transform transform = UnityEngine.Object.Instantiate<GameObject>(Board.instance.EmptyImage).transform;
-            transform.SetParent(base.transform, false);
+            Transform boarder = UnityEngine.Object.Instantiate<GameObject>(Board.instance.EmptyImage).transform;
+            boarder.SetParent(base.transform, false);
             // Sizes are in sprite units, so they are divided by the tile sprite size to get a
             // scale for the EmptyImage child, which inherits the tile's own scale.
-            float x = sizeDelta.x / this.TileImage.sprite.bounds.size.x;
-            float y = sizeDelta.y / this.TileImage.sprite.bounds.size.y;
-            transform.localScale = new Vector3(x, y, 1f);
-            transform.localPosition = localPosition;
-            transform.GetComponent<SpriteRenderer>().color = ReferanceHandler.instance.BoarderColor;
+            float scaleX = sizeDelta.x / this.TileImage.sprite.bounds.size.x;
+            float scaleY = sizeDelta.y / this.TileImage.sprite.bounds.size.y;
+            boarder.localScale = new Vector3(scaleX, scaleY, 1f);
+            boarder.localPosition = localPosition;
+            boarder.GetComponent<SpriteRenderer>().color = ReferanceHandler.instance.BoarderColor;
         }
 
         /// <summary>
@@ -235,13 +235,13 @@ namespace BlockBlast
             // below within 12 cells.
             for (int j = 1; j < 13; j++)
             {
-                Tile tile2 = Board.GetTile(x, y - j, false);
-                if ((tile2 != null) && tile2.IsExist())
+                Tile tile = Board.GetTile(x, y - j, false);
+                if ((tile != null) && tile.IsExist())
                 {
                     this.IsBottomSpot = false;
                     break;
                 }
-                if ((tile2 == null) || !tile2.IsExist())
+                if ((tile == null) || !tile.IsExist())
                 {
                     this.IsBottomSpot = true;
                 }
@@ -269,19 +269,19 @@ namespace BlockBlast
         /// </summary>
         public PlayObject GetFallDownObject()
         {
-            PlayObject objectiveToCreate = null;
+            PlayObject returnValue = null;
             for (int i = 0; i < this.ObjectsInTile.Count; i++)
             {
                 if (this.ObjectsInTile[i].CanFallDown())
                 {
-                    objectiveToCreate = this.ObjectsInTile[i];
+                    returnValue = this.ObjectsInTile[i];
                 }
                 if (this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.StayBlock)
                 {
                     return null;
                 }
             }
-            return objectiveToCreate;
+            return returnValue;
         }
 
         /// <summary>
@@ -289,15 +289,15 @@ namespace BlockBlast
         /// </summary>
         public PlayObject GetUnFallingObject()
         {
-            PlayObject objectiveToCreate = null;
+            PlayObject returnValue = null;
             for (int i = 0; i < this.ObjectsInTile.Count; i++)
             {
                 if ((this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.UnmatchableDestroyStay) || (this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.Spreading))
                 {
-                    objectiveToCreate = this.ObjectsInTile[i];
+                    returnValue = this.ObjectsInTile[i];
                 }
             }
-            return objectiveToCreate;
+            return returnValue;
         }
 
         public PlayObject GetMainObject()
@@ -468,15 +468,15 @@ namespace BlockBlast
             {
                 return false;
             }
-            bool flag = true;
+            bool returnValue = true;
             for (int i = 0; i < this.ObjectsInTile.Count; i++)
             {
                 if ((((this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.UnmatchableDestroyFall) || (this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.UnmatchableDestroyStay)) || ((this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.TileCollectable) || (this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.MissionKey))) || (this.ObjectsInTile[i].MainType == PlayObject.PlayObjectType.Spreading))
                 {
-                    flag = false;
+                    returnValue = false;
                 }
             }
-            return flag;
+            return returnValue;
         }
 
         public bool CanUseForSpreading()
