@@ -32,7 +32,7 @@ public class Lightning : MonoBehaviour
         }
         for (int i = parts.Count; i <= numberOfParts ; i++)
         {
-            SpriteRenderer newPart = ((GameObject)Instantiate(lightningPartPrefab)).GetComponentInChildren<SpriteRenderer>();
+            SpriteRenderer newPart = Instantiate(lightningPartPrefab).GetComponentInChildren<SpriteRenderer>();
             newPart.transform.SetParent(transform,false);
             newPart.transform.localPosition = Vector3.zero;
             newPart.transform.localScale = Vector3.one;

@@ -99,7 +99,7 @@ namespace BlockBlast {
 					Pool[prefab].Remove(Pool [prefab][i]);
 			}
 				
-			GameObject pooled = Instantiate(prefab) as GameObject;
+			GameObject pooled = Instantiate(prefab);
 			Pool [prefab].Add (pooled);
 			return pooled;
 		}
