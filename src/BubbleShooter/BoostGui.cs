@@ -14,8 +14,8 @@ public class BoostGui : MonoBehaviour
     public enum BoostType {Non ,Bomb, SuperBall };
     public const int BoostPrice = 9;
 
-    private const float fireBallMax = (float)7;
-    private const float bombMax = (float)35;
+    private const float fireBallMax = 7f;
+    private const float bombMax = 35f;
 
     public BoostType boostType;
     private float currentCount;
