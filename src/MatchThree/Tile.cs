@@ -511,9 +511,9 @@ namespace MatchThree
             while (currentTile.IsCreationSpot == false)
             {
                 currentTile = currentTile.TileAbove;
-                bool check1 = currentTile.BlockedFromAbove();
-                bool check2 = currentTile.AboveHaveFromSides();
-                if (check1 && !check2)
+                bool blockedFromAbove = currentTile.BlockedFromAbove();
+                bool aboveHaveFromSides = currentTile.AboveHaveFromSides();
+                if (blockedFromAbove && !aboveHaveFromSides)
                 {
                     return true;
                 }
@@ -661,9 +661,7 @@ namespace MatchThree
             if (!IsExist()) return null;
 
 
-            List<Tile> mixedTileList = new List<Tile>() { this };
-
-            List<Tile> singleTileList = mixedTileList;
+            List<Tile> candidates = new List<Tile>() { this };
 
             PlayObject mainObject = GetMainObject();
 
@@ -679,11 +677,11 @@ namespace MatchThree
                 PlayObject NeighborObject = Neighbors[i].GetMainObject();
                 if (NeighborObject != null && NeighborObject.SubType == mainObject.SubType)
                 {
-                    singleTileList.Add(Neighbors[i]);
+                    candidates.Add(Neighbors[i]);
                 }
             }
 
-            MatchResult result = MatchLogic.GetMatchThree(new List<Tile>() { this }, singleTileList);
+            MatchResult result = MatchLogic.GetMatchThree(new List<Tile>() { this }, candidates);
 
             if (result == null) return null;
 
