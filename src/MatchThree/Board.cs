@@ -96,8 +96,8 @@ namespace MatchThree
 
             // The bounds are in grid coordinates. A full board spans 8 by 11, matching the
             // constants used for scale.
-            Vector2 maxVector2 = new Vector2(0, 0);
-            Vector2 minVector2 = new Vector2(100, 100);
+            Vector2 maxCell = new Vector2(0, 0);
+            Vector2 minCell = new Vector2(100, 100);
             for (int x = 0; x < MaxBoardCells; x++)
             {
                 for (int y = 0; y < MaxBoardCellsY; y++)
@@ -106,14 +106,14 @@ namespace MatchThree
                     tile.Init();
                     if (tile.IsExist())
                     {
-                        maxVector2.x = Mathf.Max(maxVector2.x, tile.GetX());
-                        maxVector2.y = Mathf.Max(maxVector2.y, tile.GetY());
-                        minVector2.x = Mathf.Min(minVector2.x, tile.GetX());
-                        minVector2.y = Mathf.Min(minVector2.y, tile.GetY());
+                        maxCell.x = Mathf.Max(maxCell.x, tile.GetX());
+                        maxCell.y = Mathf.Max(maxCell.y, tile.GetY());
+                        minCell.x = Mathf.Min(minCell.x, tile.GetX());
+                        minCell.y = Mathf.Min(minCell.y, tile.GetY());
                     }
                 }
             }
-            Vector2 tilesAreaSize = maxVector2 - minVector2;
+            Vector2 tilesAreaSize = maxCell - minCell;
 
             var windowSize = ((RectTransform)BoardParent.GetComponentInParent<Canvas>().transform).sizeDelta;
             Vector2 sizeBottomBar = GameObject.Find("BottomPanel").GetComponent<RectTransform>().sizeDelta;
@@ -208,14 +208,14 @@ namespace MatchThree
         public List<Tile> GetRowX(int x, int offset)
         {
             List<Tile> list = new List<Tile>();
-            for (int y = -offset; y <= offset; y++)
+            for (int dx = -offset; dx <= offset; dx++)
             {
-                if (BoardTiles.Count <= x + y)
+                if (BoardTiles.Count <= x + dx)
                     continue;
-                if (0 > (x + y))
+                if (0 > (x + dx))
                     continue;
-                for (int a = 0; a < BoardTiles[x + y].Count; a++)
-                    list.Add(BoardTiles[x + y][a]);
+                for (int y = 0; y < BoardTiles[x + dx].Count; y++)
+                    list.Add(BoardTiles[x + dx][y]);
             }
             return list;
         }
@@ -229,13 +229,13 @@ namespace MatchThree
             List<Tile> list = new List<Tile>();
             for (int x = 0; x < BoardTiles.Count; x++)
             {
-                for (int a = -offset; a <= offset; a++)
+                for (int dy = -offset; dy <= offset; dy++)
                 {
-                    if (BoardTiles[0].Count <= (y + a))
+                    if (BoardTiles[0].Count <= (y + dy))
                         continue;
-                    if (0 > (y + a))
+                    if (0 > (y + dy))
                         continue;
-                    list.Add(BoardTiles[x][y + a]);
+                    list.Add(BoardTiles[x][y + dy]);
                 }
             }
             return list;
