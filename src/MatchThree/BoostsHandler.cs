@@ -88,9 +88,9 @@ namespace MatchThree
       // selection.
       Action action = () => {
         //give boost
-        int c = PlayerPrefs.GetInt(type.ToString());
-        c += 3;
-        PlayerPrefs.SetInt(type.ToString(), c);
+        int count = PlayerPrefs.GetInt(type.ToString());
+        count += 3;
+        PlayerPrefs.SetInt(type.ToString(), count);
         InitBoostsUI();
         ActivateBoost(BoostsTypes.Non);
       };
@@ -134,9 +134,9 @@ namespace MatchThree
     }
 
     private void OnBoostUsed(BoostsTypes type) {
-      int c = PlayerPrefs.GetInt(type.ToString());
-      c--;
-      PlayerPrefs.SetInt(type.ToString(), c);
+      int count = PlayerPrefs.GetInt(type.ToString());
+      count--;
+      PlayerPrefs.SetInt(type.ToString(), count);
       InitBoostsUI();
     }
 
@@ -163,13 +163,13 @@ namespace MatchThree
         OnBoostFinish = () => {
           var colorToSet = GameHandler.instance.GetRandomColorExsiting();
           for (int i = 0; i < tiles.Count; i++) {
-            var obj = tiles[i].GetMainObject();
-            if (obj == null) continue;
+            var main = tiles[i].GetMainObject();
+            if (main == null) continue;
 
-            if (obj.MainType == PlayObject.PlayObjectType.Normal) {
+            if (main.MainType == PlayObject.PlayObjectType.Normal) {
               // Only Normal objects are recolored, all to the same color. Other types keep their
               // type.
-              obj.ChangeType(PlayObject.PlayObjectType.Normal, new CounterByReferance(), 0, colorToSet);
+              main.ChangeType(PlayObject.PlayObjectType.Normal, new CounterByReferance(), 0, colorToSet);
             }
             tiles[i].ClearAfterChange();
           }
@@ -193,19 +193,19 @@ namespace MatchThree
       if (BoostActive == BoostsTypes.Hammer) {
         animName = "hammerAnim";
 
-        var a = Board.instance.GetAroundTiles(tile, 1);
+        var square = Board.instance.GetAroundTiles(tile, 1);
 
         // Elements 0 and 4 are swapped only when at least five tiles come back.
-        if (a.Count > 4) { //we want that it will be selected at the end because of the priority
-          Tile f = a[4];
-          Tile l = a[0];
-          a[4] = l;
-          a[0] = f;
+        if (square.Count > 4) { //we want that it will be selected at the end because of the priority
+          Tile fifth = square[4];
+          Tile first = square[0];
+          square[4] = first;
+          square[0] = fifth;
         }
 
         MatchResult item = new MatchResult();
         item.starter = tile;
-        item.members = a;
+        item.members = square;
         item.actionType = MatchResult.EActionType.Destroy;
 
         OnBoostFinish = () => {
@@ -218,11 +218,11 @@ namespace MatchThree
       if (BoostActive == BoostsTypes.Wand) {
         animName = "wandAnim";
 
-        List<Tile> a = new List<Tile> { tile };
+        List<Tile> members = new List<Tile> { tile };
 
         MatchResult item = new MatchResult();
         item.starter = tile;
-        item.members = a;
+        item.members = members;
         item.actionType = MatchResult.EActionType.Destroy;
 
         OnBoostFinish = () => {
@@ -257,11 +257,11 @@ namespace MatchThree
       if (PanelController.instance.CurrentlyIn != null) return;
       Audio.instance.playSound("Click");
 
-      InstructionsPanel i = PanelController.instance.InstructionsPanel.gameObject.GetComponent<InstructionsPanel>();
+      InstructionsPanel panel = PanelController.instance.InstructionsPanel.gameObject.GetComponent<InstructionsPanel>();
 
-      i.BringDownParent.SetActive(false);
-      i.BoostParent.SetActive(true);
-      i.Show();
+      panel.BringDownParent.SetActive(false);
+      panel.BoostParent.SetActive(true);
+      panel.Show();
     }
 
     public enum BoostsTypes {
