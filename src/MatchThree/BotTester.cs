@@ -134,9 +134,9 @@ namespace MatchThree
             {
                   int level = CurrentLevel;
 
-                  string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
+                  string sourceDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
 
-                  string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory);
+                  string json = SaveAndReadFromFile.ReadFile(level, sourceDirectory);
                   // A "null" result means no level was read. No scene is loaded, so the bot run
                   // stops here.
                   if (json == "null")
@@ -195,9 +195,9 @@ namespace MatchThree
             public void AddBotData(int minscore, int maxscore, int avragescore, int minmoves, int maxmoves, int avragemoves)
             {
                   int level = CurrentLevel;
-                  string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
+                  string sourceDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
 
-                  string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory);
+                  string json = SaveAndReadFromFile.ReadFile(level, sourceDirectory);
                   if (json == "null")
                         return;
 
@@ -212,8 +212,8 @@ namespace MatchThree
                   JsonData["avs"] = avragescore.ToString();
                   levelToLoad["bd"] = JsonData;
 
-                  string botm_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/prosseced/";
-                  SaveAndReadFromFile.instance.WritingToFile(level.ToString(), levelToLoad.ToString(), botm_DestinationDirectory);
+                  string destinationDirectory = Application.dataPath + "/MatchThree/Resources/prosseced/";
+                  SaveAndReadFromFile.instance.WritingToFile(level.ToString(), levelToLoad.ToString(), destinationDirectory);
 
 
             }
@@ -256,22 +256,22 @@ namespace MatchThree
             public void RandomMissles()
             {
 
-                  for (int x = 0; x < 9; x++)
+                  for (int x = 0; x < Board.MaxBoardCells; x++)
                   {
-                        for (int y = 0; y < 12; y++)
+                        for (int y = 0; y < Board.MaxBoardCellsY; y++)
                         {
                               Tile tile = Board.instance.BoardTiles[x][y];
-                              PlayObject obj = tile.GetMainObject();
-                              if (obj != null && obj.MainType == PlayObject.PlayObjectType.Normal)
+                              PlayObject main = tile.GetMainObject();
+                              if (main != null && main.MainType == PlayObject.PlayObjectType.Normal)
                               {
                                     if (UnityEngine.Random.Range(0, 4) == 0)
                                     {
                                           if (UnityEngine.Random.Range(0, 2) == 0)
                                           {
-                                                obj.ChangeType(PlayObject.PlayObjectType.Horizontal, new CounterByReferance(), 0, PlayObject.PlayObjectColor.None);
+                                                main.ChangeType(PlayObject.PlayObjectType.Horizontal, new CounterByReferance(), 0, PlayObject.PlayObjectColor.None);
                                           }
                                           else
-                                                obj.ChangeType(PlayObject.PlayObjectType.Vertical, new CounterByReferance(), 0, PlayObject.PlayObjectColor.None);
+                                                main.ChangeType(PlayObject.PlayObjectType.Vertical, new CounterByReferance(), 0, PlayObject.PlayObjectColor.None);
                                     }
                               }
                         }
@@ -292,9 +292,9 @@ namespace MatchThree
                         int level = i;
 
 
-                        string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/prosseced/";
+                        string sourceDirectory = Application.dataPath + "/MatchThree/Resources/prosseced/";
 
-                        string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory, false);
+                        string json = SaveAndReadFromFile.ReadFile(level, sourceDirectory, false);
                         if (json == "null")
                               continue;
 
@@ -303,8 +303,8 @@ namespace MatchThree
                         bool copy = moves < 45 && moves>12;
                         if (copy == true)
                         {
-                              string botm_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/";
-                              SaveAndReadFromFile.instance.WritingToFile(level.ToString(), levelToLoad.ToString(), botm_DestinationDirectory);
+                              string destinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/";
+                              SaveAndReadFromFile.instance.WritingToFile(level.ToString(), levelToLoad.ToString(), destinationDirectory);
                         }
                   }
             }
@@ -322,17 +322,17 @@ namespace MatchThree
                   {
                         int level = i;
 
-                        string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/";
+                        string sourceDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/";
                  
 
-                        string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory, false);
+                        string json = SaveAndReadFromFile.ReadFile(level, sourceDirectory, false);
                         if (json == "null")
                               continue;
 
                         JSONClass levelToLoad = JSONNode.Parse(json).AsObject;
 
-                        string botm_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/";
-                        SaveAndReadFromFile.instance.WritingToFile(index.ToString(), levelToLoad.ToString(), botm_DestinationDirectory);
+                        string destinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/";
+                        SaveAndReadFromFile.instance.WritingToFile(index.ToString(), levelToLoad.ToString(), destinationDirectory);
                         index++;
 
 
@@ -352,10 +352,10 @@ namespace MatchThree
                         for (int i = 0; i < 500; i++)
                         {
                               int level = i;
-                              string m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/readyforreview/aaa"+j+"/";
+                              string sourceDirectory = Application.dataPath + "/MatchThree/Resources/readyforreview/aaa"+j+"/";
 
 
-                              string json = SaveAndReadFromFile.ReadFile(level, m_DestinationDirectory, false);
+                              string json = SaveAndReadFromFile.ReadFile(level, sourceDirectory, false);
                               if (json == "null")
                                     continue;
 
@@ -373,8 +373,8 @@ namespace MatchThree
                         JSONClass level = levels[random];
                         levels.RemoveAt(random);
 
-                        string botm_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/readyforreview/sort/";
-                        SaveAndReadFromFile.instance.WritingToFile(index.ToString(), level.ToString(), botm_DestinationDirectory);
+                        string destinationDirectory = Application.dataPath + "/MatchThree/Resources/readyforreview/sort/";
+                        SaveAndReadFromFile.instance.WritingToFile(index.ToString(), level.ToString(), destinationDirectory);
                         index++;
                   }
             }
