@@ -115,9 +115,9 @@ namespace MatchThree
                     Pool[prefab].Remove(Pool[prefab][i]);
             }
 
-            GameObject obj = GameObject.Instantiate(prefab);
-            Pool[prefab].Add(obj);
-            return obj;
+            GameObject created = GameObject.Instantiate(prefab);
+            Pool[prefab].Add(created);
+            return created;
         }
     }
 }
