@@ -31,126 +31,126 @@ namespace MatchThree.Builder
         {
             int bringDownTypes = int.Parse(BringDownTypesInput.text);
             int bringDownCount = int.Parse(BringDownTypesCount.text);
-            ObjectiveData data1 = null;
+            ObjectiveData bringDownData = null;
             // The first entry of the type is reused; one is appended only if none exists.
             for (int i = 0; i < ObjectivesDataList.Count; i++)
             {
                 if (ObjectivesDataList[i].ObjectiveType == GameHandler.LevelObjective.BringDown)
                 {
-                    data1 = ObjectivesDataList[i];
+                    bringDownData = ObjectivesDataList[i];
                     break;
                 }
             }
-            if (data1 == null)
+            if (bringDownData == null)
             {
-                data1 = new ObjectiveData();
-                ObjectivesDataList.Add(data1);
+                bringDownData = new ObjectiveData();
+                ObjectivesDataList.Add(bringDownData);
             }
-            data1.ObjectiveType = GameHandler.LevelObjective.BringDown;
-            data1.TotalTypes = bringDownTypes;
-            data1.TotalCount = bringDownCount;
+            bringDownData.ObjectiveType = GameHandler.LevelObjective.BringDown;
+            bringDownData.TotalTypes = bringDownTypes;
+            bringDownData.TotalCount = bringDownCount;
             // The typed values are stored even when the objective is off. Both must be positive to
             // switch it on.
-            data1.IsOn = bringDownTypes > 0 && bringDownCount > 0;
+            bringDownData.IsOn = bringDownTypes > 0 && bringDownCount > 0;
 
             int collectTypes = int.Parse(CollectColorTypesInput.text);
             int collectCounts = int.Parse(CollectColorTypesCount.text);
-            ObjectiveData data2 = null;
+            ObjectiveData colorData = null;
             for (int i = 0; i < ObjectivesDataList.Count; i++)
             {
                 if (ObjectivesDataList[i].ObjectiveType == GameHandler.LevelObjective.CollectColor)
                 {
-                    data2 = ObjectivesDataList[i];
+                    colorData = ObjectivesDataList[i];
                     break;
                 }
             }
-            if (data2 == null)
+            if (colorData == null)
             {
-                data2 = new ObjectiveData();
-                ObjectivesDataList.Add(data2);
+                colorData = new ObjectiveData();
+                ObjectivesDataList.Add(colorData);
             }
-            data2.ObjectiveType = GameHandler.LevelObjective.CollectColor;
-            data2.TotalTypes = collectTypes;
-            data2.TotalCount = collectCounts;
-            data2.IsOn = collectTypes > 0 && collectCounts > 0;
+            colorData.ObjectiveType = GameHandler.LevelObjective.CollectColor;
+            colorData.TotalTypes = collectTypes;
+            colorData.TotalCount = collectCounts;
+            colorData.IsOn = collectTypes > 0 && collectCounts > 0;
 
-            ObjectiveData data3 = null;
+            ObjectiveData iceData = null;
             for (int i = 0; i < ObjectivesDataList.Count; i++)
             {
                 if (ObjectivesDataList[i].ObjectiveType == GameHandler.LevelObjective.CollectIce)
                 {
-                    data3 = ObjectivesDataList[i];
+                    iceData = ObjectivesDataList[i];
                     break;
                 }
             }
-            if (data3 == null)
+            if (iceData == null)
             {
-                data3 = new ObjectiveData();
-                ObjectivesDataList.Add(data3);
+                iceData = new ObjectiveData();
+                ObjectivesDataList.Add(iceData);
             }
-            data3.ObjectiveType = GameHandler.LevelObjective.CollectIce;
-            data3.IsOn = DestroyIceToggle.isOn;
+            iceData.ObjectiveType = GameHandler.LevelObjective.CollectIce;
+            iceData.IsOn = DestroyIceToggle.isOn;
             // Reset first so switching the toggle off does not keep an old count.
-            data3.TotalCount = 0;
-            if (data3.IsOn)
+            iceData.TotalCount = 0;
+            if (iceData.IsOn)
             {
                 // The ice count comes from the grid, not from a field. It is every cell whose
                 // MainType is 8.
                 int countIceCells = 0;
                 for (int i = 0; i < LevelBuilderHandler.instance.AllCells.Count; i++)
                 {
-                    if (LevelBuilderHandler.instance.AllCells[i].MainType == 8)//Ice
+                    if (LevelBuilderHandler.instance.AllCells[i].MainType == (int)PlayObject.PlayObjectType.IceBlock)//Ice
                         countIceCells++;
                 }
-                data3.TotalCount = countIceCells;
+                iceData.TotalCount = countIceCells;
             }
             // A ticked toggle with no ice cells on the grid still leaves the objective off.
-            data3.IsOn = data3.IsOn && data3.TotalCount > 0;
+            iceData.IsOn = iceData.IsOn && iceData.TotalCount > 0;
 
             int boxCounts = int.Parse(DestroyBoxInput.text);
-            ObjectiveData data4 = null;
+            ObjectiveData boxData = null;
             for (int i = 0; i < ObjectivesDataList.Count; i++)
             {
                 if (ObjectivesDataList[i].ObjectiveType == GameHandler.LevelObjective.CollectBox)
                 {
-                    data4 = ObjectivesDataList[i];
+                    boxData = ObjectivesDataList[i];
                     break;
                 }
             }
-            if (data4 == null)
+            if (boxData == null)
             {
-                data4 = new ObjectiveData();
-                ObjectivesDataList.Add(data4);
+                boxData = new ObjectiveData();
+                ObjectivesDataList.Add(boxData);
             }
-            data4.ObjectiveType = GameHandler.LevelObjective.CollectBox;
-            data4.TotalCount = boxCounts;
-            data4.IsOn = boxCounts > 0;
+            boxData.ObjectiveType = GameHandler.LevelObjective.CollectBox;
+            boxData.TotalCount = boxCounts;
+            boxData.IsOn = boxCounts > 0;
 
 
             // Jelly has no form control. It is on whenever the grid has any cell with MainType 9,
             // and its count is the number of such cells.
-            ObjectiveData data5 = null;
+            ObjectiveData jellyData = null;
             for (int i = 0; i < ObjectivesDataList.Count; i++)
             {
                 if (ObjectivesDataList[i].ObjectiveType == GameHandler.LevelObjective.CollectJelly)
                 {
-                    data5 = ObjectivesDataList[i];
+                    jellyData = ObjectivesDataList[i];
                     break;
                 }
             }
-            if (data5 == null)
+            if (jellyData == null)
             {
-                data5 = new ObjectiveData();
-                ObjectivesDataList.Add(data5);
+                jellyData = new ObjectiveData();
+                ObjectivesDataList.Add(jellyData);
             }
-            data5.ObjectiveType = GameHandler.LevelObjective.CollectJelly;
-            data5.TotalCount = 0;
+            jellyData.ObjectiveType = GameHandler.LevelObjective.CollectJelly;
+            jellyData.TotalCount = 0;
             for (int i = 0; i < LevelBuilderHandler.instance.AllCells.Count; i++)
             {
-                if (LevelBuilderHandler.instance.AllCells[i].MainType == 9)//Jelly
-                    data5.TotalCount++;
+                if (LevelBuilderHandler.instance.AllCells[i].MainType == (int)PlayObject.PlayObjectType.DoubleLayer)//Jelly
+                    jellyData.TotalCount++;
             }
-            data5.IsOn = data5.TotalCount > 0;
+            jellyData.IsOn = jellyData.TotalCount > 0;
         }
 
         /// <summary>
