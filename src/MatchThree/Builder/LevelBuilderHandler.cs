@@ -42,7 +42,7 @@ public class LevelBuilderHandler : MonoBehaviour
       public int BotLevelCount;
 
 
-      private float BallRadius;
+      private float CellSize;
       private Vector3 WorldSize;
 
       private string lastScore;
@@ -57,16 +57,16 @@ public class LevelBuilderHandler : MonoBehaviour
 
       public void Create()
       {
-            int rows = 9;
-            int columns = 12;
+            int sizeX = Board.MaxBoardCells;
+            int sizeY = Board.MaxBoardCellsY;
 
             WorldSize = CellsParent.GetComponent<RectTransform>().sizeDelta;
             // Cell size is parent width divided by 9; for example width 900 gives 100-unit square
             // cells.
-            BallRadius = WorldSize.x / rows;
+            CellSize = WorldSize.x / sizeX;
 
-            prefab.GetComponent<RectTransform>().sizeDelta = new Vector2(BallRadius, BallRadius);
-            CreateGrid(rows, columns);
+            prefab.GetComponent<RectTransform>().sizeDelta = new Vector2(CellSize, CellSize);
+            CreateGrid(sizeX, sizeY);
       }
 
 
@@ -81,23 +81,23 @@ public class LevelBuilderHandler : MonoBehaviour
                   {
                         AllCells.Add(null);
 
-                        GameObject brick = Instantiate(prefab);
-                        brick.transform.SetParent(CellsParent, false);
-                        LevelBuilderCell br = brick.GetComponent<LevelBuilderCell>();
-                        br.SetIndexes(i,j);
+                        GameObject cellObject = Instantiate(prefab);
+                        cellObject.transform.SetParent(CellsParent, false);
+                        LevelBuilderCell cell = cellObject.GetComponent<LevelBuilderCell>();
+                        cell.SetIndexes(i,j);
                         // Cells are stored x-major, so a cell's list index is x * 12 + y. Saved
                         // board keys use this index.
-                        AllCells[AllCells.Count - 1] = br;
-                        brick.transform.localPosition = GetBrickFirstPosition(i, j);
+                        AllCells[AllCells.Count - 1] = cell;
+                        cellObject.transform.localPosition = GetBrickFirstPosition(i, j);
 
-                        brick.SetActive(true);
+                        cellObject.SetActive(true);
                   }
             }
             
       }
       private Vector3 GetBrickFirstPosition(float x, float y)
       {
-            float size = BallRadius;
+            float size = CellSize;
 
             // Positions are relative to the parent's centre: with width 900, x = 0 sits at -400
             // and x = 8 at 400.
@@ -109,7 +109,7 @@ public class LevelBuilderHandler : MonoBehaviour
 
       public static JSONClass ConvertObjectivesToJson()
       {
-            JSONClass JC = new JSONClass();
+            JSONClass objs = new JSONClass();
 
 
             List<ObjectiveData> list = LevelBuilderObjectives.instance.ObjectivesDataList;
@@ -125,9 +125,9 @@ public class LevelBuilderHandler : MonoBehaviour
                   objData["subType"] = ((int)list[i].subType).ToString();
                   objData["TotalCount"] = list[i].TotalCount.ToString();
                   objData["TotalTypes"] = list[i].TotalTypes.ToString();
-                  JC.Add(i.ToString(), objData);
+                  objs.Add(i.ToString(), objData);
             }
-            return JC;
+            return objs;
 
       }
 
@@ -138,7 +138,7 @@ public class LevelBuilderHandler : MonoBehaviour
 
       public static JSONClass ConvertBoardToTileDataJson()
       {
-            JSONClass JC = new JSONClass();
+            JSONClass board = new JSONClass();
             for (int i = 0; i < instance.AllCells.Count; i++)
             {
                   JSONClass tileData = new JSONClass();
@@ -147,10 +147,10 @@ public class LevelBuilderHandler : MonoBehaviour
                   tileData["Y"] = instance.AllCells[i].IndexY.ToString();
                   tileData["M"] = instance.AllCells[i].MainType.ToString();
                   
-                  JC.Add(i.ToString(), tileData);
+                  board.Add(i.ToString(), tileData);
 
             }
-            return JC;
+            return board;
 
 
       }
@@ -269,14 +269,14 @@ public class LevelBuilderHandler : MonoBehaviour
             }
             
 
-            String m_DestinationDirectory = Application.dataPath + "/JsonMatchThreeA/";
+            String destinationDirectory = Application.dataPath + "/JsonMatchThreeA/";
 
             if (CreateRaw)
-                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
+                  destinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
 
             // Under BCS, saves go to sorted/saved/ while LoadLevel reads from sorted/.
             if (BCS)
-                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/saved/";
+                  destinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/saved/";
 
             JSONClass JsonData = new JSONClass();
 
@@ -287,7 +287,7 @@ public class LevelBuilderHandler : MonoBehaviour
             JsonData["rules"] = rulesFromUi();
 
 
-            SaveAndReadFromFile.instance.WritingToFile(levelToSave.ToString(), JsonData.ToString(), m_DestinationDirectory);
+            SaveAndReadFromFile.instance.WritingToFile(levelToSave.ToString(), JsonData.ToString(), destinationDirectory);
 
       }
 
@@ -304,28 +304,28 @@ public class LevelBuilderHandler : MonoBehaviour
             }
 
 
-            String m_DestinationDirectory = Application.dataPath + "/JsonMatchThreeA/";
+            String sourceDirectory = Application.dataPath + "/JsonMatchThreeA/";
 
             if (CreateRaw)
-                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
+                  sourceDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
 
             if (BCS)
-                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/";
+                  sourceDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/";
 
-            string json =  SaveAndReadFromFile.ReadFile(levelToLoad, m_DestinationDirectory);
+            string json =  SaveAndReadFromFile.ReadFile(levelToLoad, sourceDirectory);
 
             if (json == "null")
             {
                   return;
             }
 
-            JSONClass tileData = JSONNode.Parse(json).AsObject;
+            JSONClass levelData = JSONNode.Parse(json).AsObject;
 
 
-            ConvertJsonToTileData(tileData["board"].AsObject);
-			rulesUiFromJson(tileData["rules"].AsObject);
+            ConvertJsonToTileData(levelData["board"].AsObject);
+			rulesUiFromJson(levelData["rules"].AsObject);
 
-            LevelBuilderObjectives.instance.ObjectivesDataList = ConvertJsonToObjectives(tileData["objs"].AsObject);
+            LevelBuilderObjectives.instance.ObjectivesDataList = ConvertJsonToObjectives(levelData["objs"].AsObject);
 
 
 			LevelBuilderObjectives.instance.SyncUiFromList();
@@ -344,9 +344,9 @@ public class LevelBuilderHandler : MonoBehaviour
 
                   // Moves come from the bot's minimum rounded down to even, for example 23 becomes
                   // 22. Score comes from the bot's minimum score.
-                  MovesInputField.text = ((int.Parse(tileData["bd"]["minm"].Value) / 2) * 2).ToString();
+                  MovesInputField.text = ((int.Parse(levelData["bd"]["minm"].Value) / 2) * 2).ToString();
 
-                  ScoreInputField.text = tileData["bd"]["mins"].Value;
+                  ScoreInputField.text = levelData["bd"]["mins"].Value;
             }
 
       }
@@ -364,16 +364,16 @@ public class LevelBuilderHandler : MonoBehaviour
             }
 
 
-            String m_DestinationDirectory = Application.dataPath + "/JsonMatchThreeA/";
+            String sourceDirectory = Application.dataPath + "/JsonMatchThreeA/";
 
             if (CreateRaw)
-                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
+                  sourceDirectory = Application.dataPath + "/MatchThree/Resources/raw/";
 
             if (BCS)
-                  m_DestinationDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/saved/";
+                  sourceDirectory = Application.dataPath + "/MatchThree/Resources/botcompleted/sorted/saved/";
 
 
-            string json = SaveAndReadFromFile.ReadFile(levelToLoad, m_DestinationDirectory);
+            string json = SaveAndReadFromFile.ReadFile(levelToLoad, sourceDirectory);
 
             if (json == "null")
             {
