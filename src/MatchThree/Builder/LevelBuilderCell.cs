@@ -60,7 +60,7 @@ public class LevelBuilderCell : MonoBehaviour
       public void SetMainType(int type)
       {
             MainType = type;
-            if (MainType == 0)
+            if (MainType == (int)PlayObject.PlayObjectType.None)
                   SubType = 0;
             SetGraphics();
       }
@@ -68,7 +68,7 @@ public class LevelBuilderCell : MonoBehaviour
 	public void SetSubType(int type)
 	{
 	    // Main type 0 always forces sub type 0, so that cell never shows a front layer.
-	    if (MainType == 0)
+	    if (MainType == (int)PlayObject.PlayObjectType.None)
 		{
 		    SubType = 0;
 		}
