@@ -107,9 +107,9 @@ namespace MatchThree
 
             // Checkerboard: X and Y of equal parity use TileColors[0]. For example, (2,4) and
             // (3,5) use palette 0, while (2,3) uses palette 1.
-            bool isSecondPallete = ((tileData.X % 2 == 0) && (tileData.Y % 2 == 0)) || ((tileData.X % 2 == 1) && (tileData.Y % 2 == 1));
+            bool isFirstPallete = ((tileData.X % 2 == 0) && (tileData.Y % 2 == 0)) || ((tileData.X % 2 == 1) && (tileData.Y % 2 == 1));
 
-            TileImage.color = isSecondPallete == false ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
+            TileImage.color = isFirstPallete == false ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
         }
 
         public void SetGraphicsSS()
@@ -120,9 +120,9 @@ namespace MatchThree
             int x = (int)(transform.localPosition.x / 80f) + 4;
             int y = (int)(transform.localPosition.y / 80f) + 4;
 
-            bool isSecondPallete = ((x % 2 == 0) && (y % 2 == 0)) || ((x % 2 == 1) && (y % 2 == 1));
+            bool isFirstPallete = ((x % 2 == 0) && (y % 2 == 0)) || ((x % 2 == 1) && (y % 2 == 1));
 
-            TileImage.color = isSecondPallete == false ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
+            TileImage.color = isFirstPallete == false ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
 
         }
 
