@@ -107,9 +107,9 @@ namespace MatchThree
 
             // Checkerboard: X and Y of equal parity use TileColors[0]. For example, (2,4) and
             // (3,5) use palette 0, while (2,3) uses palette 1.
-            bool isSecondPallete = ((tileData.X % 2 == 0) && (tileData.Y % 2 == 0)) || ((tileData.X % 2 == 1) && (tileData.Y % 2 == 1));
+            bool isFirstPallete = ((tileData.X % 2 == 0) && (tileData.Y % 2 == 0)) || ((tileData.X % 2 == 1) && (tileData.Y % 2 == 1));
 
-            TileImage.color = isSecondPallete == false ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
+            TileImage.color = isFirstPallete == false ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
         }
 
         public void SetGraphicsSS()
@@ -120,9 +120,9 @@ namespace MatchThree
             int x = (int)(transform.localPosition.x / 80f) + 4;
             int y = (int)(transform.localPosition.y / 80f) + 4;
 
-            bool isSecondPallete = ((x % 2 == 0) && (y % 2 == 0)) || ((x % 2 == 1) && (y % 2 == 1));
+            bool isFirstPallete = ((x % 2 == 0) && (y % 2 == 0)) || ((x % 2 == 1) && (y % 2 == 1));
 
-            TileImage.color = isSecondPallete == false ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
+            TileImage.color = isFirstPallete == false ? ReferanceHandler.instance.TileColors[1] : ReferanceHandler.instance.TileColors[0];
 
         }
 
@@ -511,9 +511,9 @@ namespace MatchThree
             while (currentTile.IsCreationSpot == false)
             {
                 currentTile = currentTile.TileAbove;
-                bool check1 = currentTile.BlockedFromAbove();
-                bool check2 = currentTile.AboveHaveFromSides();
-                if (check1 && !check2)
+                bool blockedFromAbove = currentTile.BlockedFromAbove();
+                bool aboveHaveFromSides = currentTile.AboveHaveFromSides();
+                if (blockedFromAbove && !aboveHaveFromSides)
                 {
                     return true;
                 }
@@ -661,9 +661,7 @@ namespace MatchThree
             if (!IsExist()) return null;
 
 
-            List<Tile> mixedTileList = new List<Tile>() { this };
-
-            List<Tile> singleTileList = mixedTileList;
+            List<Tile> candidates = new List<Tile>() { this };
 
             PlayObject mainObject = GetMainObject();
 
@@ -679,11 +677,11 @@ namespace MatchThree
                 PlayObject NeighborObject = Neighbors[i].GetMainObject();
                 if (NeighborObject != null && NeighborObject.SubType == mainObject.SubType)
                 {
-                    singleTileList.Add(Neighbors[i]);
+                    candidates.Add(Neighbors[i]);
                 }
             }
 
-            MatchResult result = MatchLogic.GetMatchThree(new List<Tile>() { this }, singleTileList);
+            MatchResult result = MatchLogic.GetMatchThree(new List<Tile>() { this }, candidates);
 
             if (result == null) return null;
 
