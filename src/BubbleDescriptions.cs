@@ -179,27 +179,27 @@ public class BubbleDescriptions  {
 		// IndexOutOfRangeException.
 		parts.Add (toy_blast_shorts[UnityEngine.Random.Range(0,toy_blast_shorts.Length)]);
 		parts.Add (toy_blast_start[UnityEngine.Random.Range(0,toy_blast_start.Length)]);
-		List<string[]> l = new List<string[]> ();
-		l.Add (toy_blast_levels);
-		l.Add (toy_blast_features);
-		l.Add (toy_blast_how_to_play);
-		l.Add (toy_blast_boosters);
+		List<string[]> sections = new List<string[]> ();
+		sections.Add (toy_blast_levels);
+		sections.Add (toy_blast_features);
+		sections.Add (toy_blast_how_to_play);
+		sections.Add (toy_blast_boosters);
 		// Twenty random pair swaps mix the order of the four sections. When a equals b, the swap
 		// changes nothing. This only reorders whole sections, never the entries inside one.
 		for (int i = 0; i < 20; i++) 
 		{
-			int a = UnityEngine.Random.Range (0, l.Count);
-			int b = UnityEngine.Random.Range (0, l.Count);
-			string[] tmp = l [a];
-			l [a] = l [b];
-			l [b] = tmp;
+			int a = UnityEngine.Random.Range (0, sections.Count);
+			int b = UnityEngine.Random.Range (0, sections.Count);
+			string[] tmp = sections [a];
+			sections [a] = sections [b];
+			sections [b] = tmp;
 		}
 		// Takes one entry from each section after the shuffle, so every section appears exactly
 		// once.
-		for (int i = 0; i < l.Count; i++)
+		for (int i = 0; i < sections.Count; i++)
 		{
-			int h = UnityEngine.Random.Range (0, l [i].Length);
-			parts.Add (l [i] [h]);
+			int entry = UnityEngine.Random.Range (0, sections [i].Length);
+			parts.Add (sections [i] [entry]);
 		}
 		string result = string.Empty;
 		// Each part is prefixed with three newlines, so the result also begins with them. Every
@@ -220,25 +220,25 @@ public class BubbleDescriptions  {
 		List<string> parts = new List<string>();
 		 parts.Add (bubbles_shorts[UnityEngine.Random.Range(0,bubbles_shorts.Length)]);
 		parts.Add (bubbles_first [UnityEngine.Random.Range (0, bubbles_first.Length)]);
-		List<string[]> l = new List<string[]> ();
-		l.Add (bubbles_levels);
-		l.Add (bubbles_features);
-		l.Add (bubbles_howtoplay);
-		l.Add (bubbles_boosts);
+		List<string[]> sections = new List<string[]> ();
+		sections.Add (bubbles_levels);
+		sections.Add (bubbles_features);
+		sections.Add (bubbles_howtoplay);
+		sections.Add (bubbles_boosts);
 		// Twenty random swaps reorder the four sections. A swap where a equals b has no effect.
 		for (int i = 0; i < 20; i++) 
 		{
-			int a = UnityEngine.Random.Range (0, l.Count);
-			int b = UnityEngine.Random.Range (0, l.Count);
-			string[] tmp = l [a];
-			l [a] = l [b];
-			l [b] = tmp;
+			int a = UnityEngine.Random.Range (0, sections.Count);
+			int b = UnityEngine.Random.Range (0, sections.Count);
+			string[] tmp = sections [a];
+			sections [a] = sections [b];
+			sections [b] = tmp;
 		}
 		// Exactly one random entry is taken from each of the four sections.
-		for (int i = 0; i < l.Count; i++)
+		for (int i = 0; i < sections.Count; i++)
 		{
-			int h = UnityEngine.Random.Range (0, l [i].Length);
-			parts.Add (l [i] [h]);
+			int entry = UnityEngine.Random.Range (0, sections [i].Length);
+			parts.Add (sections [i] [entry]);
 		}
 		string result = string.Empty;
 		// Three newlines go before every part, including the first. {0} is replaced by gameName in
