@@ -77,8 +77,8 @@ public class CrossPromotion : MonoBehaviour {
 					val = val.Replace ("\"", string.Empty);
 					val = val.Replace ("[", string.Empty);
 					val = val.Replace ("]", string.Empty);
-					string[] P = val.Split (',');
-					this.installedPackages.Add(P [2].ToString ().Replace ("\"", string.Empty));
+					string[] fields = val.Split (',');
+					this.installedPackages.Add(fields [2].ToString ().Replace ("\"", string.Empty));
 				}
 			}
 			catch
@@ -151,16 +151,16 @@ public class CrossPromotion : MonoBehaviour {
 		if (data == null) {
 			return null;
 		}
-		List<CPdata> L = new List<CPdata> ();
+		List<CPdata> candidates = new List<CPdata> ();
 		for (int i = 0; i < CPdatas.Count; i++) {
 			if (data.installpriority == CPdatas [i].installpriority && CPdatas[i].CanUseForRewardInstall()) {
-				L.Add (CPdatas [i]);
+				candidates.Add (CPdatas [i]);
 			}
 		}
-		if (L.Count == 0) {
+		if (candidates.Count == 0) {
 			return null;
 		}
-		return L [UnityEngine.Random.Range (0, L.Count)];
+		return candidates [UnityEngine.Random.Range (0, candidates.Count)];
 	}
 
 	/// <summary>
@@ -178,16 +178,16 @@ public class CrossPromotion : MonoBehaviour {
 		if (data == null) {
 			return null;
 		}
-		List<CPdata> L = new List<CPdata> ();
+		List<CPdata> candidates = new List<CPdata> ();
 		for (int i = 0; i < CPdatas.Count; i++) {
 			if (data.cppriority == CPdatas [i].cppriority && CPdatas[i].CanUseForCP()) {
-				L.Add (CPdatas [i]);
+				candidates.Add (CPdatas [i]);
 			}
 		}
-		if (L.Count == 0) {
+		if (candidates.Count == 0) {
 			return null;
 		}
-		return L [UnityEngine.Random.Range (0, L.Count)];
+		return candidates [UnityEngine.Random.Range (0, candidates.Count)];
 	}
 }
 
