@@ -43,8 +43,7 @@ public class CrossPromotionAd : MonoBehaviour, IManageStart {
 		Texture2D tex = CrossPromotion.instance.CPTextures[data.package];
 		Rect rect = new Rect(0, 0, tex.width, tex.height);
 		Vector2 pivot = Vector2.zero;
-		Sprite sp = Sprite.Create(tex, rect, pivot);
-		img.sprite = sp;
+		img.sprite = Sprite.Create(tex, rect, pivot);
 
 		gameObject.SetActive(true);
 		gameObject.SetActive(true);
