@@ -22,8 +22,8 @@ public class FloatingCloud : MonoBehaviour {
 	}
 	void Update()
 	{
-		int i = !left ? 1 : -1;
-		transform.position += new Vector3(i , 0 , 0) * speed * Time.deltaTime;
+		int direction = !left ? 1 : -1;
+		transform.position += new Vector3(direction , 0 , 0) * speed * Time.deltaTime;
 
 		Vector3 pos = transform.localPosition;
 
