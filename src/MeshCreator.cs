@@ -32,11 +32,11 @@ public class MeshCreator : MonoBehaviour
         // Vertices are scaled by the sprite's world half-width and divided by the parent's world
         // scale, giving local units. E.g. extents 2 with parent scale 2 puts vertex (1,0) at local
         // x 1.
-        float Width = rend.bounds.extents.x;
+        float halfWidth = rend.bounds.extents.x;
 
         Vector3[] newRelativeVertices = new Vector3[newVertices.Length];
         for (int i = 0; i < newVertices.Length; i++)
-            newRelativeVertices[i] = newVertices[i] * Width * (1 / transform.parent.lossyScale.x);
+            newRelativeVertices[i] = newVertices[i] * halfWidth * (1 / transform.parent.lossyScale.x);
 
         GetComponent<MeshFilter>().mesh = mesh;
         mesh.vertices = newRelativeVertices;
