@@ -295,7 +295,7 @@ public class ProjectSelector : MonoBehaviour
         {
             instance.IconId = IconCreator.GetIcon();
         }
-        var json = instance.ProjectId.ToString() + "^"
+        var line = instance.ProjectId.ToString() + "^"
         + instance.GuiId.ToString() + "^"
         + instance.BubblesId.ToString() + "^"
         + instance.BackgroundId.ToString() + "^"
@@ -313,7 +313,7 @@ public class ProjectSelector : MonoBehaviour
         + instance.MaxLevels.ToString() + "^"
         + instance.GuiType.ToString()
         ;
-        instance.WritingToFile(instance.ProjectId, json);
+        instance.WritingToFile(instance.ProjectId, line);
     }
     public static void LoadProjectData()
     {
@@ -360,28 +360,28 @@ public class ProjectSelector : MonoBehaviour
     /// Returns only the first line of ProjectsData/&lt;id&gt;.txt, or the string "null" when the
     /// file is missing, empty, or any exception occurs.
     /// </summary>
-    public string ReadFile(int wantedLevel)
+    public string ReadFile(int id)
     {
-        string level = "null";
+        string missing = "null";
         try
         {
-            if (!File.Exists(GetPath() + GetFile(wantedLevel)))
+            if (!File.Exists(GetPath() + GetFile(id)))
             {
-                Debug.Log("Could not Open the file: " + GetFile(wantedLevel) + " for reading.");
-                return level;
+                Debug.Log("Could not Open the file: " + GetFile(id) + " for reading.");
+                return missing;
             }
-            using StreamReader reader = File.OpenText(GetPath() + GetFile(wantedLevel));
-            string s = reader.ReadLine();
-            if (s != null)
+            using StreamReader reader = File.OpenText(GetPath() + GetFile(id));
+            string line = reader.ReadLine();
+            if (line != null)
             {
                 reader.Close();
-                return s;
+                return line;
             }
-            return level;
+            return missing;
         }
         catch
         {
-            return level;
+            return missing;
         }
     }
 
@@ -389,16 +389,16 @@ public class ProjectSelector : MonoBehaviour
     /// File.WriteAllText creates or replaces the file either way, so the branches differ only in
     /// the log. The ProjectsData folder must already exist.
     /// </summary>
-    public void WritingToFile(int wantedLevel, string json)
+    public void WritingToFile(int id, string line)
     {
-        if (File.Exists(GetPath() + GetFile(wantedLevel)))
+        if (File.Exists(GetPath() + GetFile(id)))
         {
-            File.WriteAllText(GetPath() + GetFile(wantedLevel), json);
-            Debug.Log("override new file: " + GetFile(wantedLevel));
+            File.WriteAllText(GetPath() + GetFile(id), line);
+            Debug.Log("override new file: " + GetFile(id));
             return;
         }
-        Debug.Log("creating new file: " + GetFile(wantedLevel));
-        File.WriteAllText(GetPath() + GetFile(wantedLevel), json);
+        Debug.Log("creating new file: " + GetFile(id));
+        File.WriteAllText(GetPath() + GetFile(id), line);
     }
 
 
@@ -469,14 +469,14 @@ public class ProjectSelector : MonoBehaviour
                 if (File.Exists(GetPath() + instance.GetFile(i)))
                 {
                     using StreamReader reader = File.OpenText(GetPath() + instance.GetFile(i));
-                    string s = reader.ReadLine();
-                    if (s != null)
+                    string line = reader.ReadLine();
+                    if (line != null)
                     {
                         reader.Close();
-                        var properties = s.Split('^');
+                        var properties = line.Split('^');
                         if (properties[5] == instance.PackageFind)
                         {
-                            Debug.Log(s);
+                            Debug.Log(line);
                             break;
                         }
                     }
