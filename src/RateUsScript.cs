@@ -66,9 +66,9 @@ public class RateUsScript : MonoBehaviour, IManageStart
         if (offerIsShowen)
         {
             offerIsShowen = false;
-            var a = PlayerPrefs.GetInt("cur");
-            a += 50;
-            PlayerPrefs.SetInt("cur", a);
+            var coins = PlayerPrefs.GetInt("cur");
+            coins += 50;
+            PlayerPrefs.SetInt("cur", coins);
             if (PanelController.instance.GameCurrencyPanel != null)
             {
                 PanelController.instance.GameCurrencyPanel.UpdateAmount();
