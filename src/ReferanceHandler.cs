@@ -78,9 +78,9 @@ public class ReferanceHandler : MonoBehaviour
         }
 
         // The new object keeps the prefab's active state; it is not activated here.
-        GameObject obj = Instantiate(prefab);
-        Pool[prefab].Add(obj);
+        GameObject copy = Instantiate(prefab);
+        Pool[prefab].Add(copy);
 
-        return obj;
+        return copy;
     }
 }
