@@ -28,13 +28,13 @@ public class SaveAndReadFromFile : MonoBehaviour
                 return File.ReadAllText(path + "level" + wantedLevel + ".txt");
             if (!fromResources)
                 return "null";
-            TextAsset textRe = Resources.Load("Json/level" + wantedLevel) as TextAsset;
+            TextAsset asset = Resources.Load("Json/level" + wantedLevel) as TextAsset;
 
-            if (textRe == null)
+            if (asset == null)
             {
                 return "null";
             }
-            return textRe.text;
+            return asset.text;
         }
         catch
         {
