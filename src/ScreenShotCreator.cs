@@ -62,30 +62,30 @@ public class ScreenShotCreator : MonoBehaviour {
 		}
 		mTextHolder = TextsParent.GetChild(rnd);
 
-		int count1 = 0;
-		int count2 = 0;
+		int setA = 0;
+		int setB = 0;
 		// Rerolls until the two schemes differ, so the A and B halves of the title never share a
 		// color set. Range(1, 7) yields 1 to 6.
-		while (count1 == count2) {
-			count1 = Random.Range(1, 7);
-			count2 = Random.Range(1, 7);
+		while (setA == setB) {
+			setA = Random.Range(1, 7);
+			setB = Random.Range(1, 7);
 		}
 
 
-		Text aText;
+		Text text;
 		// Each title needs children Afront, Aback, Bfront and Bback with a Text and an Outline;
 		// each color set needs at least three entries.
-		aText = mTextHolder.FindChild("Afront").GetComponent<Text>();
-		aText.color = GetColorArray(count1)[0];
-        aText.GetComponent<Outline>().effectColor = GetColorArray(count1)[1];
-        aText = mTextHolder.FindChild("Aback").GetComponent<Text>();
-        aText.GetComponent<Outline>().effectColor = GetColorArray(count1)[2];
+		text = mTextHolder.FindChild("Afront").GetComponent<Text>();
+		text.color = GetColorArray(setA)[0];
+        text.GetComponent<Outline>().effectColor = GetColorArray(setA)[1];
+        text = mTextHolder.FindChild("Aback").GetComponent<Text>();
+        text.GetComponent<Outline>().effectColor = GetColorArray(setA)[2];
 
-        aText = mTextHolder.FindChild("Bfront").GetComponent<Text>();
-        aText.color = GetColorArray(count2)[0];
-        aText.GetComponent<Outline>().effectColor = GetColorArray(count2)[1];
-        aText = mTextHolder.FindChild("Bback").GetComponent<Text>();
-        aText.GetComponent<Outline>().effectColor = GetColorArray(count2)[2];
+        text = mTextHolder.FindChild("Bfront").GetComponent<Text>();
+        text.color = GetColorArray(setB)[0];
+        text.GetComponent<Outline>().effectColor = GetColorArray(setB)[1];
+        text = mTextHolder.FindChild("Bback").GetComponent<Text>();
+        text.GetComponent<Outline>().effectColor = GetColorArray(setB)[2];
 
         mTextHolder.gameObject.SetActive(true);
 	}
