@@ -17,27 +17,27 @@ public class TextureMask : MonoBehaviour
 		/// </summary>
 		private void GetTexture ()
 		{
-				SpriteRenderer component = base.GetComponent<SpriteRenderer> ();
+				SpriteRenderer spriteRenderer = base.GetComponent<SpriteRenderer> ();
 				if (this.mask == null) {
-						component.sprite = Sprite.Create (this.source, new Rect (component.sprite.rect.position, component.sprite.rect.size), new Vector2 (0.5f, 0.5f));
+						spriteRenderer.sprite = Sprite.Create (this.source, new Rect (spriteRenderer.sprite.rect.position, spriteRenderer.sprite.rect.size), new Vector2 (0.5f, 0.5f));
 			return;
 				}
-				Texture2D texture2D = new Texture2D (this.source.width, this.source.height);
+				Texture2D masked = new Texture2D (this.source.width, this.source.height);
 				int i = 0;
-				while (i < texture2D.width) {
-						for (int j = 0; j < texture2D.height; j++) {
+				while (i < masked.width) {
+						for (int j = 0; j < masked.height; j++) {
 								Color pixel = this.source.GetPixel (i, j);
 								if (i < this.mask.width && j < this.mask.height) {
-										float a = this.mask.GetPixel (i, j).a;
-										if (pixel.a > a) {
+										float maskAlpha = this.mask.GetPixel (i, j).a;
+										if (pixel.a > maskAlpha) {
 												pixel = new Color (pixel.r, pixel.g, pixel.b, this.mask.GetPixel (i, j).a);
 										}
 								}
-								texture2D.SetPixel (i, j, pixel);
+								masked.SetPixel (i, j, pixel);
 						}
 						i++;
 				}
-				texture2D.Apply ();
-				component.sprite = Sprite.Create (texture2D, new Rect (component.sprite.rect.position, component.sprite.rect.size), new Vector2 (0.5f, 0.5f));
+				masked.Apply ();
+				spriteRenderer.sprite = Sprite.Create (masked, new Rect (spriteRenderer.sprite.rect.position, spriteRenderer.sprite.rect.size), new Vector2 (0.5f, 0.5f));
 		}
 }
