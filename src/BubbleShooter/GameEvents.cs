@@ -136,7 +136,6 @@ public class GameEvents : MonoBehaviour
     void AddBallsLeftScore(System.Action onFinish)
     {
         int MovesLeft = MaxMoves - MovesUsed;
-        // Holds the number of moves left at the win, not the moves used.
         int MovesLeftAtWin = MovesLeft;
 
         if (MovesLeft > 0)
