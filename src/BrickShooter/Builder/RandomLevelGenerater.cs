@@ -148,21 +148,21 @@ namespace BrickShooter.Builder
                     
 
 
-                var newListCELL = new List<LevelBuilderCell>();
+                var pool = new List<LevelBuilderCell>();
                 
                 for (int i = 0; i < rows[iRow].Count; i++)
                 {
                     LevelBuilderCell lbCell = rows[iRow][i];
-                    newListCELL.Add(lbCell);
+                    pool.Add(lbCell);
                 }
                 // Each chosen cell leaves the pool, so no cell is picked twice. A row with fewer
                 // cells than count simply fills.
-                for (; count > 0 && newListCELL.Count > 0; count--)
+                for (; count > 0 && pool.Count > 0; count--)
                 {
                     //place random
-                    var rndIds = UnityEngine.Random.Range(0, newListCELL.Count);
-                    var cell = newListCELL[rndIds];             
-                    newListCELL.RemoveAt(rndIds);                  
+                    var cellId = UnityEngine.Random.Range(0, pool.Count);
+                    var cell = pool[cellId];             
+                    pool.RemoveAt(cellId);                  
                     cell.SetMainType(Block.BlockType.Block);                   
                 }
 
@@ -180,16 +180,16 @@ namespace BrickShooter.Builder
         {
             // Snapshot of the cells that are Block now, one list per row. A row with no Block
             // cells still gets an empty list so indices line up.
-            var objectivesRows = new List<List<LevelBuilderCell>>();
+            var blockRows = new List<List<LevelBuilderCell>>();
 
             for (int y = 0; y < rows.Count; y++)
             {
-                objectivesRows.Add(new List<LevelBuilderCell>());
+                blockRows.Add(new List<LevelBuilderCell>());
                 for (int x = 0; x < rows[y].Count; x++)
                 {
                     if (rows[y][x].MainType == Block.BlockType.Block)
                     {
-                        objectivesRows[y].Add(rows[y][x]);
+                        blockRows[y].Add(rows[y][x]);
                     }
                 }
             }
@@ -202,50 +202,50 @@ namespace BrickShooter.Builder
             int currentRowId = 0;
             int nextRowId = currentRowId + countRowsInArea;
 
-            while (objectivesRows.Count > 0)
+            while (blockRows.Count > 0)
             {
-                int maxFoCul = countInRow * countRowsInArea;
+                int budget = countInRow * countRowsInArea;
                 // Range is exclusive at the top, so each row takes 1 or 2.
-                int rndFoCur = UnityEngine.Random.Range(countInRow, maxFoCul);
+                int perRow = UnityEngine.Random.Range(countInRow, budget);
 
-                var newListRows = new List<List<LevelBuilderCell>>();
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                var bandRows = new List<List<LevelBuilderCell>>();
+                for (int y = 0; y < blockRows.Count && y < nextRowId; y++)
                 {
-                    newListRows.Add(new List<LevelBuilderCell>());
-                    for (int x = 0; x < objectivesRows[y].Count; x++)
+                    bandRows.Add(new List<LevelBuilderCell>());
+                    for (int x = 0; x < blockRows[y].Count; x++)
                     {
-                        newListRows[y].Add(objectivesRows[y][x]);
+                        bandRows[y].Add(blockRows[y][x]);
                     }
                 }
-                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
+                for (int y = 0; blockRows.Count > 0 && y < nextRowId; y++)
                 {
-                    objectivesRows.RemoveAt(0);
+                    blockRows.RemoveAt(0);
                 }
 
                 // Takes random rows from the band until the budget is spent or the band runs out.
                 // Example: budget 3 with 2 per row places 2 in one row, then min(3-2, 2) = 1 in
                 // another.
-                while (maxFoCul > 0 && newListRows.Count > 0)
+                while (budget > 0 && bandRows.Count > 0)
                 {
-                    int count = Mathf.Min(maxFoCul, rndFoCur);
-                    maxFoCul -= count;
+                    int count = Mathf.Min(budget, perRow);
+                    budget -= count;
 
-                    var rndIds2 = UnityEngine.Random.Range(0, newListRows.Count);
-                    var rndXs = newListRows[rndIds2];
+                    var rowId = UnityEngine.Random.Range(0, bandRows.Count);
+                    var rowCells = bandRows[rowId];
                     
-                    newListRows.RemoveAt(rndIds2);
+                    bandRows.RemoveAt(rowId);
 
-                    for (; rndXs.Count > 0 && count > 0; count--)
+                    for (; rowCells.Count > 0 && count > 0; count--)
                     {
-                        var rndIds3 = UnityEngine.Random.Range(0, rndXs.Count);
-                        var cell = rndXs[rndIds3];
-                        rndXs.RemoveAt(rndIds3);
+                        var cellId = UnityEngine.Random.Range(0, rowCells.Count);
+                        var cell = rowCells[cellId];
+                        rowCells.RemoveAt(cellId);
 
                         cell.SetMainType(Block.BlockType.BlockProjectile);
                     }
                     // Whatever a short row could not take goes back into the budget for the next
                     // row.
-                    maxFoCul += count;
+                    budget += count;
                 }
 
             }
@@ -262,18 +262,18 @@ namespace BrickShooter.Builder
         /// </summary>
         void CreateObjectivesBlocks(List<List<LevelBuilderCell>> rows)
         {
-            var objectivesRows = new List<List<LevelBuilderCell>>();
+            var blockRows = new List<List<LevelBuilderCell>>();
 
             for (int y = 0; y < rows.Count; y++)
             {
 
-                objectivesRows.Add(new List<LevelBuilderCell>());
+                blockRows.Add(new List<LevelBuilderCell>());
 
                 for (int x = 0; x < rows[y].Count; x++)
                 {
                     if (rows[y][x].MainType == Block.BlockType.Block)
                     {
-                        objectivesRows[y].Add(rows[y][x]);
+                        blockRows[y].Add(rows[y][x]);
                     }
                 }
             }
@@ -284,45 +284,45 @@ namespace BrickShooter.Builder
             int currentRowId = 0;
             int nextRowId = currentRowId + countRowsInArea;
 
-            while (objectivesRows.Count > 0)
+            while (blockRows.Count > 0)
             {
-                int maxFoCul = countInRow;
+                int budget = countInRow;
                 // Range with equal bounds returns that bound, so this is 1.
-                int rndFoCur = UnityEngine.Random.Range(countInRow, maxFoCul);
+                int perRow = UnityEngine.Random.Range(countInRow, budget);
                
-                var newListRows = new List<List<LevelBuilderCell>>();
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                var bandRows = new List<List<LevelBuilderCell>>();
+                for (int y = 0; y < blockRows.Count && y < nextRowId; y++)
                 {
-                    newListRows.Add(new List<LevelBuilderCell>());
-                    for (int x = 0; x < objectivesRows[y].Count; x++)
+                    bandRows.Add(new List<LevelBuilderCell>());
+                    for (int x = 0; x < blockRows[y].Count; x++)
                     {
-                        newListRows[y].Add(objectivesRows[y][x]);
+                        bandRows[y].Add(blockRows[y][x]);
                     }
                 }
-                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
+                for (int y = 0; blockRows.Count > 0 && y < nextRowId; y++)
                 {
-                    objectivesRows.RemoveAt(0);
+                    blockRows.RemoveAt(0);
                 }
 
-                while (maxFoCul > 0 && newListRows.Count > 0)
+                while (budget > 0 && bandRows.Count > 0)
                 {
-                    int count = Mathf.Min(maxFoCul, rndFoCur);
-                    maxFoCul -= count;
+                    int count = Mathf.Min(budget, perRow);
+                    budget -= count;
 
-                    var rndIds2 = UnityEngine.Random.Range(0, newListRows.Count);
-                    var rndXs = newListRows[rndIds2];
+                    var rowId = UnityEngine.Random.Range(0, bandRows.Count);
+                    var rowCells = bandRows[rowId];
                     
-                    newListRows.RemoveAt(rndIds2);
+                    bandRows.RemoveAt(rowId);
 
-                    for (; rndXs.Count > 0 && count > 0; count--)
+                    for (; rowCells.Count > 0 && count > 0; count--)
                     {
-                        var rndIds3 = UnityEngine.Random.Range(0, rndXs.Count);
-                        var cell = rndXs[rndIds3];
-                        rndXs.RemoveAt(rndIds3);
+                        var cellId = UnityEngine.Random.Range(0, rowCells.Count);
+                        var cell = rowCells[cellId];
+                        rowCells.RemoveAt(cellId);
 
                         cell.SetMainType(Block.BlockType.BlockCollect);
                     }
-                    maxFoCul += count;
+                    budget += count;
                 }
             }
         }
@@ -334,18 +334,18 @@ namespace BrickShooter.Builder
         /// </summary>
         void CreateGiftBlocks(List<List<LevelBuilderCell>> rows)
         {
-            var objectivesRows = new List<List<LevelBuilderCell>>();
+            var blockRows = new List<List<LevelBuilderCell>>();
 
             for (int y = 0; y < rows.Count; y++)
             {
 
-                objectivesRows.Add(new List<LevelBuilderCell>());
+                blockRows.Add(new List<LevelBuilderCell>());
 
                 for (int x = 0; x < rows[y].Count; x++)
                 {
                     if (rows[y][x].MainType == Block.BlockType.Block)
                     {
-                        objectivesRows[y].Add(rows[y][x]);
+                        blockRows[y].Add(rows[y][x]);
                     }
                 }
             }
@@ -356,44 +356,44 @@ namespace BrickShooter.Builder
             int currentRowId = 0;
             int nextRowId = currentRowId + countRowsInArea;
 
-            while (objectivesRows.Count > 0)
+            while (blockRows.Count > 0)
             {
-                int maxFoCul = countInRow;
-                int rndFoCur = UnityEngine.Random.Range(countInRow, maxFoCul);
+                int budget = countInRow;
+                int perRow = UnityEngine.Random.Range(countInRow, budget);
 
-                var newListRows = new List<List<LevelBuilderCell>>();
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                var bandRows = new List<List<LevelBuilderCell>>();
+                for (int y = 0; y < blockRows.Count && y < nextRowId; y++)
                 {
-                    newListRows.Add(new List<LevelBuilderCell>());
-                    for (int x = 0; x < objectivesRows[y].Count; x++)
+                    bandRows.Add(new List<LevelBuilderCell>());
+                    for (int x = 0; x < blockRows[y].Count; x++)
                     {
-                        newListRows[y].Add(objectivesRows[y][x]);
+                        bandRows[y].Add(blockRows[y][x]);
                     }
                 }
-                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
+                for (int y = 0; blockRows.Count > 0 && y < nextRowId; y++)
                 {
-                    objectivesRows.RemoveAt(0);
+                    blockRows.RemoveAt(0);
                 }
 
-                while (maxFoCul > 0 && newListRows.Count > 0)
+                while (budget > 0 && bandRows.Count > 0)
                 {
-                    int count = Mathf.Min(maxFoCul, rndFoCur);
-                    maxFoCul -= count;
+                    int count = Mathf.Min(budget, perRow);
+                    budget -= count;
 
-                    var rndIds2 = UnityEngine.Random.Range(0, newListRows.Count);
-                    var rndXs = newListRows[rndIds2];
+                    var rowId = UnityEngine.Random.Range(0, bandRows.Count);
+                    var rowCells = bandRows[rowId];
                    
-                    newListRows.RemoveAt(rndIds2);
+                    bandRows.RemoveAt(rowId);
 
-                    for (; rndXs.Count > 0 && count > 0; count--)
+                    for (; rowCells.Count > 0 && count > 0; count--)
                     {
-                        var rndIds3 = UnityEngine.Random.Range(0, rndXs.Count);
-                        var cell = rndXs[rndIds3];
-                        rndXs.RemoveAt(rndIds3);
+                        var cellId = UnityEngine.Random.Range(0, rowCells.Count);
+                        var cell = rowCells[cellId];
+                        rowCells.RemoveAt(cellId);
 
                         cell.SetMainType(Block.BlockType.BlockGift);
                     }
-                    maxFoCul += count;
+                    budget += count;
                 }
             }
         }
@@ -406,18 +406,18 @@ namespace BrickShooter.Builder
         /// </summary>
         void CreateMoveBlocks(List<List<LevelBuilderCell>> rows)
         {
-            var objectivesRows = new List<List<LevelBuilderCell>>();
+            var blockRows = new List<List<LevelBuilderCell>>();
 
             for  (int y = 0; y < rows.Count; y++)
             {
                
-                objectivesRows.Add(new List<LevelBuilderCell>());
+                blockRows.Add(new List<LevelBuilderCell>());
 
                 for (int x = 0; x < rows[y].Count; x++)
                 {                  
                      if (rows[y][x].MainType == Block.BlockType.Block)
                      {
-                            objectivesRows[y].Add(rows[y][x]);
+                            blockRows[y].Add(rows[y][x]);
                      }
                 }
             }
@@ -429,28 +429,28 @@ namespace BrickShooter.Builder
             int currentRowId = 0;
             int nextRowId = currentRowId + countRowsInArea;
 
-            while (objectivesRows.Count > 0)
+            while (blockRows.Count > 0)
             {
-                int maxFoCul = countInRow;
-                int rndFoCur = UnityEngine.Random.Range(countInRow, maxFoCul);
+                int budget = countInRow;
+                int perRow = UnityEngine.Random.Range(countInRow, budget);
 
-                var newListRows = new List<List<LevelBuilderCell>>();
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                var bandRows = new List<List<LevelBuilderCell>>();
+                for (int y = 0; y < blockRows.Count && y < nextRowId; y++)
                 {
-                    newListRows.Add(new List<LevelBuilderCell>());
-                    for (int x = 0; x < objectivesRows[y].Count; x++)
+                    bandRows.Add(new List<LevelBuilderCell>());
+                    for (int x = 0; x < blockRows[y].Count; x++)
                     {
-                        newListRows[y].Add(objectivesRows[y][x]);
+                        bandRows[y].Add(blockRows[y][x]);
                     }
                 }
-                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
+                for (int y = 0; blockRows.Count > 0 && y < nextRowId; y++)
                 {
-                    objectivesRows.RemoveAt(0);
+                    blockRows.RemoveAt(0);
                 }
 
 
                 // Orders the band's rows from most to fewest candidate cells.
-                if (newListRows.Count > 1)
+                if (bandRows.Count > 1)
                 {
                     //sort
                     bool swapped;
@@ -458,15 +458,15 @@ namespace BrickShooter.Builder
                     {
                         swapped = false;
 
-                        for (var iR = newListRows.Count - 1; iR >= 1; iR--)
+                        for (var iR = bandRows.Count - 1; iR >= 1; iR--)
                         {
-                            if (newListRows[iR].Count > newListRows[iR - 1].Count)
+                            if (bandRows[iR].Count > bandRows[iR - 1].Count)
                             {
-                                var rxA = newListRows[iR];
-                                var rxB = newListRows[iR - 1];
+                                var longer = bandRows[iR];
+                                var shorter = bandRows[iR - 1];
                                 swapped = true;
-                                newListRows[iR - 1] = rxA;
-                                newListRows[iR] = rxB;
+                                bandRows[iR - 1] = longer;
+                                bandRows[iR] = shorter;
                             }
                         }
 
@@ -476,60 +476,60 @@ namespace BrickShooter.Builder
 
 
 
-                while (maxFoCul > 0 && newListRows.Count > 0)
+                while (budget > 0 && bandRows.Count > 0)
                 {
-                    int count = Mathf.Min(maxFoCul, rndFoCur);
-                    maxFoCul -= count;
+                    int count = Mathf.Min(budget, perRow);
+                    budget -= count;
 
                     // Always takes the fullest remaining row rather than a random one.
-                    var rndIds2 = 0;
-                    var rndXs = newListRows[rndIds2];
+                    var rowId = 0;
+                    var rowCells = bandRows[rowId];
 
-                    newListRows.RemoveAt(rndIds2);
+                    bandRows.RemoveAt(rowId);
 
                     // A row with 7 or more candidates gets none, and its whole share returns to
                     // the budget. After the sort, such rows are tried first.
-                    if (rndXs.Count < 7)
+                    if (rowCells.Count < 7)
                     {
-                        while (rndXs.Count > 0 && count > 0)
+                        while (rowCells.Count > 0 && count > 0)
                         {
-                            var rndIds3 = UnityEngine.Random.Range(0, rndXs.Count);
-                            var cell = rndXs[rndIds3];
-                            rndXs.RemoveAt(rndIds3);
+                            var cellId = UnityEngine.Random.Range(0, rowCells.Count);
+                            var cell = rowCells[cellId];
+                            rowCells.RemoveAt(cellId);
 
                             // Neighbours are read at their current type, so a cell next to a ball,
                             // gift or move block counts as blocked on that side. A neighbour
                             // outside the grid never counts as empty.
-                            LevelBuilderCell cell0 = GetCell(rows, cell.IndexY, cell.IndexX - 1);
-                            LevelBuilderCell cell1 = GetCell(rows, cell.IndexY, cell.IndexX + 1);
+                            LevelBuilderCell leftCell = GetCell(rows, cell.IndexY, cell.IndexX - 1);
+                            LevelBuilderCell rightCell = GetCell(rows, cell.IndexY, cell.IndexX + 1);
 
-                            bool b = false;
+                            bool nextToEmpty = false;
 
-                            if (cell0 != null)
+                            if (leftCell != null)
                             {
-                                if (cell0.MainType == Block.BlockType.Non)
+                                if (leftCell.MainType == Block.BlockType.Non)
                                 {
-                                    b = true;
+                                    nextToEmpty = true;
                                 }
                             }
-                            if (cell1 != null)
+                            if (rightCell != null)
                             {
-                                if (cell1.MainType == Block.BlockType.Non)
+                                if (rightCell.MainType == Block.BlockType.Non)
                                 {
-                                    b = true;
+                                    nextToEmpty = true;
                                 }
                             }
 
                             // count drops only when a block is placed; rejected cells are still
                             // removed, so the loop ends when the row runs out.
-                            if (b)
+                            if (nextToEmpty)
                             {
                                 cell.SetMainType(Block.BlockType.MoveBlock);
                                 count--;
                             }
                         }
                     }
-                    maxFoCul += count;
+                    budget += count;
                 }
             }
         }
@@ -540,18 +540,18 @@ namespace BrickShooter.Builder
          /// </summary>
          void CreateStopBlocks(List<List<LevelBuilderCell>> rows)
         {
-            var objectivesRows = new List<List<LevelBuilderCell>>();
+            var blockRows = new List<List<LevelBuilderCell>>();
 
             for (int y = 0; y < rows.Count; y++)
             {
 
-                objectivesRows.Add(new List<LevelBuilderCell>());
+                blockRows.Add(new List<LevelBuilderCell>());
 
                 for (int x = 0; x < rows[y].Count; x++)
                 {
                     if (rows[y][x].MainType == Block.BlockType.Block)
                     {
-                        objectivesRows[y].Add(rows[y][x]);
+                        blockRows[y].Add(rows[y][x]);
                     }
                 }
             }
@@ -562,46 +562,46 @@ namespace BrickShooter.Builder
             int currentRowId = 0;
             int nextRowId = currentRowId + countRowsInArea;
 
-            while (objectivesRows.Count > 0)
+            while (blockRows.Count > 0)
             {
                 // Drawn anew for each band: 0 or 1. A 0 skips the band entirely.
                 int countInRow = UnityEngine.Random.Range(0, 2);
-                int maxFoCul = countInRow;
-                int rndFoCur = UnityEngine.Random.Range(countInRow, maxFoCul);
+                int budget = countInRow;
+                int perRow = UnityEngine.Random.Range(countInRow, budget);
 
-                var newListRows = new List<List<LevelBuilderCell>>();
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                var bandRows = new List<List<LevelBuilderCell>>();
+                for (int y = 0; y < blockRows.Count && y < nextRowId; y++)
                 {
-                    newListRows.Add(new List<LevelBuilderCell>());
-                    for (int x = 0; x < objectivesRows[y].Count; x++)
+                    bandRows.Add(new List<LevelBuilderCell>());
+                    for (int x = 0; x < blockRows[y].Count; x++)
                     {
-                        newListRows[y].Add(objectivesRows[y][x]);
+                        bandRows[y].Add(blockRows[y][x]);
                     }
                 }
-                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
+                for (int y = 0; blockRows.Count > 0 && y < nextRowId; y++)
                 {
-                    objectivesRows.RemoveAt(0);
+                    blockRows.RemoveAt(0);
                 }
 
-                while (maxFoCul > 0 && newListRows.Count > 0)
+                while (budget > 0 && bandRows.Count > 0)
                 {
-                    int count = Mathf.Min(maxFoCul, rndFoCur);
-                    maxFoCul -= count;
+                    int count = Mathf.Min(budget, perRow);
+                    budget -= count;
 
-                    var rndIds2 = UnityEngine.Random.Range(0, newListRows.Count);
-                    var rndXs = newListRows[rndIds2];
+                    var rowId = UnityEngine.Random.Range(0, bandRows.Count);
+                    var rowCells = bandRows[rowId];
                     
-                    newListRows.RemoveAt(rndIds2);
+                    bandRows.RemoveAt(rowId);
 
-                    for (; rndXs.Count > 0 && count > 0; count--)
+                    for (; rowCells.Count > 0 && count > 0; count--)
                     {
-                        var rndIds3 = UnityEngine.Random.Range(0, rndXs.Count);
-                        var cell = rndXs[rndIds3];
-                        rndXs.RemoveAt(rndIds3);
+                        var cellId = UnityEngine.Random.Range(0, rowCells.Count);
+                        var cell = rowCells[cellId];
+                        rowCells.RemoveAt(cellId);
 
                         cell.SetMainType(Block.BlockType.BlockStop);
                     }
-                    maxFoCul += count;
+                    budget += count;
                 }
 
             }
@@ -612,16 +612,16 @@ namespace BrickShooter.Builder
         /// </summary>
         void CreateSmallBlocks(List<List<LevelBuilderCell>> rows)
         {
-            var objectivesRows = new List<List<LevelBuilderCell>>();
+            var blockRows = new List<List<LevelBuilderCell>>();
 
             for (int y = 0; y < rows.Count; y++)
             {
-                objectivesRows.Add(new List<LevelBuilderCell>());
+                blockRows.Add(new List<LevelBuilderCell>());
                 for (int x = 0; x < rows[y].Count; x++)
                 {
                     if (rows[y][x].MainType == Block.BlockType.Block)
                     {
-                        objectivesRows[y].Add(rows[y][x]);
+                        blockRows[y].Add(rows[y][x]);
                     }
                 }
             }
@@ -633,50 +633,50 @@ namespace BrickShooter.Builder
             int currentRowId = 0;
             int nextRowId = currentRowId + countRowsInArea;
 
-            while (objectivesRows.Count > 0)
+            while (blockRows.Count > 0)
             {
                 int countInRow = UnityEngine.Random.Range(0, 2);
-                int maxFoCul = countInRow;
-                int rndFoCur = UnityEngine.Random.Range(countInRow, maxFoCul);
+                int budget = countInRow;
+                int perRow = UnityEngine.Random.Range(countInRow, budget);
 
-                var newListRows = new List<List<LevelBuilderCell>>();
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                var bandRows = new List<List<LevelBuilderCell>>();
+                for (int y = 0; y < blockRows.Count && y < nextRowId; y++)
                 {
-                    newListRows.Add(new List<LevelBuilderCell>());
-                    for (int x = 0; x < objectivesRows[y].Count; x++)
+                    bandRows.Add(new List<LevelBuilderCell>());
+                    for (int x = 0; x < blockRows[y].Count; x++)
                     {
-                        newListRows[y].Add(objectivesRows[y][x]);
+                        bandRows[y].Add(blockRows[y][x]);
                     }
                 }
-                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
+                for (int y = 0; blockRows.Count > 0 && y < nextRowId; y++)
                 {
-                    objectivesRows.RemoveAt(0);
+                    blockRows.RemoveAt(0);
                 }
 
-                while (maxFoCul > 0 && newListRows.Count > 0)
+                while (budget > 0 && bandRows.Count > 0)
                 {
-                    int count = Mathf.Min(maxFoCul, rndFoCur);
-                    maxFoCul -= count;
+                    int count = Mathf.Min(budget, perRow);
+                    budget -= count;
 
-                    var rndIds2 = UnityEngine.Random.Range(0, newListRows.Count);
-                    var rndXs = newListRows[rndIds2];
+                    var rowId = UnityEngine.Random.Range(0, bandRows.Count);
+                    var rowCells = bandRows[rowId];
                     
-                    newListRows.RemoveAt(rndIds2);
+                    bandRows.RemoveAt(rowId);
 
-                    for (; rndXs.Count > 0 && count > 0; count--)
+                    for (; rowCells.Count > 0 && count > 0; count--)
                     {
-                        var rndIds3 = UnityEngine.Random.Range(0, rndXs.Count);
-                        var cell = rndXs[rndIds3];
-                        rndXs.RemoveAt(rndIds3);
+                        var cellId = UnityEngine.Random.Range(0, rowCells.Count);
+                        var cell = rowCells[cellId];
+                        rowCells.RemoveAt(cellId);
 
                         var a0 = Block.BlockType.Block2;
                         var a1 = Block.BlockType.Block2Spin;
                         // Block2 on a 1 and Block2Spin on a 0, each about half the time.
-                        var a2 = UnityEngine.Random.Range(0, 2) == 1 ? a0: a1;
+                        var smallType = UnityEngine.Random.Range(0, 2) == 1 ? a0: a1;
 
-                        cell.SetMainType(a2);
+                        cell.SetMainType(smallType);
                     }
-                    maxFoCul += count;
+                    budget += count;
                 }
             }
         }
@@ -689,73 +689,73 @@ namespace BrickShooter.Builder
         /// </summary>
         void CreateBombs(List<List<LevelBuilderCell>> rows)
         {
-            var objectivesRows = new List<List<LevelBuilderCell>>();
+            var blockRows = new List<List<LevelBuilderCell>>();
 
             for (int y = 0; y < rows.Count; y++)
             {
-                objectivesRows.Add(new List<LevelBuilderCell>());
+                blockRows.Add(new List<LevelBuilderCell>());
                 for (int x = 0; x < rows[y].Count; x++)
                 {
                     if (rows[y][x].MainType == Block.BlockType.Block)
                     {
-                        objectivesRows[y].Add(rows[y][x]);
+                        blockRows[y].Add(rows[y][x]);
                     }
                 }
             }
 
-            int a = 2;
+            int minRowsInArea = 2;
             // Drawn once per level: bands are 2 or 3 rows.
-            int countRowsInArea = UnityEngine.Random.Range(a, a + 2);
+            int countRowsInArea = UnityEngine.Random.Range(minRowsInArea, minRowsInArea + 2);
 
             int currentRowId = 0;
             int nextRowId = currentRowId + countRowsInArea;
 
-            while (objectivesRows.Count > 0)
+            while (blockRows.Count > 0)
             {
                 // Per band 0..2 bombs. The whole amount is offered to the first chosen row.
                 int countInRow = UnityEngine.Random.Range(0, 3);
-                int maxFoCul = countInRow;
-                int rndFoCur = UnityEngine.Random.Range(countInRow, maxFoCul);
+                int budget = countInRow;
+                int perRow = UnityEngine.Random.Range(countInRow, budget);
 
-                var newListRows = new List<List<LevelBuilderCell>>();
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                var bandRows = new List<List<LevelBuilderCell>>();
+                for (int y = 0; y < blockRows.Count && y < nextRowId; y++)
                 {
-                    newListRows.Add(new List<LevelBuilderCell>());
-                    for (int x = 0; x < objectivesRows[y].Count; x++)
+                    bandRows.Add(new List<LevelBuilderCell>());
+                    for (int x = 0; x < blockRows[y].Count; x++)
                     {
-                        newListRows[y].Add(objectivesRows[y][x]);
+                        bandRows[y].Add(blockRows[y][x]);
                     }
                 }
-                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
+                for (int y = 0; blockRows.Count > 0 && y < nextRowId; y++)
                 {
-                    objectivesRows.RemoveAt(0);
+                    blockRows.RemoveAt(0);
                 }
 
-                while (maxFoCul > 0 && newListRows.Count > 0)
+                while (budget > 0 && bandRows.Count > 0)
                 {
-                    int count = Mathf.Min(maxFoCul, rndFoCur);
-                    maxFoCul -= count;
+                    int count = Mathf.Min(budget, perRow);
+                    budget -= count;
 
-                    var rndIds2 = UnityEngine.Random.Range(0, newListRows.Count);
-                    var rndXs = newListRows[rndIds2];
+                    var rowId = UnityEngine.Random.Range(0, bandRows.Count);
+                    var rowCells = bandRows[rowId];
                     
-                    newListRows.RemoveAt(rndIds2);
+                    bandRows.RemoveAt(rowId);
 
-                    for (; rndXs.Count > 0 && count > 0; count--)
+                    for (; rowCells.Count > 0 && count > 0; count--)
                     {
-                        var rndIds3 = UnityEngine.Random.Range(0, rndXs.Count);
-                        var cell = rndXs[rndIds3];
-                        rndXs.RemoveAt(rndIds3);
-                        var abA = new[] {
+                        var cellId = UnityEngine.Random.Range(0, rowCells.Count);
+                        var cell = rowCells[cellId];
+                        rowCells.RemoveAt(cellId);
+                        var types = new[] {
                          Block.BlockType.Horizontal,
                           Block.BlockType.Vertical,
                             Block.BlockType.Area9
                         };
-                        var abAi = UnityEngine.Random.Range(0, abA.Length);
+                        var typeId = UnityEngine.Random.Range(0, types.Length);
 
-                        cell.SetMainType(abA[abAi]);
+                        cell.SetMainType(types[typeId]);
                     }
-                    maxFoCul += count;
+                    budget += count;
                 }
             }
         }
@@ -767,16 +767,16 @@ namespace BrickShooter.Builder
         /// </summary>
         void CreateTriangles(List<List<LevelBuilderCell>> rows)
         {
-            var objectivesRows = new List<List<LevelBuilderCell>>();
+            var blockRows = new List<List<LevelBuilderCell>>();
 
             for (int y = 0; y < rows.Count; y++)
             {
-                objectivesRows.Add(new List<LevelBuilderCell>());
+                blockRows.Add(new List<LevelBuilderCell>());
                 for (int x = 0; x < rows[y].Count; x++)
                 {
                     if (rows[y][x].MainType == Block.BlockType.Block)
                     {
-                        objectivesRows[y].Add(rows[y][x]);
+                        blockRows[y].Add(rows[y][x]);
                     }
                 }
             }
@@ -787,54 +787,54 @@ namespace BrickShooter.Builder
             int currentRowId = 0;
             int nextRowId = currentRowId + countRowsInArea;
 
-            while (objectivesRows.Count > 0)
+            while (blockRows.Count > 0)
             {
                 // Per band 0..3 triangles.
                 int countInRow = UnityEngine.Random.Range(0, 4);
-                int maxFoCul = countInRow;
-                int rndFoCur = UnityEngine.Random.Range(countInRow, maxFoCul);
+                int budget = countInRow;
+                int perRow = UnityEngine.Random.Range(countInRow, budget);
 
-                var newListRows = new List<List<LevelBuilderCell>>();
-                for (int y = 0; y < objectivesRows.Count && y < nextRowId; y++)
+                var bandRows = new List<List<LevelBuilderCell>>();
+                for (int y = 0; y < blockRows.Count && y < nextRowId; y++)
                 {
-                    newListRows.Add(new List<LevelBuilderCell>());
-                    for (int x = 0; x < objectivesRows[y].Count; x++)
+                    bandRows.Add(new List<LevelBuilderCell>());
+                    for (int x = 0; x < blockRows[y].Count; x++)
                     {
-                        newListRows[y].Add(objectivesRows[y][x]);
+                        bandRows[y].Add(blockRows[y][x]);
                     }
                 }
-                for (int y = 0; objectivesRows.Count > 0 && y < nextRowId; y++)
+                for (int y = 0; blockRows.Count > 0 && y < nextRowId; y++)
                 {
-                    objectivesRows.RemoveAt(0);
+                    blockRows.RemoveAt(0);
                 }
 
-                while (maxFoCul > 0 && newListRows.Count > 0)
+                while (budget > 0 && bandRows.Count > 0)
                 {
-                    int count = Mathf.Min(maxFoCul, rndFoCur);
-                    maxFoCul -= count;
+                    int count = Mathf.Min(budget, perRow);
+                    budget -= count;
 
-                    var rndIds2 = UnityEngine.Random.Range(0, newListRows.Count);
-                    var rndXs = newListRows[rndIds2];
+                    var rowId = UnityEngine.Random.Range(0, bandRows.Count);
+                    var rowCells = bandRows[rowId];
                   
-                    newListRows.RemoveAt(rndIds2);
+                    bandRows.RemoveAt(rowId);
 
-                    for (; rndXs.Count > 0 && count > 0; count--)
+                    for (; rowCells.Count > 0 && count > 0; count--)
                     {
 
-                        var rndIds3 = UnityEngine.Random.Range(0, rndXs.Count);
-                        var cell = rndXs[rndIds3];
-                        rndXs.RemoveAt(rndIds3);
-                        var abA = new[] {
+                        var cellId = UnityEngine.Random.Range(0, rowCells.Count);
+                        var cell = rowCells[cellId];
+                        rowCells.RemoveAt(cellId);
+                        var types = new[] {
                          Block.BlockType.Triangle1,
                           Block.BlockType.Triangle2,
                           Block.BlockType.Triangle3,
                             Block.BlockType.Triangle4
                         };
-                        var abAi = UnityEngine.Random.Range(0, abA.Length);
+                        var typeId = UnityEngine.Random.Range(0, types.Length);
 
-                        cell.SetMainType(abA[abAi]);
+                        cell.SetMainType(types[typeId]);
                     }
-                    maxFoCul += count;
+                    budget += count;
                 }
             }
         }
