@@ -556,8 +556,7 @@ namespace BrickShooter.Builder
                 }
             }
 
-            int a = 10;
-            int countRowsInArea = a;
+            int countRowsInArea = 10;
 
             int currentRowId = 0;
             int nextRowId = currentRowId + countRowsInArea;
@@ -627,8 +626,7 @@ namespace BrickShooter.Builder
             }
 
 
-            int a = 2;
-            int countRowsInArea = a;
+            int countRowsInArea = 2;
 
             int currentRowId = 0;
             int nextRowId = currentRowId + countRowsInArea;
@@ -669,10 +667,8 @@ namespace BrickShooter.Builder
                         var cell = rowCells[cellId];
                         rowCells.RemoveAt(cellId);
 
-                        var a0 = Block.BlockType.Block2;
-                        var a1 = Block.BlockType.Block2Spin;
                         // Block2 on a 1 and Block2Spin on a 0, each about half the time.
-                        var smallType = UnityEngine.Random.Range(0, 2) == 1 ? a0: a1;
+                        var smallType = UnityEngine.Random.Range(0, 2) == 1 ? Block.BlockType.Block2: Block.BlockType.Block2Spin;
 
                         cell.SetMainType(smallType);
                     }
