@@ -220,11 +220,11 @@ namespace BrickShooter.Builder
 
 			string levelPath = Application.dataPath + "/BrickShooter/JsonBrickShooter/";
 
-			JSONClass jSONObject = new JSONClass ();
-			jSONObject ["board"] = ConvertBoardToTileDataJson ();
-			jSONObject ["rules"] = rulesFromUi ();
+			JSONClass json = new JSONClass ();
+			json ["board"] = ConvertBoardToTileDataJson ();
+			json ["rules"] = rulesFromUi ();
 				
-			SaveAndReadFromFile.instance.WritingToFile (level.ToString (), jSONObject.ToString (), levelPath);
+			SaveAndReadFromFile.instance.WritingToFile (level.ToString (), json.ToString (), levelPath);
 		}
 
 		public void LoadLevel ()
