@@ -69,7 +69,7 @@ public class Board : MonoBehaviour {
 		Transform[] blocks = new Transform[2] {LeftSpot,RightSpot };
 
 
-		Vector3 va1 = center.position;
+		Vector3 centerPos = center.position;
 		for (int i=0;i<Blocks.Count;i++)
 		{
 			for (int j = 0; j < Blocks[i].Count; j++)
@@ -77,21 +77,21 @@ public class Board : MonoBehaviour {
 				if (Blocks[i][j] == null) continue;
 				if (Blocks[i][j].lives <= 0) continue;
 				if (Blocks[i][j].transform == center) continue;
-				Vector3 va = Blocks[i][j].transform.position;
+				Vector3 pos = Blocks[i][j].transform.position;
 
 
 
-				if (Mathf.Abs(va.y - center.position.y) > CellSize * 0.2f) continue;
+				if (Mathf.Abs(pos.y - center.position.y) > CellSize * 0.2f) continue;
 				{
 					Vector3 vLeft = blocks[0].position;
 					Vector3 vRight = blocks[1].position;
 
-					if (va.x>va1.x && va.x < vRight.x)
+					if (pos.x>centerPos.x && pos.x < vRight.x)
 					{
 						blocks[1] = Blocks[i][j].transform;
 					}
 
-					if (va.x < va1.x && va.x > vLeft.x)
+					if (pos.x < centerPos.x && pos.x > vLeft.x)
 					{
 						blocks[0] = Blocks[i][j].transform;
 					}
@@ -121,10 +121,10 @@ public class Board : MonoBehaviour {
 				if (Blocks[i][j] == null) continue;
 				if (Blocks[i][j].lives <= 0) continue;
 
-				Vector3 va = Blocks[i][j].transform.position;
-				if (va.x>bottomLeft.x && va.x<topRight.x && va.y>bottomLeft.y && va.y<topRight.y)
+				Vector3 pos = Blocks[i][j].transform.position;
+				if (pos.x>bottomLeft.x && pos.x<topRight.x && pos.y>bottomLeft.y && pos.y<topRight.y)
 				{
-					if (va.y <TopSpot.position.y)
+					if (pos.y <TopSpot.position.y)
 					{
 						blocks.Add(Blocks[i][j]);
 					}
@@ -405,9 +405,9 @@ public class Board : MonoBehaviour {
 				if (Blocks [i] [j].lives <= 0)
 					continue;
 				Vector3 v = Blocks [i] [j].transform.position;
-				bool b = v.y < TopSpot.position.y-CellSize*0.9f && 
+				bool inView = v.y < TopSpot.position.y-CellSize*0.9f && 
 						 v.y > BottomSpot.position.y+CellSize*0.9f;
-				Blocks [i] [j].gameObject.SetActive (b);
+				Blocks [i] [j].gameObject.SetActive (inView);
 			}
 		}
 	}
