@@ -40,18 +40,17 @@ namespace BrickShooter
 					{
 								// Scales so SizeRef covers one cell. For example, CellSize 1 with
 								// a 2-unit-wide sprite gives x scale 0.5.
-								Vector3 localScale = new Vector3 (Board.instance.CellSize / this.SizeRef.bounds.size.x, Board.instance.CellSize / this.SizeRef.bounds.size.y, 0f);
-								base.transform.localScale = localScale;
+								base.transform.localScale = new Vector3 (Board.instance.CellSize / this.SizeRef.bounds.size.x, Board.instance.CellSize / this.SizeRef.bounds.size.y, 0f);
 								base.gameObject.SetActive (true);
 								this.Position ();
 								this.CanShoot = true;
 								this.FinishShoot = true;
 								for (int i = 0; i < 3; i++) {
-										Projectile component = UnityEngine.Object.Instantiate<GameObject> (this.ProjectilePrefab).GetComponent<Projectile> ();
-										component.gameObject.SetActive (true);
-										component.transform.position = this.FirePos.position;
-										this.Projectiles.Add (component);
-										component.SetColorPath ();
+										Projectile projectile = UnityEngine.Object.Instantiate<GameObject> (this.ProjectilePrefab).GetComponent<Projectile> ();
+										projectile.gameObject.SetActive (true);
+										projectile.transform.position = this.FirePos.position;
+										this.Projectiles.Add (projectile);
+										projectile.SetColorPath ();
 								}
 					}
 
@@ -84,15 +83,15 @@ namespace BrickShooter
 					{
 								// The launcher x is the mean x of all balls. With no balls it is
 								// 0.
-								float num = 0f;
+								float meanX = 0f;
 								if (this.Projectiles.Count > 0) {
 										for (int i = 0; i < this.Projectiles.Count; i++) {
-												num += this.Projectiles [i].transform.position.x;
+												meanX += this.Projectiles [i].transform.position.x;
 										}
-										num /= (float)this.Projectiles.Count;
+										meanX /= (float)this.Projectiles.Count;
 								}
 								Vector3 bottom = Board.instance.GetBottom ();
-								bottom.x = num;
+								bottom.x = meanX;
 								base.transform.position = bottom + new Vector3 (0f, Board.instance.CellSize * 0.5f, 0f);
 								base.StartCoroutine (this.PositionC (base.transform.position));
 					}
@@ -101,28 +100,28 @@ namespace BrickShooter
             {
 				GameHandler.instance.OnMoveStart();
                 this.CanShoot = false;
-                bool flag;
+                bool swapped;
                 // Bubble sort by StartDamage, highest first. Equal values never swap, so their
                 // order is kept.
                 do
                 {
-                    flag = false;
+                    swapped = false;
                     if (Projectiles.Count > 1)
                     {
                         for (int i = Projectiles.Count - 1; i >= 1; i--)
                         {
                             Projectile projectile = Projectiles[i];
-                            Projectile projectile2 = Projectiles[i - 1];
-                            if (projectile.StartDamage > projectile2.StartDamage)
+                            Projectile previous = Projectiles[i - 1];
+                            if (projectile.StartDamage > previous.StartDamage)
                             {
-                                Projectiles[i] = projectile2;
+                                Projectiles[i] = previous;
                                 Projectiles[i - 1] = projectile;
-                                flag = true;
+                                swapped = true;
                             }
                         }
                     }
                 }
-                while (flag);
+                while (swapped);
                 base.StartCoroutine(this.ShootProjectileC(direction));
             }
 
@@ -183,18 +182,18 @@ namespace BrickShooter
 					private IEnumerator<WaitForSeconds> PositionC (Vector3 position)
 					{
 								float startTime = Time.time;
-								float num = 0f;
+								float t = 0f;
 								if (Bot.IsActive ()) {
 										for (int j = 0; j < this.Projectiles.Count; j++) {
 												this.Projectiles [j].transform.position = position;
 										}
 								} else {
-										while (num < 1f) {
-												num = (Time.time - startTime) / 0.3f;
-												num *= num;
-												num = ((num <= 1f) ? num : 1f);
+										while (t < 1f) {
+												t = (Time.time - startTime) / 0.3f;
+												t *= t;
+												t = ((t <= 1f) ? t : 1f);
 												for (int i = 0; i < this.Projectiles.Count; i++) {
-														this.Projectiles [i].transform.position = Vector3.Lerp (this.Projectiles [i].transform.position, position, num);
+														this.Projectiles [i].transform.position = Vector3.Lerp (this.Projectiles [i].transform.position, position, t);
 												}
 												yield return null;
 										}
@@ -217,10 +216,10 @@ namespace BrickShooter
 								}
 								for (int j = 0; j < data.PathPoints.Count; j++) {
 										if (this.BallPathObjects.Count <= j) {
-												GameObject gameObject = ReferanceHandler.Get (this.BallPathPrefab);
-												gameObject.SetActive (true);
-												gameObject.transform.SetParent (this.BallPathParent);
-												this.BallPathObjects.Add (gameObject.GetComponent<BallPathScript> ());
+												GameObject dot = ReferanceHandler.Get (this.BallPathPrefab);
+												dot.SetActive (true);
+												dot.transform.SetParent (this.BallPathParent);
+												this.BallPathObjects.Add (dot.GetComponent<BallPathScript> ());
 										}
 										this.BallPathObjects [j].transform.position = data.PathPoints [j];
 										this.BallPathObjects [j].SetIndex (j);
