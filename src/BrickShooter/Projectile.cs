@@ -96,17 +96,17 @@ namespace BrickShooter
 								this.movementIndex++;
 								this.Points.Clear ();
 								this.NextBlockToHit = null;
-								RaycastHit2D[] array = Physics2D.RaycastAll (source, direction, 100f, this.mask);
-								for (int i = 0; i < array.Length; i++) {
-										RaycastHit2D raycastHit2D = array [i];
+								RaycastHit2D[] hits = Physics2D.RaycastAll (source, direction, 100f, this.mask);
+								for (int i = 0; i < hits.Length; i++) {
+										RaycastHit2D hit = hits [i];
 										// Takes the first hit that is not the collider just
 										// bounced off. This relies on hits coming nearest first.
-										if (!(raycastHit2D.collider == this.ignoreCollider)) {
+										if (!(hit.collider == this.ignoreCollider)) {
 												this.lastIgnoreCollider = this.ignoreCollider;
-												this.ignoreCollider = raycastHit2D.collider;
-												if (!(raycastHit2D.collider == null)) {
+												this.ignoreCollider = hit.collider;
+												if (!(hit.collider == null)) {
 														this.lastDirection = direction;
-														this.nextDirection = Vector3.Reflect (direction, raycastHit2D.normal);
+														this.nextDirection = Vector3.Reflect (direction, hit.normal);
 														// Near-horizontal bounces (|y| < 0.017) are counted.
 														// The count resets only here or in Shoot. After more
 														// than 5, y is forced to -0.02 so the ball cannot
@@ -121,14 +121,14 @@ namespace BrickShooter
 														// Points are stored as start/end pairs, and MoveC
 														// consumes them two at a time.
 														this.Points.Add (source);
-														this.Points.Add (raycastHit2D.point);
+														this.Points.Add (hit.point);
 														// A layer 15 hit records the Block to damage on
 														// arrival. A layer 11 hit makes this segment the
 														// last one.
-														if (raycastHit2D.collider.gameObject.layer == 15) {
-																this.NextBlockToHit = raycastHit2D.collider.gameObject.GetComponent<Block> ();
+														if (hit.collider.gameObject.layer == 15) {
+																this.NextBlockToHit = hit.collider.gameObject.GetComponent<Block> ();
 														} else {
-																if (raycastHit2D.collider.gameObject.layer == 11) {
+																if (hit.collider.gameObject.layer == 11) {
 																		this.stop = true;
 																}
 														}
@@ -144,40 +144,39 @@ namespace BrickShooter
 					private IEnumerator<WaitForFixedUpdate> MoveC (int index)
 					{
 								while (this.Points.Count > 1 && this.movementIndex == index) {
-										Vector3 vector = this.Points [0];
-										Vector3 vector2 = this.Points [1];
-										vector.z = -1f;
-										vector2.z = -1f;
+										Vector3 from = this.Points [0];
+										Vector3 to = this.Points [1];
+										from.z = -1f;
+										to.z = -1f;
 										this.Points.RemoveRange (0, 2);
-										// This value is a duration, not a speed: 5 units at
-										// StartSpeed 10 take 0.5 s.
-										float speed = Vector3.Distance (vector, vector2) / this.speed;
-										float num = 0f;
+										// 5 units at StartSpeed 10 take 0.5 s.
+										float duration = Vector3.Distance (from, to) / this.speed;
+										float t = 0f;
 										if (Bot.IsActive ()) {
-												num = 1f;
+												t = 1f;
 												yield return new WaitForFixedUpdate ();
 										} else {
 												float startTime = Time.time;
-												while (num < 1f && this.movementIndex == index) {
-														num = (Time.time - startTime) / speed;
-														num = ((num <= 1f) ? num : 1f);
+												while (t < 1f && this.movementIndex == index) {
+														t = (Time.time - startTime) / duration;
+														t = ((t <= 1f) ? t : 1f);
 														// A zero-length segment would divide by zero, so the
 														// ball drops instead.
-														if (Vector3.Distance (vector, vector2) < Mathf.Epsilon) {
-																Debug.Log ("MoveC " + Vector3.Distance (vector, vector2) + " " + speed);
+														if (Vector3.Distance (from, to) < Mathf.Epsilon) {
+																Debug.Log ("MoveC " + Vector3.Distance (from, to) + " " + duration);
 																this.FallDown ();
 																yield break;
 														}
-														base.transform.position = Vector3.Lerp (vector, vector2, num);
-														if (num != 1f) {
+														base.transform.position = Vector3.Lerp (from, to, t);
+														if (t != 1f) {
 																yield return null;
 														}
 												}
 										}
-										if (num >= 1f && this.movementIndex == index) {
+										if (t >= 1f && this.movementIndex == index) {
 												// The bot's ball jumps to the segment's end here, so a ball stopped on the
 												// way stays where it was.
-												base.transform.position = vector2;
+												base.transform.position = to;
 												Audio.instance.playSound ("BrickShooter-BallHit");
 												// Captured before Recalc, which clears
 												// NextBlockToHit. Damage is applied after the new
@@ -190,7 +189,7 @@ namespace BrickShooter
 																GameHandler.instance.OnProjectileHitBottom (this);
 														}
 												} else {
-														this.Recalc (vector2, this.nextDirection);
+														this.Recalc (to, this.nextDirection);
 												}
 												if (nextBlockToHit != null) {
 														nextBlockToHit.OnHit (this.damage, this);
@@ -225,29 +224,29 @@ namespace BrickShooter
 					{
 								this.movementIndex++;
 								Vector3 position = base.transform.position;
-								Vector3 v = Board.instance.BottomSpot.position;
-								v.z = -1f;
-								v.x = position.x;
+								Vector3 end = Board.instance.BottomSpot.position;
+								end.z = -1f;
+								end.x = position.x;
 								this.Points.Clear ();
 								this.speed = this.StartSpeed;
-								float num = Vector3.Distance (position, v) / this.speed;
+								float duration = Vector3.Distance (position, end) / this.speed;
 								float startTime = Time.time;
-								float i = 0f;
+								float t = 0f;
 								if (Bot.IsActive ()) {
-										i = 1f;
-										base.transform.position = v;
+										t = 1f;
+										base.transform.position = end;
 										yield return new WaitForFixedUpdate ();
 								}
-								while (i < 1f) {
-										i = (Time.time - startTime) / num;
-										i *= i;
-										i = ((i <= 1f) ? i : 1f);
-										if (Vector3.Distance (position, v) < Mathf.Epsilon) {
-												Debug.Log ("FallDownC " + Vector3.Distance (position, v) + " " + num);
+								while (t < 1f) {
+										t = (Time.time - startTime) / duration;
+										t *= t;
+										t = ((t <= 1f) ? t : 1f);
+										if (Vector3.Distance (position, end) < Mathf.Epsilon) {
+												Debug.Log ("FallDownC " + Vector3.Distance (position, end) + " " + duration);
 												yield break;
 										}
-										base.transform.position = Vector3.Lerp (position, v, i);
-										if (i != 1f) {
+										base.transform.position = Vector3.Lerp (position, end, t);
+										if (t != 1f) {
                         yield return null;
 										}
 								}
