@@ -59,7 +59,7 @@ namespace BrickShooter
 
             NewProjectile.gameObject.SetActive(true);
 
-            NewProjectile.transform.position = new Vector3(transform.position.x, transform.position.y, -1);
+            NewProjectile.transform.position = new Vector3(transform.position.x, transform.position.y, Projectile.Z);
             Shooter.instance.OnNewProjectile(NewProjectile);
             GameHandler.instance.OnProjectileInAir(NewProjectile);
             NewProjectile.inAir = true;

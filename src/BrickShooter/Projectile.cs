@@ -146,8 +146,8 @@ namespace BrickShooter
 								while (this.Points.Count > 1 && this.movementIndex == index) {
 										Vector3 from = this.Points [0];
 										Vector3 to = this.Points [1];
-										from.z = -1f;
-										to.z = -1f;
+										from.z = Z;
+										to.z = Z;
 										this.Points.RemoveRange (0, 2);
 										// 5 units at StartSpeed 10 take 0.5 s.
 										float duration = Vector3.Distance (from, to) / this.speed;
@@ -225,7 +225,7 @@ namespace BrickShooter
 								this.movementIndex++;
 								Vector3 position = base.transform.position;
 								Vector3 end = Board.instance.BottomSpot.position;
-								end.z = -1f;
+								end.z = Z;
 								end.x = position.x;
 								this.Points.Clear ();
 								this.speed = this.StartSpeed;
