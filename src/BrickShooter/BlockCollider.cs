@@ -84,35 +84,34 @@ namespace BrickShooter
                 return;
             }
             List<Vector2> points = new List<Vector2>();
-            bool left, right, down, up;
-            // Each flag names a corner, not a side: up is top-left, right is top-right, down is
-            // bottom-right and left is bottom-left.
-            up = isBlockValid(this.left) || isBlockValid(this.up) || isBlockValid(upLeft);
+            bool bottomLeft, topRight, bottomRight, topLeft;
+            // Each flag names a corner, not a side.
+            topLeft = isBlockValid(this.left) || isBlockValid(this.up) || isBlockValid(upLeft);
 
-            right = isBlockValid(this.right) || isBlockValid(this.up) || isBlockValid(upRight);
+            topRight = isBlockValid(this.right) || isBlockValid(this.up) || isBlockValid(upRight);
 
-            down = isBlockValid(this.right) || isBlockValid(this.down) || isBlockValid(downRight);
+            bottomRight = isBlockValid(this.right) || isBlockValid(this.down) || isBlockValid(downRight);
 
-            left = isBlockValid(this.left) || isBlockValid(this.down) || isBlockValid(downLeft);
+            bottomLeft = isBlockValid(this.left) || isBlockValid(this.down) || isBlockValid(downLeft);
 
             // Corners are added clockwise from top-left, and each arc also runs clockwise, so the
             // outline never crosses itself.
-            if (up)
+            if (topLeft)
                 points.Add(new Vector2(-1, 1));
             else
                 CreatePoints(new Vector2(-1, 1), 180, circleMultiply, points);
 
-            if (right)
+            if (topRight)
                 points.Add(new Vector2(1, 1));
             else
                 CreatePoints(new Vector2(1, 1), 90, circleMultiply, points);
 
-            if (down)
+            if (bottomRight)
                 points.Add(new Vector2(1, -1));
             else
                 CreatePoints(new Vector2(1, -1), 0, circleMultiply, points);
 
-            if (left)
+            if (bottomLeft)
                 points.Add(new Vector2(-1, -1));
             else
                 CreatePoints(new Vector2(-1, -1), 270, circleMultiply, points);
@@ -132,10 +131,10 @@ namespace BrickShooter
                 return;
 
             List<Vector2> points = new List<Vector2>();
-            bool up;
-            up = isBlockValid(this.left) || isBlockValid(this.up) || isBlockValid(upLeft);
+            bool topLeft;
+            topLeft = isBlockValid(this.left) || isBlockValid(this.up) || isBlockValid(upLeft);
 
-            if (up)
+            if (topLeft)
                 points.Add(new Vector2(-1, 1));
             else
                 CreatePoints(new Vector2(-1, 1), 180, circleMultiply, points);
@@ -158,12 +157,12 @@ namespace BrickShooter
                 return;
 
             List<Vector2> points = new List<Vector2>();
-            bool right;
+            bool bottomRight;
 
-            right = isBlockValid(this.right) || isBlockValid(down) || isBlockValid(downRight);
+            bottomRight = isBlockValid(this.right) || isBlockValid(down) || isBlockValid(downRight);
 
             points.Add(new Vector2(1, 1));
-            if (right)
+            if (bottomRight)
                 points.Add(new Vector2(1, -1));
             else
                 CreatePoints(new Vector2(1, -1), 0, circleMultiply, points);
@@ -184,15 +183,15 @@ namespace BrickShooter
                 return;
 
             List<Vector2> points = new List<Vector2>();
-            bool left;
+            bool bottomLeft;
 
-            left = isBlockValid(this.left) || isBlockValid(down) || isBlockValid(downLeft);
+            bottomLeft = isBlockValid(this.left) || isBlockValid(down) || isBlockValid(downLeft);
 
             points.Add(new Vector2(-1, 1));
 
             points.Add(new Vector2(1, -1));
 
-            if (left)
+            if (bottomLeft)
                 points.Add(new Vector2(-1, -1));
             else
                 CreatePoints(new Vector2(-1, -1), 270, circleMultiply, points);
@@ -211,12 +210,12 @@ namespace BrickShooter
                 return;
 
             List<Vector2> points = new List<Vector2>();
-            bool right;
+            bool topRight;
 
-            right = isBlockValid(this.right) || isBlockValid(up) || isBlockValid(upRight);
+            topRight = isBlockValid(this.right) || isBlockValid(up) || isBlockValid(upRight);
 
             points.Add(new Vector2(-1, 1));
-            if (right)
+            if (topRight)
                 points.Add(new Vector2(1, 1));
             else
                 CreatePoints(new Vector2(1, 1), 90, circleMultiply, points);
