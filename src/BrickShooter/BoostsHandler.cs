@@ -199,9 +199,9 @@ public class BoostsHandler : MonoBehaviour {
 		// The scale is restored so the next use grows from the same size.
 		go.transform.localScale = localScale;
 
-		GameObject goE = ReferanceHandler.Get (BrickShooterAssets.instance.BombExplosion);
-		goE.transform.position = position;
-		goE.SetActive (true);
+		GameObject explosion = ReferanceHandler.Get (BrickShooterAssets.instance.BombExplosion);
+		explosion.transform.position = position;
+		explosion.SetActive (true);
 
 
 		float hx=1.1f*Board.instance.CellSize;
@@ -210,12 +210,12 @@ public class BoostsHandler : MonoBehaviour {
         // ±2 are not: a 3x3 area.
         float woll = Board.instance.CellSize * 0.4f;
 
-        float x_1 = startPos.x-hx-woll;
-        float x_2 = startPos.x+hx+woll;
+        float x_left = startPos.x-hx-woll;
+        float x_right = startPos.x+hx+woll;
         float y_up = startPos.y+hy+woll;
         float y_dwon = startPos.y-hy-woll;
 
-		var blocks = Board.instance.GetAreaBlocks(new Vector2 (x_2, y_up), new Vector2 (x_1, y_dwon));
+		var blocks = Board.instance.GetAreaBlocks(new Vector2 (x_right, y_up), new Vector2 (x_left, y_dwon));
 
 		if (blocks.Count > 0)
 		{
