@@ -49,7 +49,7 @@ namespace BrickShooter
         IEnumerator ShowHideC(bool show)
         {
             showT = show;
-            float value = Time.time;
+            float startTime = Time.time;
             float per = 0f;
 
 
@@ -61,7 +61,7 @@ namespace BrickShooter
             {                   
                 // Show rises over 0.4 s and settles over 0.1 s; Hide uses the reverse. Example:
                 // resting scale 1 goes to 1.1 and back to 1.
-                per = (Time.time - value) / (show ? 0.4f : 0.1f);
+                per = (Time.time - startTime) / (show ? 0.4f : 0.1f);
                 // Clamping makes the last frame land exactly on the target scale.
                 per = per > 1 ? 1 : per;
 
@@ -71,11 +71,11 @@ namespace BrickShooter
             }
 
             per = 0f;
-            value = Time.time;
+            startTime = Time.time;
 
             while (per < 1)
             {                 
-                per = (Time.time - value) / (show ? 0.1f : 0.4f);
+                per = (Time.time - startTime) / (show ? 0.1f : 0.4f);
                 per = per > 1 ? 1 : per;
 
                 transform.localScale = Vector3.Lerp(halfV, endV, per);

@@ -24,41 +24,41 @@ namespace BrickShooter
 					private IEnumerator<object> ShowHideC ()
 					{
 								float startTime = Time.time;
-								float i = 0f;
-								Vector3 startPos = this.hideV;
-								Vector3 zoomPos = this.showV * 1.1f;
-								Vector3 endPos = this.showV;
-								while (i < 1f) {
-										i = (Time.time - startTime) / 0.4f;
-										i = ((i <= 1f) ? i : 1f);
-										base.transform.localScale = Vector3.Lerp (startPos, zoomPos, i);
+								float t = 0f;
+								Vector3 startScale = this.hideV;
+								Vector3 zoomScale = this.showV * 1.1f;
+								Vector3 endScale = this.showV;
+								while (t < 1f) {
+										t = (Time.time - startTime) / 0.4f;
+										t = ((t <= 1f) ? t : 1f);
+										base.transform.localScale = Vector3.Lerp (startScale, zoomScale, t);
 										yield return null;
 								}
-								i = 0f;
+								t = 0f;
 								startTime = Time.time;
-								while (i < 1f) {
-										i = (Time.time - startTime) / 0.1f;
-										i = ((i <= 1f) ? i : 1f);
-										base.transform.localScale = Vector3.Lerp (zoomPos, endPos, i);
+								while (t < 1f) {
+										t = (Time.time - startTime) / 0.1f;
+										t = ((t <= 1f) ? t : 1f);
+										base.transform.localScale = Vector3.Lerp (zoomScale, endScale, t);
 										yield return null;
 								}
-								startPos = this.showV;
-								zoomPos = this.showV * 1.1f;
-								endPos = this.hideV;
-								i = 0f;
+								startScale = this.showV;
+								zoomScale = this.showV * 1.1f;
+								endScale = this.hideV;
+								t = 0f;
 								startTime = Time.time;
-								while (i < 1f) {
-										i = (Time.time - startTime) / 0.1f;
-										i = ((i <= 1f) ? i : 1f);
-										base.transform.localScale = Vector3.Lerp (startPos, zoomPos, i);
+								while (t < 1f) {
+										t = (Time.time - startTime) / 0.1f;
+										t = ((t <= 1f) ? t : 1f);
+										base.transform.localScale = Vector3.Lerp (startScale, zoomScale, t);
 										yield return null;
 								}
-								i = 0f;
+								t = 0f;
 								startTime = Time.time;
-								while (i < 1f) {
-										i = (Time.time - startTime) / 0.4f;
-										i = ((i <= 1f) ? i : 1f);
-										base.transform.localScale = Vector3.Lerp (zoomPos, endPos, i);
+								while (t < 1f) {
+										t = (Time.time - startTime) / 0.4f;
+										t = ((t <= 1f) ? t : 1f);
+										base.transform.localScale = Vector3.Lerp (zoomScale, endScale, t);
 										yield return null;
 								}
 								UnityEngine.Object.Destroy (base.gameObject);

@@ -45,12 +45,12 @@ namespace BrickShooter
 					private IEnumerator<object> ShowHitC ()
 					{
 								float startTime = Time.time;
-								float i = 0f;
+								float t = 0f;
 								Vector3 startPos = base.transform.position;
 								Vector3 endPos = base.transform.position + new Vector3 (0f, Board.instance.CellSize * 0.2f, 0f);
-								while (i < 1f) {
-										i = (Time.time - startTime) / 0.3f;
-										base.transform.position = Vector3.Lerp (startPos, endPos, i);
+								while (t < 1f) {
+										t = (Time.time - startTime) / 0.3f;
+										base.transform.position = Vector3.Lerp (startPos, endPos, t);
 										yield return null;
 								}
 						base.gameObject.SetActive (false);
