@@ -54,8 +54,8 @@ namespace BrickShooter
         /// </summary>
         void DropProjectile2()
         {
-            GameObject newPojo = Instantiate(Shooter.instance.ProjectilePrefab2);
-            Projectile NewProjectile = newPojo.GetComponent<Projectile>();
+            GameObject ballObject = Instantiate(Shooter.instance.ProjectilePrefab2);
+            Projectile NewProjectile = ballObject.GetComponent<Projectile>();
 
             NewProjectile.gameObject.SetActive(true);
 

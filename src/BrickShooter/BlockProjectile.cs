@@ -21,9 +21,9 @@ namespace BrickShooter
 
         void CreateProjectile()
         {
-            GameObject newPojo = Instantiate(Shooter.instance.ProjectilePrefab);
+            GameObject ballObject = Instantiate(Shooter.instance.ProjectilePrefab);
 
-            Projectile NewProjectile = newPojo.GetComponent<Projectile>();
+            Projectile NewProjectile = ballObject.GetComponent<Projectile>();
 
             NewProjectile.gameObject.SetActive(true);
 

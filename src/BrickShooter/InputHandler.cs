@@ -32,23 +32,23 @@ namespace BrickShooter
             if (Bot.IsActive() || CantClick())
                 return;
 
-            Vector3 vec = Input.mousePosition;
-            vec.z = 10;
-            vec = Camera.main.ScreenToWorldPoint(vec);
-            vec.z = 0;
+            Vector3 mousePosition = Input.mousePosition;
+            mousePosition.z = 10;
+            mousePosition = Camera.main.ScreenToWorldPoint(mousePosition);
+            mousePosition.z = 0;
 
             if (Input.GetMouseButtonDown(0))
             {
-                OnMouseMoved(vec);
+                OnMouseMoved(mousePosition);
             }
             else if (Input.GetMouseButton(0))
             {
-                if (lastMousePosition != vec)
-                    OnMouseMoved(vec);
+                if (lastMousePosition != mousePosition)
+                    OnMouseMoved(mousePosition);
             }
             else if (Input.GetMouseButtonUp(0))
             {
-                OnMouseUp(vec);
+                OnMouseUp(mousePosition);
             }
         }
 

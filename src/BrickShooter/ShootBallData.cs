@@ -38,12 +38,12 @@ namespace BrickShooter
 				while (currentPassedDistance < currentDistance) {
 					Vector3 pos = HitPoints [i] + (HitPoints [i + 1] - HitPoints [i]) * (currentPassedDistance / currentDistance);
 
-					Vector3 dir = pos + (HitPoints [i + 1] - HitPoints [i]) * ((distance - passedDistance) / currentDistance);
+					Vector3 point = pos + (HitPoints [i + 1] - HitPoints [i]) * ((distance - passedDistance) / currentDistance);
 
 					if (currentDistance - currentPassedDistance >= distance - passedDistance) {
 						currentPassedDistance += distance - passedDistance;
 						passedDistance = 0f;
-						points.Add (dir);
+						points.Add (point);
 
 						count++;
 						// Without super aim, the path stops after three points on the second or
