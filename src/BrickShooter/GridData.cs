@@ -57,9 +57,7 @@ namespace BrickShooter
 				return GridCells[x][y];
 			}
 
-			int xx = x;
-			int yy = y;
-			return new GridCell (xx, yy, (Block.BlockType)Random.Range (0, 2));
+			return new GridCell (x, y, (Block.BlockType)Random.Range (0, 2));
 		}
 
     }
