@@ -414,8 +414,8 @@ public class Board : MonoBehaviour {
 
 	/// <summary>
 	/// highY counts every non-null block, dead ones included, while lowY counts only live ones.
-	/// dist1 puts the lowest live block 3 cells above the bottom, and dist2 puts the highest block
-	/// 8 cells above. With no live blocks, lowY stays 100000 and dist1 is a large negative.
+	/// lowDist puts the lowest live block 3 cells above the bottom, and highDist puts the highest block
+	/// 8 cells above. With no live blocks, lowY stays 100000 and lowDist is a large negative.
 	/// </summary>
 	float GetMoveDistance(bool ignoreTop)
 	{
@@ -444,16 +444,16 @@ public class Board : MonoBehaviour {
 			}
 		}
 
-		float dist1 = (GetBottom().y + 3 * CellSize) - lowY;
-        float dist2 = (GetBottom().y + 8 * CellSize) - highY;
+		float lowDist = (GetBottom().y + 3 * CellSize) - lowY;
+        float highDist = (GetBottom().y + 8 * CellSize) - highY;
 
         if (ignoreTop)
         {
-            return dist1;
+            return lowDist;
         }
 
         // Max picks the smaller downward move of the two.
-        return Mathf.Max(dist1, dist2);
+        return Mathf.Max(lowDist, highDist);
 	}
 
 	public Vector3 GetBottom()
