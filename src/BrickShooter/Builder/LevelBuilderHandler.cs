@@ -35,7 +35,7 @@ namespace BrickShooter.Builder
 		public int BotLevelStart;
 		public int BotLevelCount;
 
-		float BallRadius;
+		float CellSize;
 		Vector3 WorldSize;
 
 		string lastScore;
@@ -53,10 +53,10 @@ namespace BrickShooter.Builder
 
 			WorldSize = CellsParent.GetComponent<RectTransform> ().sizeDelta;
 			// Square cell side that fits both directions: a 700 by 2000 parent gives min(100, 80)
-			// = 80. It is used as the cell size.
-			BallRadius = Mathf.Min (WorldSize.x / sizeX, WorldSize.y / sizeY);
+			// = 80.
+			CellSize = Mathf.Min (WorldSize.x / sizeX, WorldSize.y / sizeY);
 
-			prefab.GetComponent<RectTransform> ().sizeDelta = new Vector2 (BallRadius, BallRadius);
+			prefab.GetComponent<RectTransform> ().sizeDelta = new Vector2 (CellSize, CellSize);
 
 			CreateGrid (sizeX, sizeY);
 		}
@@ -91,8 +91,8 @@ namespace BrickShooter.Builder
 		{
 			// Places cell 0 at the parent's lower-left corner. Width 700 and side 80 put x = 0 at
 			// -310.
-			float posX = BallRadius * x - WorldSize.x * 0.5f + BallRadius * 0.5f;
-			float posY = BallRadius * y - WorldSize.y * 0.5f + BallRadius * 0.5f;
+			float posX = CellSize * x - WorldSize.x * 0.5f + CellSize * 0.5f;
+			float posY = CellSize * y - WorldSize.y * 0.5f + CellSize * 0.5f;
 
 			return new Vector3 (posX, posY, 0f);
 		}
