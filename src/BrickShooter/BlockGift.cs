@@ -54,12 +54,12 @@ namespace BrickShooter
         /// </summary>
         void DropProjectile2()
         {
-            GameObject newPojo = Instantiate(Shooter.instance.ProjectilePrefab2);
-            Projectile NewProjectile = newPojo.GetComponent<Projectile>();
+            GameObject ballObject = Instantiate(Shooter.instance.ProjectilePrefab2);
+            Projectile NewProjectile = ballObject.GetComponent<Projectile>();
 
             NewProjectile.gameObject.SetActive(true);
 
-            NewProjectile.transform.position = new Vector3(transform.position.x, transform.position.y, -1);
+            NewProjectile.transform.position = new Vector3(transform.position.x, transform.position.y, Projectile.Z);
             Shooter.instance.OnNewProjectile(NewProjectile);
             GameHandler.instance.OnProjectileInAir(NewProjectile);
             NewProjectile.inAir = true;

@@ -21,13 +21,13 @@ namespace BrickShooter
 
         void CreateProjectile()
         {
-            GameObject newPojo = Instantiate(Shooter.instance.ProjectilePrefab);
+            GameObject ballObject = Instantiate(Shooter.instance.ProjectilePrefab);
 
-            Projectile NewProjectile = newPojo.GetComponent<Projectile>();
+            Projectile NewProjectile = ballObject.GetComponent<Projectile>();
 
             NewProjectile.gameObject.SetActive(true);
 
-            NewProjectile.transform.position = new Vector3(transform.position.x, transform.position.y, -1);
+            NewProjectile.transform.position = new Vector3(transform.position.x, transform.position.y, Projectile.Z);
             Shooter.instance.OnNewProjectile(NewProjectile);
             GameHandler.instance.OnProjectileInAir(NewProjectile);
             NewProjectile.inAir = true;
