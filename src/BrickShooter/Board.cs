@@ -209,7 +209,7 @@ public class Board : MonoBehaviour {
 				HighestBlockY = j <= HighestBlockY ? HighestBlockY : j;
 
 				// BlocksPrefabs is indexed by type value minus one.
-				GameObject go = (GameObject)GameObject.Instantiate (BlocksPrefabs [(int)gc.type - 1]);
+				GameObject go = GameObject.Instantiate (BlocksPrefabs [(int)gc.type - 1]);
 				Block b = go.GetComponent<Block> ();
 				b.transform.SetParent (GridParent);
 				b.transform.localPosition = GetXYPosition( i, j);
