@@ -35,9 +35,9 @@ namespace BrickShooter
 
             
 			for (int i = 0; i < json.Count; i++) {
-				int x = int.Parse ((string)(json[i]["X"]));
-				int y = int.Parse ((string)(json[i]["Y"]));
-				int t = int.Parse ((string)(json[i]["M"]));
+				int x = int.Parse (json[i]["X"]);
+				int y = int.Parse (json[i]["Y"]);
+				int t = int.Parse (json[i]["M"]);
 				GridCells [x][y].x = x;
 				GridCells [x][y].y = y;
 				GridCells [x][y].type = (Block.BlockType)t;
