@@ -94,7 +94,7 @@ public class GameGrid : MonoBehaviour
                     // Level data counts rows from the other end. Row 100 maps to key 50 and row
                     // 149 to key 1.
                     int ActuallY = MaxGameRowsY - (indexY - ExtraYRows);
-                    string Line = (string)GameHandler.CurrentJsonObject["g"][indexX.ToString()][ActuallY.ToString()];
+                    string Line = GameHandler.CurrentJsonObject["g"][indexX.ToString()][ActuallY.ToString()];
                     bool isSetUp = !string.IsNullOrEmpty(Line);
                     // A cell is "main-sub"; an empty or missing string leaves the cell empty.
                     MainType = !isSetUp ? 0 : int.Parse(Line.Split('-')[0]);
