@@ -299,7 +299,7 @@ namespace MatchThree
                               continue;
 
                         JSONClass levelToLoad = JSONNode.Parse(json).AsObject;
-                        int moves = int.Parse((string)levelToLoad["bd"]["minm"]);
+                        int moves = int.Parse(levelToLoad["bd"]["minm"]);
                         bool copy = moves < 45 && moves>12;
                         if (copy == true)
                         {
