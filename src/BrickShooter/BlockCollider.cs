@@ -85,7 +85,6 @@ namespace BrickShooter
             }
             List<Vector2> points = new List<Vector2>();
             bool bottomLeft, topRight, bottomRight, topLeft;
-            // Each flag names a corner, not a side.
             topLeft = isBlockValid(this.left) || isBlockValid(this.up) || isBlockValid(upLeft);
 
             topRight = isBlockValid(this.right) || isBlockValid(this.up) || isBlockValid(upRight);
